@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public abstract class ActiveItem : EquipableItem
+{
+    /// <summary>
+    /// The USE event is dispatched only when UseInternal reports success.
+    /// </summary>
+    public virtual bool Use(Player player)
+    {
+        if (UseInternal(player) == true)
+        {
+        	new ItemEvent(this, ItemEvent.Type.USE).Dispatch();
+            return true;
+        }
+
+        return false;
+    }
+
+    protected abstract bool UseInternal(Player player);
+}

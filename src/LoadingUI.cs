@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LoadingUI : MonoBehaviour
+{
+    public void Show()
+    {
+
+    }
+
+    public void Hide()
+    {
+
+    }
+}

@@ -1,0 +1,62 @@
+public enum SpawnableType : byte
+{   // ItemType	DO NOT CHANGE! to get main gameplay compatability.
+
+	/// <summary>
+	/// Values differ from EnemyType (BANDIT is 0 here, Bandit is 7 there), so convert through a
+	/// mapping, not a cast.
+	/// </summary>
+	BANDIT,
+	COYOTE,
+	GATLINGGUN,
+
+	BOMB_UP,
+	FLAME_UP,
+
+	KEY,
+	TURRET_BIG_GUN,
+
+	GOLD_DIGGER,
+
+	REDNECK,
+	BOSS2,
+
+	NITROBARREL,
+	BOMB,
+
+	WOLF,
+	TRAPPER,
+	TRAP,
+	BOAR,
+
+	FARMER,
+	GOAT,
+	FIREPATCH,
+	TORCHTHROWER,
+	PYJAMAFARMER,
+	EVILGOAT,
+
+	BOSSRANCH,
+
+	GATLINGBIGGUY,
+
+	BOSS_EVILGOAT,
+	BOSS_GOLDDIGGER,
+	BOSS_BIGBERTHA,
+	SHAMANTHUNDER,
+	TOMAHAWKNATIVE,
+	ITEM_SPAWNER,
+	BOSS_SHAMAN,
+	BOSS_GUNSLINGER,
+	CHICKEN_NEST,
+	CHICKEN,
+	LEVEL_EXIT,
+
+	// Destructibles
+	DESTRUCTIBLE = 200,
+	DETAIL,
+	BARREL,
+	BARREL_EXPLOSIVE,
+	BARREL_EXPLOSIVE_POWER,
+	BARREL_EXPLOSIVE_NITRO,
+	BARREL_EXPLOSIVE_POWER_NITRO,
+}

@@ -1,0 +1,67 @@
+/// <summary>
+/// Stored as a byte, so every value must stay within 0 to 255. Numbers are explicit, so reordering
+/// members leaves them unchanged.
+/// </summary>
+public enum TileType : byte {
+	NONE                          = 0,
+	WALL                          = 1,
+	FLOOR                         = 2,
+	PATH                          = 3,
+	ROOM_CONNECTION               = 4,
+	SHOP                          = 5,
+	SHOP_ENTRY                    = 6,
+	INDESTRUCTIBLE                = 7,
+	DESTRUCTIBLE                  = 8,
+	BLOCKED                       = 9,
+	HAZARD                        = 10,
+	PLAYER_SPAWN                  = 11,
+	BUILDING                      = 12,
+	DOOR_CLOSED                   = 13,
+	DOOR_OPEN                     = 14,
+	BOMB                          = 15,
+	DETAIL                        = 16,
+	WALL_SECRET                   = 17,
+	BORDER                        = 18,
+	FLOOR_TILE_1                  = 19,
+	FLOOR_TILE_2                  = 20,
+	FLOOR_TILE_3                  = 21,
+	FLOOR_TILE_4                  = 22,
+	FLOOR_TILE_5                  = 23,
+	FLOOR_TILE_WATER              = 24,
+	FLOOR_TRANSITION_SW           = 25,
+	FLOOR_TRANSITION_NE           = 26,
+	FLOOR_TRANSITION_NW           = 27,
+	FLOOR_TRANSITION_SE           = 28,
+	FLOOR_CORNER_SW               = 29,
+	FLOOR_CORNER_NE               = 30,
+	FLOOR_CORNER_NW               = 31,
+	FLOOR_CORNER_SE               = 32,
+	FLOOR_TRANSITION_WEST         = 33,
+	FLOOR_TRANSITION_NORTH        = 34,
+	FLOOR_TRANSITION_EAST         = 35,
+	FLOOR_TRANSITION_SOUTH        = 36,
+	BRIDGE                        = 37,
+	BLOCKS_ENEMY                  = 38,
+	DETAIL_EXPLOSION_DEFAULT      = 39,
+	DETAIL_EXPLOSION_MOLOTOV      = 40,
+	LEVEL_EXIT                    = 41,
+	/// <summary>
+	/// Values 42 to 63 are unassigned, and chest and later kinds start at 64.
+	/// </summary>
+	CHEST_COMMON                  = 64,
+	CHEST_RARE                    = 65,
+	CHEST_SPECIAL                 = 66,
+	FLOOR_BRIDGE                  = 67,
+	PLANE                         = 68,
+	CAMOUFLAGE                    = 69,
+	CHEST_INDESTRUCTIBLE          = 70,
+	BOSS_HATCH                    = 71,
+	CHEST_INDESTRUCTIBLE_COIN_SLOT = 72,
+	CHEST_INDESTRUCTIBLE_PINATA    = 73,
+	CHEST_INDESTRUCTIBLE_TIMER     = 74,
+	EMPTY                         = 75,
+	/// <summary>
+	/// Values 76 to 127 are unassigned, and 128 is the only value with the top bit set.
+	/// </summary>
+	PICKUP_SPAWN                  = 128,
+}
