@@ -8,7 +8,7 @@ public static class ExtensionMethods
     /// Deep copy by a binary serialization round trip; every type in the object graph must be
     /// serializable or Serialize throws.
     /// </summary>
-    public static T DeepClone<T>(T obj)
+    public static T DeepClone<T>(this T obj)
     {
         if (obj == null)
             return default(T);

@@ -1,19 +1,6 @@
 using UnityEngine;
 using Utility;
 
-public interface IProperty
-{
-	bool TryGetProperty(PropertyType property_type, out IProperty property);
-
-	void Reset();
-
-	bool GetValue(PropertyType property_type, out int value);
-	bool SetValue(PropertyType property_type, int value);
-
-	bool IncreaseValue(PropertyType property_type , int amount);
-	bool DecreaseValue(PropertyType property_type, int amount);
-}
-
 public class Property : IProperty
 {
 	protected IPropertyEventDispatcher eventDispatcher;

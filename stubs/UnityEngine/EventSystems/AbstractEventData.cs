@@ -1,0 +1,23 @@
+// Engine stand-in: AbstractEventData of UnityEngine.EventSystems, plain and headless: holds values and raises events, draws nothing.
+namespace UnityEngine.EventSystems
+{
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+
+        public virtual bool used
+        {
+            get { return m_Used; }
+        }
+
+        public virtual void Reset()
+        {
+            m_Used = false;
+        }
+
+        public virtual void Use()
+        {
+            m_Used = true;
+        }
+    }
+}

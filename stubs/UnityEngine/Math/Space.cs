@@ -1,0 +1,10 @@
+// Engine stand-in: Space of UnityEngine, plain and headless.
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+}
