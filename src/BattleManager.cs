@@ -242,7 +242,7 @@ public abstract class BattleManager : IGameManager, ILocalizationParamsManager
         TileType[,] tile_array = player.Room.GetTileNeighborhood(player.spawnTile.x, player.spawnTile.y, random_radius);
         List<Point> floor_tile_table = GetFloorTiles(tile_array, random_radius, player);
         // Basic bombs are never dropped.
-        if (player.Data.Bomb.Item != null && player.Data.Bomb.Item.itemType != ItemType.BOMB_BASIC)
+        if (player.Data.Bomb.Item != null && player.Data.Bomb.Item.itemType != ItemType.BOMB)
             item_list.Add(player.Data.Bomb.Item);
 
         if (player.Data.Special.Item != null)

@@ -60,7 +60,7 @@ public class BuildingTileset : ScriptableObject
         /// </summary>
         public GameObject GetPrefab(StoreyPartType part)
         {
-            if (part == StoreyPartType.Top)
+            if (part == StoreyPartType.TOP)
             {
                 return top;
             }

@@ -595,7 +595,7 @@ public class Cheats : MonoBehaviour
 		Enemy[] enemies = FindObjectsOfType<Enemy>();
 
 		// Outside ADVENTURE games this kills nothing.
-		if (GameManager.Instance.GameType == GameType.ADVENTURE)
+		if (GameManager.Instance.GameType == GameType.Adventure)
 		{
 			if (LevelManager.Instance.CurrentRoom.Path == "Levels/level4/rooms/church_interior/church_interior.json")
 			{

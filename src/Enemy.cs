@@ -407,7 +407,7 @@ public abstract class Enemy : RoomBehaviour {
 		// were_damaged together with isAlive false can only mean this hit was the lethal one,
 		// because hits on an already dead enemy return false.
 		if (were_damaged == true && this.isAlive == false 
-				&& weapon.WeaponType != WeaponType.NoSpecial && weapon.Owner is Player) {
+				&& weapon.WeaponType != WeaponType.None && weapon.Owner is Player) {
 			new WeaponEvent(GameEventType.WEAPON_KILL, weapon).Dispatch();
 		}
 

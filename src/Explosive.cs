@@ -189,7 +189,7 @@ public abstract class Explosive : TileGridBehaviour, IWeapon
 			Chain = weapon.Chain;
 		}
 
-		if (null == Owner && GameManager.Instance.GameType == GameType.SINGLE && weapon.Owner is Player)
+		if (null == Owner && GameManager.Instance.GameType == GameType.Adventure && weapon.Owner is Player)
 			Owner = weapon.Owner;
 
 		return base.GetDamage(weapon);
@@ -723,7 +723,7 @@ public abstract class Explosive : TileGridBehaviour, IWeapon
 		if (null != origin)
 		{
 			Room room = LevelManager.Instance.CurrentRoom;
-			SpawnSingle spawner = new SpawnSingle(SpawnableType.Detail, tile);
+			SpawnSingle spawner = new SpawnSingle(SpawnableType.DETAIL, tile);
 			spawner.Initialize(room, origin);
 			spawner.Spawn(room, null);
 

@@ -100,7 +100,7 @@ public class FeedbackManager : MonoBehaviour {
     /// <param name="is_an_increase"></param>
     public void HudFeedback(PropertyType property_type, bool is_an_increase = true) {
         // Only adventure games have a HUD. The cast assumes the adventure scene manager.
-        if (GameManager.Instance.GameType != GameType.ADVENTURE) {
+        if (GameManager.Instance.GameType != GameType.Adventure) {
             return;
         }
 

@@ -43,7 +43,7 @@ public class GameEvent
 			// True only in adventure mode, for events carrying flags that include the current
 			// platform. For example, Steam|XboxOne on Steam gives true.
 			return  
-				(GameManager.Instance.GameType == GameType.ADVENTURE) &&
+				(GameManager.Instance.GameType == GameType.Adventure) &&
 				(platformFlags != GameEventPlatform.None) && 
 				((platformFlags & platform) == platform);
 		}
@@ -142,7 +142,7 @@ public class GameEvent
 		// mode.
 		if (GameManager.Profile == null)
 		{
-			if (GameManager.Instance.GameType == GameType.ADVENTURE)
+			if (GameManager.Instance.GameType == GameType.Adventure)
 			{
 				Debug.LogWarning("Adventure GameEvent '" + Type + "' was dispatched but the GameManager has no active profile.");
 			}

@@ -265,7 +265,7 @@ public class ItemManager : MonoBehaviour
 				{
 					if (Random.Range(0, 100) < 50)
 					{
-						item = GetItem(ItemType.COIN); // Ever useful
+						item = GetItem(ItemType.GOLD_COIN); // Ever useful
 					}
 					else
 					{

@@ -174,7 +174,7 @@ public class Level : ICustomSerializer
         }
 
         // Crates and chests are placed only in single player.
-        if(GameManager.Instance.GameType == GameType.SinglePlayer)
+        if(GameManager.Instance.GameType == GameType.Adventure)
         {
             // generate the containers
             DistributeItemContainers(tileset.Prefab);

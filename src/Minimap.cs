@@ -46,7 +46,7 @@ public class Minimap : MonoBehaviour
     private void Update()
     {
         // The player is looked up lazily and only in adventure games.
-        if (Player == null && GameManager.Instance.GameType == GameType.ADVENTURE)
+        if (Player == null && GameManager.Instance.GameType == GameType.Adventure)
         {
             Player = LevelManager.Instance.Player.transform;
         }

@@ -13,7 +13,7 @@ public class PauseTimer : MonoBehaviour
 	private void OnEnable()
 	{
 		// Only quest games show the run time; otherwise the text is left as it is.
-		if (GameManager.Instance.GameType == GameType.QUEST)
+		if (GameManager.Instance.GameType == GameType.Adventure)
 		{
 			if (textField == null)
 			{

@@ -289,7 +289,7 @@ public class PlayerData : PropertyGroup, IPropertyEventDispatcher{
 	/// Set loadout of choosen items for Story mode.
 	/// </summary>
 	public void SetLoadout(){
-		if (GameManager.Instance.GameType == GameType.STORY) {
+		if (GameManager.Instance.GameType == GameType.Adventure) {
 			///Equip the chosen story mode loadout
 			foreach (ItemType item_type in GameManager.Profile.Run.Loadout){
 				Item item = ItemManager.Instance.GetItem (item_type);

@@ -5,5 +5,8 @@ public enum PlayerEventType {
     MOVE,
     DEATH,
     DETONATE,
-    DROP_BOMB
+    DROP_BOMB,
+    PLAYER_TILE_UPDATE,
+    ROOM_CHANGE,
+    TURN_START
 }

@@ -56,7 +56,7 @@ public class ProceduralEnemySpawnerZone
 
                 grid.Add(c);
 
-                if (c.AvailabliltyState == ProceduralEnemySpawnerTile.Availablity.Free)
+                if (c.AvailabliltyState == ProceduralEnemySpawnerTile.Availablity.Available)
                 {
                     availableTiles.Add(c);
                 }

@@ -242,7 +242,7 @@ public class RoomEntrance : MonoBehaviour {
           LevelManager.Instance.CameraShake.Shake(0.025f, 0.5f, 0);
         }
         StartCoroutine(CloseRoutine(tileset, instant));
-        GameManager.Instance.HandleGameEvent(Events.GameEventType.ROOM_CLOSED);
+        GameManager.Instance.HandleGameEvent(GameEventType.ROOM_CLOSED, null);
         IsOpen = false;
       }
       LevelManager.Instance.PlayerEvent.RemoveListener(OnPlayerEvent);

@@ -88,11 +88,11 @@ public class RoomLoader : MonoBehaviour
 			{
 				Debug.Log("Loading Room: " + filename);
 
-				if (room.Type == RoomType.BASIC)
+				if (room.Type == RoomType.Standard)
 				{
 					// BASIC rooms get a 50/50 random size, so each click may show a different
 					// layout for the same file.
-					room.RoomSize = UnityEngine.Random.Range(0, 100) < 50 ? RoomSize.SMALL : RoomSize.MEDIUM;
+					room.RoomSize = UnityEngine.Random.Range(0, 100) < 50 ? RoomSize.Small : RoomSize.Medium;
 				}
 
 				room.Initialize(LevelManager.Instance.LevelInfo.tileset);

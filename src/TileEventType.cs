@@ -5,5 +5,6 @@ public enum TileEventType {
     BOSS_MOVE_TILE,
     BOMB_DETONATION,
     EVIL_GOAT_HEAD_BUTT,
-    WOLF_JUMP
+    WOLF_JUMP,
+    SPAWN
 }

@@ -11,6 +11,9 @@ namespace CoreTaf.Items
         Nothing = 1,
         POWER = 2,
         NITRO = 4,
-        EXPLOSIVE = 8
+        EXPLOSIVE = 8,
+        Indestructible = 16,
+        SeekingActorOnly = 32,
+        Unthrowable = 64
     }
 }
