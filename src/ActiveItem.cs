@@ -9,7 +9,7 @@ public abstract class ActiveItem : EquipableItem
     {
         if (UseInternal(player) == true)
         {
-        	new ItemEvent(this, ItemEvent.Type.USE).Dispatch();
+        	new ItemEvent(this, GameEventType.ITEM_USE).Dispatch();
             return true;
         }
 

@@ -113,7 +113,7 @@ public class Area {
 
 		//SET WALLS FOR TOP, AND BOTTOM
 		for(int x = start_x - 1; x <= end_x; ++x) {
-			// Walls only fill EMPTY tiles, so they never cover another room's floor.
+			// Walls only fill empty (NONE or EMPTY) tiles, so they never cover another room's floor.
 			this.SetTileType(room_tile_table, array_index + x, TileType.WALL);
 			this.SetTileType(room_tile_table, array_index_2 + x, TileType.WALL);
 		}
@@ -142,12 +142,12 @@ public class Area {
 		switch(type) {
 			case TileType.FLOOR:
 				// Floor overwrites walls, so overlapping rooms merge into one open space.
-				if(current_type == TileType.EMPTY || current_type == TileType.WALL) {
+				if(current_type == TileType.EMPTY || current_type == TileType.NONE || current_type == TileType.WALL) {
 					tile_table[index] = TileType.FLOOR;
 				}
 				break;
 			case TileType.WALL:
-				if(current_type == TileType.EMPTY)
+				if(current_type == TileType.EMPTY || current_type == TileType.NONE)
 					tile_table[index] = TileType.WALL;
 				break;
 		}

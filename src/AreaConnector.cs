@@ -15,6 +15,7 @@ public class AreaConnector {
 
 	public AreaConnector() {
 		this.connectionLocation = Location.NONE;
+		this.connectionPoint = new Point();
 	}
 
 	public AreaConnector(int minimum_intersection, int maximum_intersection) 

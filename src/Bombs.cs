@@ -30,7 +30,7 @@ public class Bombs : ActiveItem
 		// A detonator fuse also equips the remote detonator item.
 		if (bombPrefab.Fuse == FuseType.DETONATOR)
 		{
-			player.Data.EquipItem(ItemManager.Instance.GetItem(ItemType.BOMB_DETONATOR) as EquipableItem);
+			player.Data.EquipItem(ItemManager.Instance.GetItem(ItemType.BOMB_DETONATOR) as EquipableItem, 1);
 		}
 
 		BombSpawner spawner = new BombSpawner(player: player, col: player.Tile.x, row: player.Tile.y);

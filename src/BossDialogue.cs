@@ -77,7 +77,7 @@ public class BossDialogue : MonoBehaviour
 
 	void EnableInControlButton(InControlButton button)
 	{
-		button.Enable(InControlDeviceManager.DefaultActionSet.SubmitAction, onClick: this.OnSkip);
+		button.Enable(InControlDeviceManager.DefaultActionSet.SubmitAction, on_click_listener: this.OnSkip);
 	}
 
 	/// <summary>

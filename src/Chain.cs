@@ -447,21 +447,21 @@ public class Chain
 			// integer Random.Range excludes its maximum.
 			GoldSpawner gold_spawner = new GoldSpawner(Random.Range(10,30), tile);
 			gold_spawner.Initialize(room);
-			gold_spawner.Spawn(room);
+			gold_spawner.Spawn(room, null);
 			room.AddSpawner(gold_spawner);
 		}
 		else if (item_type == ItemType.MANA)
 		{
 			ManaSpawner gold_spawner = new ManaSpawner(Random.Range(16,35), tile);
 			gold_spawner.Initialize(room);
-			gold_spawner.Spawn(room);
+			gold_spawner.Spawn(room, null);
 			room.AddSpawner(gold_spawner);
 		}
 		else
 		{
 			PickupSpawner item_spawner = new PickupSpawner(item_type, tile);
 			item_spawner.Initialize(room);
-			item_spawner.Spawn(room);
+			item_spawner.Spawn(room, null);
 			room.AddSpawner(item_spawner);
 		}
 	}

@@ -717,7 +717,7 @@ public class Cheats : MonoBehaviour
 
 	private void FinishGame()
 	{
-		GameManager.Instance.HandleGameEvent(GameEventType.GAME_FINISHED);
+		GameManager.Instance.HandleGameEvent(GameEventType.GAME_FINISHED, null);
 	}
 	private void Potion () {
 		ItemManager.Instance.GetItem(ItemType.POTION_SNAKE);

@@ -17,8 +17,25 @@ public class CollectionPage : DialogPage
 		this.SetItems();
 	}
 
+	/// <summary>
+	/// One collectionItemPrefab copy per item of the ItemManager, showing its icon, in the scroll
+	/// view's content.
+	/// </summary>
 	private void SetItems()
 	{
+		ScrollRect scroll_rect = base.GetComponent<ScrollRect>();
+		Item[] item_table = ItemManager.Instance.items;
+		this.itemsList = new List<UIScrollableGridLayoutItem>(item_table.Length);
+		for (int i = 0; i < item_table.Length; i++)
+		{
+			GameObject item_object = UnityEngine.Object.Instantiate(this.collectionItemPrefab, scroll_rect.content, false);
+			item_object.GetComponentInChildren<Image>().sprite = item_table[i].icon;
+			UIScrollableGridLayoutItem item = item_object.GetComponent<UIScrollableGridLayoutItem>();
+			item.scrollRect = scroll_rect;
+			item.index = i;
+			item.totalItems = item_table.Length;
+			this.itemsList.Add(item);
+		}
 	}
 
 	/// <summary>

@@ -14,7 +14,7 @@ public class DemoEndScreen : MonoBehaviour
 	void Start()
     {
         AudioManager.Instance.Play(AudioTrigger.MUSIC_ENDING);
-        button.Enable(InControlDeviceManager.DefaultActionSet.SubmitAction, onClick: this.OnContinue);
+        button.Enable(InControlDeviceManager.DefaultActionSet.SubmitAction, on_click_listener: this.OnContinue);
 		StartCoroutine(EndDemo());
 		GameManager.Profile.EndRun();
 	}

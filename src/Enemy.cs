@@ -127,6 +127,15 @@ public abstract class Enemy : RoomBehaviour {
 		Target
 	}
 
+	/// <summary>
+	/// The names the states compare Movement with: an enemy with no step or path under way is
+	/// both Idle and Stop.
+	/// </summary>
+	public static class MovementState {
+		public const MovementType Idle = MovementType.None;
+		public const MovementType Stop = MovementType.None;
+	}
+
     public Enemy.MovementType Movement {
 		get;
 		private set;
@@ -254,6 +263,7 @@ public abstract class Enemy : RoomBehaviour {
 
 		// Setup initial values
 		ResetTilesToWalk();
+		this.MovementDirection = new Point(0, 0);
 
 		this.cameraShake = LevelManager.Instance.CameraShake;
 
@@ -383,7 +393,7 @@ public abstract class Enemy : RoomBehaviour {
 	protected override void OnDestroy() {
 		// onDispose runs here only for a dead enemy that DieRoutine has not already disposed.
 		if (this.isAlive == false && ItIsDisposed == false) {
-			onDispose(this);
+			onDispose.Invoke(this);
 		}
 		base.OnDestroy();
 		enemyTable.Remove(this);
@@ -1281,20 +1291,20 @@ public abstract class Enemy : RoomBehaviour {
 			// The amount comes from goldDrop with the adventure bonus applied, not from the item.
 			GoldSpawner gold_spawner = new GoldSpawner(AdventureData.Instance.ApplyGoldBonus(this.goldDrop), this.Tile);
 			gold_spawner.Initialize(Room);
-			gold_spawner.Spawn(Room);
+			gold_spawner.Spawn(Room, null);
 			this.Room.AddSpawner(gold_spawner);
 			break;
 		case ItemType.MANA:
 			// Mana is picked from manaDrop, whose range is inclusive.
 			ManaSpawner mana_spawner = new ManaSpawner(this.manaDrop.PickRandomValueInRange(), this.Tile);
 			mana_spawner.Initialize(Room);
-			mana_spawner.Spawn(Room);
+			mana_spawner.Spawn(Room, null);
 			this.Room.AddSpawner(mana_spawner);
 			break;
 		default:
 			PickupSpawner item_spawner = new PickupSpawner(item, this.Tile);
 			item_spawner.Initialize(Room);
-			item_spawner.Spawn(Room);
+			item_spawner.Spawn(Room, null);
 			this.Room.AddSpawner(item_spawner);
 			break;
 		}
@@ -1305,7 +1315,7 @@ public abstract class Enemy : RoomBehaviour {
 		if (itIsBoss && !ItIsGhost) {
 			PickupSpawner spawner = new PickupSpawner(ItemType.SILVER_KEY, tile);
 			spawner.Initialize(Room);
-			spawner.Spawn(Room);
+			spawner.Spawn(Room, null);
 			Room.AddSpawner(spawner);
 		}
 	}

@@ -603,6 +603,7 @@ public abstract class Explosive : TileGridBehaviour, IWeapon
 			break;
 		
 		case TileType.BOMB:
+		case TileType.BARREL:
 			// The bomb's own tile is skipped, so the centre flame can spawn there.
 			if (x != Tile.x || y != Tile.y)
 			{

@@ -315,7 +315,7 @@ public class GameManager
         // wrapped as a GameEventMessage.
         if (sender_type == typeof(Player))
         {
-            HandleGameEvent(evt, new PlayerEventMessage(sender as Player));
+            HandleGameEvent(evt, new PlayerEventMessage(sender as Player, null));
         }
         else
         {

@@ -3,6 +3,7 @@
 namespace Aldelia { }
 namespace Common.Helper { }
 namespace Events { }
+namespace Fx { }
 namespace Utility.Client { }
 namespace Utility.DataStructures { }
 namespace Utility.Debugging { }

@@ -25,7 +25,7 @@ public class Pager : Selectable, ISubmitHandler, IEventSystemHandler
 	private List<PagerItem> valueTable;
 	private int initialValueIndex;
 	private int valueIndex;
-	private global::SelectionState currentState;
+	private CoreTaf.SelectionState currentState;
 	private Pager.PagerValueChanged onValueChanged;
 
 	public int SelectedIndex
@@ -186,13 +186,13 @@ public class Pager : Selectable, ISubmitHandler, IEventSystemHandler
 		switch (state)
 		{
 		case Selectable.SelectionState.Normal:
-			this.currentState = global::SelectionState.Normal;
+			this.currentState = CoreTaf.SelectionState.Normal;
 			break;
 		case Selectable.SelectionState.Highlighted:
-			this.currentState = global::SelectionState.Highlighted;
+			this.currentState = CoreTaf.SelectionState.Highlighted;
 			break;
 		case Selectable.SelectionState.Disabled:
-			this.currentState = global::SelectionState.Disabled;
+			this.currentState = CoreTaf.SelectionState.Disabled;
 			return;
 		default:
 			return;
@@ -208,8 +208,8 @@ public class Pager : Selectable, ISubmitHandler, IEventSystemHandler
 			// value text unchanged.
 			if (this.valueTable == null || this.valueTable.Count < 2)
 			{
-				this.buttonLeft.SetSelectionState(global::SelectionState.Disabled);
-				this.buttonRight.SetSelectionState(global::SelectionState.Disabled);
+				this.buttonLeft.SetSelectionState(CoreTaf.SelectionState.Disabled);
+				this.buttonRight.SetSelectionState(CoreTaf.SelectionState.Disabled);
 				if (this.valueTable == null)
 				{
 					return;
@@ -217,13 +217,13 @@ public class Pager : Selectable, ISubmitHandler, IEventSystemHandler
 			}
 			else if (this.valueIndex == 0)
 			{
-				this.buttonLeft.SetSelectionState(global::SelectionState.Disabled);
+				this.buttonLeft.SetSelectionState(CoreTaf.SelectionState.Disabled);
 				this.buttonRight.SetSelectionState(this.currentState);
 			}
 			else if (this.valueIndex == this.valueTable.Count - 1)
 			{
 				this.buttonLeft.SetSelectionState(this.currentState);
-				this.buttonRight.SetSelectionState(global::SelectionState.Disabled);
+				this.buttonRight.SetSelectionState(CoreTaf.SelectionState.Disabled);
 			}
 			else
 			{

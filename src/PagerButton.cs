@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class PagerButton : Selectable
 {
-	private global::SelectionState selectionState;
+	private CoreTaf.SelectionState selectionState;
 	private bool isPressed;
 
 	public UnityEvent OnClick { get; private set; }
@@ -21,7 +21,7 @@ public class PagerButton : Selectable
 		base.OnEnable();
 	}
 
-	public void SetSelectionState(global::SelectionState selection_state)
+	public void SetSelectionState(CoreTaf.SelectionState selection_state)
 	{
 		if (selection_state != this.selectionState)
 		{
@@ -46,9 +46,9 @@ public class PagerButton : Selectable
 		{
 			return;
 		}
-		if (this.selectionState == global::SelectionState.Highlighted)
+		if (this.selectionState == CoreTaf.SelectionState.Highlighted)
 		{
-			this.selectionState = global::SelectionState.Pressed;
+			this.selectionState = CoreTaf.SelectionState.Pressed;
 			this.DoStateTransition(Selectable.SelectionState.Pressed, false);
 		}
 	}
@@ -59,9 +59,9 @@ public class PagerButton : Selectable
 		{
 			return;
 		}
-		if (this.selectionState == global::SelectionState.Pressed)
+		if (this.selectionState == CoreTaf.SelectionState.Pressed)
 		{
-			this.selectionState = global::SelectionState.Highlighted;
+			this.selectionState = CoreTaf.SelectionState.Highlighted;
 			this.DoStateTransition(Selectable.SelectionState.Highlighted, false);
 		}
 	}
@@ -75,13 +75,13 @@ public class PagerButton : Selectable
 		switch (state)
 		{
 		case Selectable.SelectionState.Normal:
-			if (this.selectionState != global::SelectionState.Normal)
+			if (this.selectionState != CoreTaf.SelectionState.Normal)
 			{
 				return;
 			}
 			break;
 		case Selectable.SelectionState.Highlighted:
-			if (this.selectionState != global::SelectionState.Highlighted)
+			if (this.selectionState != CoreTaf.SelectionState.Highlighted)
 			{
 				return;
 			}
@@ -93,7 +93,7 @@ public class PagerButton : Selectable
 			}
 			break;
 		case Selectable.SelectionState.Disabled:
-			if (this.selectionState != global::SelectionState.Disabled)
+			if (this.selectionState != CoreTaf.SelectionState.Disabled)
 			{
 				return;
 			}
@@ -117,13 +117,13 @@ public class PagerButton : Selectable
 	{
 		switch (this.selectionState)
 		{
-		case global::SelectionState.Normal:
+		case CoreTaf.SelectionState.Normal:
 			this.DoStateTransition(Selectable.SelectionState.Normal, false);
 			break;
-		case global::SelectionState.Highlighted:
+		case CoreTaf.SelectionState.Highlighted:
 			this.DoStateTransition(Selectable.SelectionState.Highlighted, false);
 			break;
-		case global::SelectionState.Disabled:
+		case CoreTaf.SelectionState.Disabled:
 			this.DoStateTransition(Selectable.SelectionState.Disabled, false);
 			break;
 		}

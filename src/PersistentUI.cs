@@ -132,7 +132,7 @@ public class PersistentUI : MonoBehaviour
 
 	// =============================================================================================
 
-	public void LoadMenuScene(string scene_to_load, LoadLevelJob level_to_load, UnityAction fade_in_callback = null)
+	public void LoadMenuScene(string scene_to_load, LoadLevelJob level_to_load = null, UnityAction fade_in_callback = null)
 	{
 		// Requests made while a transition is running are dropped, so two routines never fight
 		// over the overlay.

@@ -67,7 +67,7 @@ public class Pickup : PickupBase
                 case ItemClass.Potion:
                     {
                         AudioManager.Instance.Play(AudioTrigger.PICKUP_SPECIAL);
-                        FeedbackManager.Instance.SpawnFeedback(targetItem.Name, player, player.transform.position, bBreakLine: false);
+                        FeedbackManager.Instance.SpawnFeedback(targetItem.Name, player, player.transform.position);
                         break;
                     }
 
@@ -88,7 +88,7 @@ public class Pickup : PickupBase
                 case ItemClass.Bomb:
                     {
                         AudioManager.Instance.Play(AudioTrigger.PICKUP_WEAPON);
-                        FeedbackManager.Instance.SpawnFeedback(targetItem.Name, player, player.transform.position, bBreakLine: false);
+                        FeedbackManager.Instance.SpawnFeedback(targetItem.Name, player, player.transform.position);
                         break;
                     }
             }
@@ -110,7 +110,7 @@ public class Pickup : PickupBase
                         {
                             // Refusal feedback appears at the pickup's position, not at the
                             // player's as in battle.
-                            FeedbackManager.Instance.SpawnFeedback(new I2LocalizationTerm("AT MAX VALUE"), player, transform.position, bBreakLine: false);
+                            FeedbackManager.Instance.SpawnFeedback(new I2LocalizationTerm("AT MAX VALUE"), player, transform.position);
                             break;
                         }
 
@@ -119,7 +119,7 @@ public class Pickup : PickupBase
                     case ItemClass.Passive:
                     case ItemClass.Potion:
                         {
-                            FeedbackManager.Instance.SpawnFeedback(new I2LocalizationTerm("ITEM IN POSSESSION"), player, transform.position, bBreakLine: false);
+                            FeedbackManager.Instance.SpawnFeedback(new I2LocalizationTerm("ITEM IN POSSESSION"), player, transform.position);
                             break;
                         }
                 }

@@ -79,7 +79,7 @@ public class PickupSpawnTile : TileGridBehaviour
 
 		spawner.Initialize (Room);
 
-		spawner.Spawn (Room);
+		spawner.Spawn (Room, null);
 		pickup = spawner.Instance;
 		pickup.onDispose.AddListener (OnPickupDisposed);
 

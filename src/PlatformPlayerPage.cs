@@ -15,7 +15,7 @@ public class PlatformPlayerPage : DialogPage
     public Button btnAction;
     public Button btnContinue;
 
-    private Session.IUser player;
+    private GALNOTIA.Session.IUser player;
     private UnityAction actionCallback;
     private UnityAction continueCallback;
     private ILocalizationTerm actionWaitTerm;

@@ -50,11 +50,11 @@ public class Potion : ActiveItem
         }
         else if (effect.noEffectFeedbackTerm != null)
         {
-            FeedbackManager.Instance.SpawnFeedback(effect.noEffectFeedbackTerm.Localize(), player, player.transform.position, bBreakLine: false);
+            FeedbackManager.Instance.SpawnFeedback(effect.noEffectFeedbackTerm.Localize(), player, player.transform.position);
         }
         else
         {
-            FeedbackManager.Instance.SpawnFeedback(noEffectTerm.Localize(), player, player.transform.position, bBreakLine: false);
+            FeedbackManager.Instance.SpawnFeedback(noEffectTerm.Localize(), player, player.transform.position);
         }
 
         // Drinking marks the effect known for every potion sharing it, even when it did nothing.

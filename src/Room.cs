@@ -576,7 +576,7 @@ public class Room
 		{
 			// A tile counts as safe when it shares a row or a column with any safe zone, not only
 			// when it is within the radius. A safe zone at (5, 0) makes (5, 12) safe.
-			if (tile.x == safe_zone.x || tile.y == safe_zone.y || Vector2.Distance(tile, safe_zone) < safe_zone_radius)
+			if (tile.x == safe_zone.x || tile.y == safe_zone.y || Vector2.Distance(new Vector2(tile.x, tile.y), new Vector2(safe_zone.x, safe_zone.y)) < safe_zone_radius)
 			{
 				return true;
 			}
@@ -762,7 +762,7 @@ public class Room
 		{
 			foreach(ISpawner spawner in spawnerTable)
 			{
-				spawner.Spawn(this);
+				spawner.Spawn(this, null);
 			}
 		}
 
@@ -770,7 +770,7 @@ public class Room
 		{
 			foreach(PickupSpawner spawner in PickupSpawnerTable)
 			{
-				spawner.Spawn(this);
+				spawner.Spawn(this, null);
 			}
 		}
 	}

@@ -119,7 +119,7 @@ public class SetPieceEditor : EditorView
     {
         // Order matters: clear the old generation, initialize with the tileset chosen from the
         // room flags, then generate.
-        room.ClearGeneration();
+        room.ClearGeneration(true);
         room.Initialize(this.GetRoomTileset(room));
         room.Generate();
     }
@@ -160,7 +160,7 @@ public class SetPieceEditor : EditorView
         // Generated objects of the previous room are cleared before it is replaced.
         if(this.setPiece != null)
         {
-            this.setPiece.Room.ClearGeneration();
+            this.setPiece.Room.ClearGeneration(true);
         }
 
         RoomGenerator room_generator = new RoomGenerator();
@@ -174,7 +174,7 @@ public class SetPieceEditor : EditorView
 
         // The room flags must be set before VisualizeRoom, because the tileset is chosen from
         // ItIsIntro and ItIsBossRoom.
-        this.setPiece = new RoomSetPiece(room_generator.InstantiateRoom());
+        this.setPiece = new RoomSetPiece(room_generator.InstantiateRoom(), null);
 
         this.setPiece.Room.ItLocks = this.itLocks.isOn;
         this.setPiece.Room.ItIsBossRoom = this.itIsBossRoom.isOn;
@@ -212,7 +212,7 @@ public class SetPieceEditor : EditorView
     {
         if (clear_generation)
         {
-            room.ClearGeneration();
+            room.ClearGeneration(true);
         }
 
         // The set piece of the current tileset is destroyed before switching, while the old
@@ -503,7 +503,7 @@ public class SetPieceEditor : EditorView
         if(this.setPiece != null)
         {
             // The old room's generated objects are removed before the new set piece replaces it.
-            this.setPiece.Room.ClearGeneration();
+            this.setPiece.Room.ClearGeneration(true);
             this.setPiece = null;
         }
 
@@ -631,7 +631,7 @@ public class SetPieceEditor : EditorView
     {
         if(this.setPiece != null)
         {
-            this.setPiece.Room.ClearGeneration();
+            this.setPiece.Room.ClearGeneration(true);
         }
 
         if (this.proxyTable != null)

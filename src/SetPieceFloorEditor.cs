@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Utility.Memory;
 using Utility.Helpers;
+using Utility.JSON;
 /// <summary>
 /// Editor to build the floor tiles of a set piece room
 /// </summary>
@@ -83,6 +84,45 @@ public class SetPieceFloorEditor : EditorView
     {
         buttonFill.onClick.RemoveListener(OnFill);
         buttonBack.onClick.RemoveListener(OnBack);     
+    }
+
+    public override void Activate(Grid grid)
+    {
+        // The floor is painted on the set piece handed over by Activate(RoomSetPiece); the room
+        // itself is drawn by the set piece editor underneath.
+    }
+
+    public override Level GetLevelInstance()
+    {
+        // This editor only edits the floor of a room.
+        return null;
+    }
+
+    public override Room GetRoomInstance()
+    {
+        return setPiece != null ? setPiece.InstantiateRoom() : null;
+    }
+
+    public override string Serialize()
+    {
+        // Written in the same form as SetPieceEditor, so either editor opens the file.
+        JSONSerializableBase<RoomTechnique> set_piece_base = new JSONSerializableBase<RoomTechnique>(setPiece);
+        JSONWriter writer = new JSONWriter(false);
+        writer.Serialize(set_piece_base);
+
+        return writer.Text;
+    }
+
+    public override void Deserialize(string json)
+    {
+        JSONReader reader = new JSONReader();
+        JSONSerializableBase<RoomTechnique> set_piece_base = reader.Deserialize<JSONSerializableBase<RoomTechnique>>(json);
+
+        // Deactivate first so the button listeners are not added twice.
+        Deactivate();
+        Activate((RoomSetPiece)set_piece_base.Instance);
+        // The loaded room gets the brushes' tileset, which painting needs to refresh the floor.
+        setPiece.Room.Initialize(tileset);
     }
 
     void Initialize(TilesetResource tileset)

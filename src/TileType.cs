@@ -45,8 +45,15 @@ public enum TileType : byte {
 	DETAIL_EXPLOSION_DEFAULT      = 39,
 	DETAIL_EXPLOSION_MOLOTOV      = 40,
 	LEVEL_EXIT                    = 41,
+	BARREL                        = 42,
+	BATTLE_EXIT_TRIGGER           = 43,
+	DEBRIS                        = 44,
+	ENEMY                         = 45,
+	FLOOR_FOOTPRINTS              = 46,
+	FLOOR_MOLOTOV                 = 47,
+	FLOOR_RANDOM_DETAIL           = 48,
 	/// <summary>
-	/// Values 42 to 63 are unassigned, and chest and later kinds start at 64.
+	/// Values 49 to 63 are unassigned, and chest and later kinds start at 64.
 	/// </summary>
 	CHEST_COMMON                  = 64,
 	CHEST_RARE                    = 65,

@@ -85,7 +85,7 @@ public class TomahawkNative : Enemy {
                 return true;
             }
         } else {
-            GetDamage(owner);
+            GetDamage(owner, 1);
             }
 
         return false;
@@ -120,7 +120,7 @@ public class TomahawkNative : Enemy {
             this.stateContext.ForceState(new TomahawkNativeAttack(Player.Tile, GetTileDirectionOnSameLane(Player.Tile), true));
             return true;
         } 
-        else if (IsPathTraversable(this.Tile, Player.Tile)) {
+        else if (IsPathTraversable(this.Tile, Player.Tile, false)) {
             Point direction = GetTileDirectionOnSameLane(Player.Tile);
              if (this.hasShield) {
                 this.stateContext.ForceState(new TomahawkNativeShield(direction));

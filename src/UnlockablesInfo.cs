@@ -12,6 +12,10 @@ public class UnlockablesInfo : MonoBehaviour
 	
 	private void Start ()
 	{
+		// Loadout items and regular items are listed under their own headers.
+		var unlocked_table = GALNOTIA.Session.Session.Profile.Achievements.UnlockedAchievements;
+		ShowRegularItems (unlocked_table.FindAll (achievement => !(achievement is LoadoutAchievement)));
+		ShowLoadoutItems (unlocked_table.FindAll (achievement => achievement is LoadoutAchievement));
 	}
 	
 	private bool ShowRegularItems (List<AchievementBase> unlocked_item_table)

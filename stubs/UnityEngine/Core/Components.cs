@@ -282,6 +282,32 @@ namespace UnityEngine
             int value;
             return ints.TryGetValue(name, out value) ? value : 0;
         }
+
+        /// <summary>The current state of a layer; headless there are no clips, so its length is 0.</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer_index)
+        {
+            return new AnimatorStateInfo(CurrentState, 0f);
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string stateName;
+
+        public AnimatorStateInfo(string state_name, float state_length)
+        {
+            stateName = state_name;
+            length = state_length;
+            normalizedTime = 0f;
+        }
+
+        public float length;
+        public float normalizedTime;
+
+        public bool IsName(string name)
+        {
+            return stateName == name;
+        }
     }
 
     public enum AnimatorUpdateMode

@@ -94,6 +94,7 @@ namespace UnityEngine
                     Call(behaviour.fixedUpdateMessage);
                 }
             }
+            Triggers.Step();
             foreach (MonoBehaviour behaviour in RunningBehaviours())
             {
                 if (behaviour.updateMessage != null && behaviour.started && IsRunning(behaviour))
@@ -179,6 +180,7 @@ namespace UnityEngine
             Input.Reset();
             SceneManager.Reset();
             Resources.ClearCache();
+            Triggers.Reset();
             QuitRequested = false;
             Application.ResetPlatform();
         }

@@ -224,6 +224,9 @@ namespace UnityEngine
                     return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
                 case "Vertical":
                     return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
+                case "Interact1":
+                    // The project's input axis for player 1's Interact: the bomb key (Space) or the pad's first button.
+                    return GetKey(KeyCode.Space) || GetKey(KeyCode.JoystickButton0) ? 1f : 0f;
                 default:
                     return 0f;
             }

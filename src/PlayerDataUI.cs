@@ -1,0 +1,100 @@
+using UnityEngine;
+
+/// <summary>
+/// One player's part of the HUD: hearts for health, slots for bombs and the bar of XP towards the
+/// next level, kept up to date as the player's data changes.
+/// </summary>
+public class PlayerDataUI : MonoBehaviour
+{
+    public HealthBar healthBar;
+    public BombBar bombBar;
+    public ProgressBar xpBar;
+    public HudFeedback hudFeedback;
+
+    private PlayerData playerData;
+
+    /// <summary>
+    /// Shows player's data and follows its changes; a player shown before is let go.
+    /// </summary>
+    public void Initialize(Player player)
+    {
+        Release();
+        this.playerData = player.Data;
+
+        HealthProperty health = this.playerData.HealthProperties;
+        this.healthBar.Initialize(health.HealthMaximum.Value, health.Health.Value);
+        // Initialize only adds slots, so a bar that showed more is cut to size.
+        this.healthBar.SlotCount = health.HealthMaximum.Value;
+        this.healthBar.HealthSlotCount = health.Health.Value;
+
+        BombProperties bomb = this.playerData.Bomb;
+        this.bombBar.Initialize(GetBombType(bomb.Item), bomb.BombMaximum.Value, bomb.BombAvailable.Value);
+        this.bombBar.SlotCount = bomb.BombMaximum.Value;
+        this.bombBar.BombSlotCount = bomb.BombAvailable.Value;
+
+        XpProperty xp = this.playerData.XP;
+        this.xpBar.SetInstantProgress(xp.Value - xp.LevelLowerThreshold, xp.LevelUpperThreshold - xp.LevelLowerThreshold);
+
+        this.playerData.PropertyChanged.AddListener(OnPropertyChanged);
+        this.playerData.ItemChanged.AddListener(OnItemChanged);
+    }
+
+    private void OnDestroy()
+    {
+        Release();
+    }
+
+    private void Release()
+    {
+        if (this.playerData != null)
+        {
+            this.playerData.PropertyChanged.RemoveListener(OnPropertyChanged);
+            this.playerData.ItemChanged.RemoveListener(OnItemChanged);
+            this.playerData = null;
+        }
+    }
+
+    private void OnPropertyChanged(PropertyType property_type, int original_value, int current_value)
+    {
+        switch (property_type)
+        {
+            case PropertyType.HEALTH_MAXIMUM:
+                this.healthBar.SlotCount = current_value;
+                // A slot removed from the end also takes its heart; the health is shown again.
+                this.healthBar.HealthSlotCount = this.playerData.HealthProperties.Health.Value;
+                break;
+            case PropertyType.HEALTH:
+                this.healthBar.HealthSlotCount = current_value;
+                break;
+            case PropertyType.BOMB_MAXIMUM:
+                this.bombBar.SlotCount = current_value;
+                this.bombBar.BombSlotCount = this.playerData.Bomb.BombAvailable.Value;
+                break;
+            case PropertyType.BOMB_AVAILABLE:
+                this.bombBar.BombSlotCount = current_value;
+                break;
+            case PropertyType.XP:
+            case PropertyType.LEVEL:
+                // The level's thresholds have moved on by the time LEVEL is raised.
+                XpProperty xp = this.playerData.XP;
+                this.xpBar.SetProgress(xp.Value - xp.LevelLowerThreshold, xp.LevelUpperThreshold - xp.LevelLowerThreshold);
+                break;
+        }
+    }
+
+    private void OnItemChanged(ItemClass item_class, Item item, int amount)
+    {
+        if (item_class == ItemClass.Bomb)
+        {
+            this.bombBar.SetItemType(GetBombType(this.playerData.Bomb.Item));
+        }
+    }
+
+    /// <summary>
+    /// Without a bomb item the slots show the plain bomb.
+    /// </summary>
+    private static ItemType GetBombType(Item bomb_item)
+    {
+        return bomb_item == null ? ItemType.BOMB : bomb_item.Type;
+    }
+}
