@@ -13,7 +13,7 @@ public class AdventureUI : IngameUI
 
     public override void InitializePlayer(Player player)
     {
-        this.playerDataUI.Initialize(player);
+        this.playerDataUI.Initialize(player.Data);
     }
 
     private void Update()

@@ -164,8 +164,9 @@ public abstract class BattleManager : IGameManager, ILocalizationParamsManager
 
                 break;
             case GameEventType.COUNTDOWN_FINISHED:
-                // The round timer starts only when a time is set and the mode is not deathmatch.
-                if (Settings.timer > 0 && Settings.gameType != BattleSettings.GameType.DEATH_MATCH)
+                // The round timer starts only when a time is set and the mode is not last man
+                // standing, which offers no timer.
+                if (Settings.timer > 0 && Settings.gameType != BattleMode.LastManStanding)
                     UnityEngine.Object.FindObjectOfType<UIBattleTimer>().StartTimer(Settings.timer);
             break;
             case GameEventType.BATTLE_REGISTER_SPAWNER:
@@ -389,9 +390,9 @@ public abstract class BattleManager : IGameManager, ILocalizationParamsManager
 
             foreach (Explosive explodable in Explosive.ExplosiveTable)
             {
-                // In deathmatch, an explosive that has detonated delays the round end. Every other
-                // bomb's fuse is interrupted.
-                if (explodable.HasDetonated && Settings.gameType == BattleSettings.GameType.DEATH_MATCH)
+                // In last man standing, an explosive that has detonated delays the round end.
+                // Every other bomb's fuse is interrupted.
+                if (explodable.HasDetonated && Settings.gameType == BattleMode.LastManStanding)
                 {
                     explodable_in_waiting = true;
                     continue;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using Utility.Localization;

@@ -1,7 +1,6 @@
 using System.Collections;
 using Utility.Audio;
 using UnityEngine;
-using Localization;
 using UnityEngine.Events;
 
 public class DemoEndScreen : MonoBehaviour

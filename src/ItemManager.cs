@@ -296,7 +296,7 @@ public class ItemManager : MonoBehaviour
 	{
 		Pickup pickup = PickupManager.Instance.GetPickup(item);
 		// Equipable items come with their max as the amount, and all others with 1.
-		pickup.SetItem(item, item is EquipableItem ? ((EquipableItem)item).max : 1, attach_collider: attach_collider);
+		pickup.SetItem(item, item is EquipableItem ? ((EquipableItem)item).max : 1, null, attach_collider);
 		return pickup;
 	}
 

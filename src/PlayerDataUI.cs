@@ -14,12 +14,12 @@ public class PlayerDataUI : MonoBehaviour
     private PlayerData playerData;
 
     /// <summary>
-    /// Shows player's data and follows its changes; a player shown before is let go.
+    /// Shows a player's data and follows its changes; data shown before is let go.
     /// </summary>
-    public void Initialize(Player player)
+    public void Initialize(PlayerData player_data)
     {
         Release();
-        this.playerData = player.Data;
+        this.playerData = player_data;
 
         HealthProperty health = this.playerData.HealthProperties;
         this.healthBar.Initialize(health.HealthMaximum.Value, health.Health.Value);

@@ -636,10 +636,11 @@ public class TileGrid
 
     /// <summary>
     /// This method removes the existing spawns; useful for cases during preview play at Level Editor.
+    /// A grid that was never initialized has no spawns to remove.
     /// </summary>
     public void ClearGeneration(bool destroy)
     {
-        foreach (var spawn in tileSpawnerTable)
+        foreach (var spawn in tileSpawnerTable ?? new TileSpawner[0])
         {
             if (spawn != null)
             {

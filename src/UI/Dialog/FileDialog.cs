@@ -52,8 +52,9 @@ namespace UI.Dialog
 
         /// <summary>
         /// A null or missing directory opens the working directory. The callback gets the chosen
-        /// directory and file name; the file name is null when none was typed or picked, which
-        /// means the directory itself was chosen.
+        /// directory (relative to the working directory when it lies inside it) and file name; the
+        /// file name is null when none was typed or picked, which means the directory itself was
+        /// chosen.
         /// </summary>
         public void Initialize(string dialog_title, string dialog_ok_text, string current_directory, string current_file_name, UnityAction<string, string> callback, UnityAction dialog_cancel)
         {
@@ -124,6 +125,14 @@ namespace UI.Dialog
                 return;
             }
             string file_name = string.IsNullOrEmpty(inputFileName.text) ? null : inputFileName.text;
+
+            // A folder inside the working directory is given relative to it, as the readers of
+            // the Data folder and of Assets/Resources expect.
+            string relative_directory = Path.GetRelativePath(Directory.GetCurrentDirectory(), directory);
+            if (!relative_directory.StartsWith("..") && !Path.IsPathRooted(relative_directory))
+            {
+                directory = relative_directory;
+            }
 
             Destroy(gameObject);
             if (callback != null)

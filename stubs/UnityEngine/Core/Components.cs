@@ -121,7 +121,29 @@ namespace UnityEngine
             }
 
             public float rateOverTimeMultiplier { get; set; }
+
+            public MinMaxCurve rateOverTime
+            {
+                get { return system.rate; }
+                set { system.rate = value; }
+            }
         }
+
+        public struct MinMaxCurve
+        {
+            public float constantMin;
+            public float constantMax;
+            public float constant;
+
+            public MinMaxCurve(float constant)
+            {
+                this.constant = constant;
+                constantMin = constant;
+                constantMax = constant;
+            }
+        }
+
+        internal MinMaxCurve rate = new MinMaxCurve(10f);
 
         public struct MainModule
         {

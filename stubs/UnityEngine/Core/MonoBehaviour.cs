@@ -70,6 +70,9 @@ namespace UnityEngine
         {
             ScriptableObject instance = (ScriptableObject)System.Activator.CreateInstance(type, true);
             Headless.RegisterAsset(instance);
+            // As in Unity, a new ScriptableObject gets Awake and OnEnable.
+            Headless.InvokeAssetMessage(instance, "Awake");
+            Headless.InvokeAssetMessage(instance, "OnEnable");
             return instance;
         }
     }

@@ -155,7 +155,19 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle)
         {
-            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+            Rotate(axis, angle, Space.Self);
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relative_to)
+        {
+            if (relative_to == Space.Self)
+            {
+                localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+            }
+            else
+            {
+                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            }
         }
 
         public void Rotate(float x, float y, float z)
