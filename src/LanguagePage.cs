@@ -25,4 +25,16 @@ public class LanguagePage : DialogPage {
 
 		base.OnEnable();
 	}
+
+	/// <summary>
+	/// The language chosen on the page goes into the settings, which the settings page saves.
+	/// </summary>
+	protected override void OnDisable() {
+		if ( GALNOTIA.Session.Settings.IsInitialized )
+		{
+			GALNOTIA.Session.Settings.Language = I2.Loc.LocalizationManager.CurrentLanguage;
+		}
+
+		base.OnDisable();
+	}
 }
