@@ -80,6 +80,7 @@ public class GameMenu : MonoBehaviour
         {
             Debug.Log("Initializing InControl");
         }
+        InControlDeviceManager.Initialize();
     }
 
     void Start()

@@ -370,6 +370,9 @@ public class InControlPlayerActions : PlayerActionSet, IPlayerActions
 
     void OnDetachUnityDevice(UnityInputDevice device)
     {
-        Device = unityDevice = null;
+        // unityDevice is kept, so the same joystick reclaims the set when it reattaches.
+        if (device != null && unityDevice.JoystickId == device.JoystickId) {
+            Device = null;
+        }
     }
 }

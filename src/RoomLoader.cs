@@ -47,7 +47,7 @@ public class RoomLoader : MonoBehaviour
 		// The path is relative to the project folder, so this only finds files when run in the
 		// editor.
 		files = Directory.GetFiles("Assets/Resources/Levels/level1/rooms/", "*.json", SearchOption.AllDirectories);
-		index = 100;
+		index = 0;
 
 		foreach (var file in files)
 		{
@@ -88,9 +88,10 @@ public class RoomLoader : MonoBehaviour
 			{
 				Debug.Log("Loading Room: " + filename);
 
-				if (room.Type == RoomType.Standard)
+				// A room read from its file has no type yet, which reads as the first member.
+				if (room.Type == default(RoomType))
 				{
-					// BASIC rooms get a 50/50 random size, so each click may show a different
+					// Such basic rooms get a 50/50 random size, so each click may show a different
 					// layout for the same file.
 					room.RoomSize = UnityEngine.Random.Range(0, 100) < 50 ? RoomSize.Small : RoomSize.Medium;
 				}

@@ -340,7 +340,7 @@ public class SetPieceEditor : EditorView
         // comparing.
         if ((int)rect.width == 1 && (int)rect.height == 1)
         {
-            Point tile = new Point(rect.min);
+            Point tile = new Point((int)rect.min.x, (int)rect.min.y);
 
             GameObject proxy;
             // The proxy is destroyed only if the room actually had a spawner on that tile.
@@ -385,7 +385,7 @@ public class SetPieceEditor : EditorView
     private void AddBuilding()
     {
         // With no selection, the building goes to a default-constructed Point.
-        this.buildingPosition = this.selection.HasSelection ? new Point(this.selection.SelectionRect.min) : new Point();
+        this.buildingPosition = this.selection.HasSelection ? new Point((int)this.selection.SelectionRect.min.x, (int)this.selection.SelectionRect.min.y) : new Point();
 
         DialogManager.Instance.OpenFileDialog("Add Building", "Add", this.State.GetValue<string>("load_building_directory"), this.LoadBuildingAtPath, this.DialogCancel);
         // Disabling stops the Delete key in Update. It also runs OnDisable, which hides the

@@ -72,9 +72,9 @@ public class WorldSelector : UIBehaviour, IPointerEnterHandler, IPointerExitHand
             if(EditorMouseInput.GetMouseButton(0)) {
                 SelectionRect = GetSelectionRect(selectionStartPoint, point);
 
-                Min = new Point(SelectionRect.min);
-                Max = new Point(SelectionRect.max);
-                Size = new Point(SelectionRect.size);
+                Min = new Point((int)SelectionRect.min.x, (int)SelectionRect.min.y);
+                Max = new Point((int)SelectionRect.max.x, (int)SelectionRect.max.y);
+                Size = new Point((int)SelectionRect.size.x, (int)SelectionRect.size.y);
                 TileCount = Size.x * Size.y;
 
                 // Tile centres sit on integer coordinates, so edges are half a tile lower. For
