@@ -679,8 +679,8 @@ public class Player : RoomBehaviour, IWeapon
 	}
 
 	/// <summary>
-	/// The player stops and plays its death; DEATH goes to LevelManager and PLAYER_DEATH, with the
-	/// murderer, to GameManager.
+	/// The player stops and plays its death; DEATH goes to LevelManager at once and PLAYER_DEATH, with
+	/// the murderer, to GameManager when the death animation ends.
 	/// </summary>
 	private void Die(TileBehaviour murderer, IWeapon weapon)
 	{
@@ -698,6 +698,17 @@ public class Player : RoomBehaviour, IWeapon
 
 		new PlayerDeathEvent(murderer as Enemy, weapon).Dispatch();
 		LevelManager.Instance.OnPlayerEvent(PlayerEventType.DEATH, this);
+		StartCoroutine(DeathRoutine(murderer));
+	}
+
+	/// <summary>
+	/// PLAYER_DEATH reaches GameManager once the death animation has played, so the explosion that
+	/// killed the player has finished its chain (and counted the kill) before a respawn or game over.
+	/// </summary>
+	private IEnumerator DeathRoutine(TileBehaviour murderer)
+	{
+		AnimationClip death_clip = animator == null ? null : animator.CurrentAnimationClip;
+		yield return new WaitForSeconds(death_clip == null ? 0f : death_clip.length);
 		GameManager.Instance.HandleGameEvent(GameEventType.PLAYER_DEATH, new PlayerEventMessage(this, murderer));
 	}
 
