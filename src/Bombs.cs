@@ -39,7 +39,8 @@ public class Bombs : ActiveItem
 		spawner.TimerTicks = (int)(Property)player.Data.Bomb.Timer;
 		spawner.Initialize(bombPrefab.gameObject);
 
-		if (LevelManager.Instance.CurrentRoom.MainGrid.SetTileSpawner(spawner) == true)
+		// The bomb marks its tile itself, as an override that gives the old type back when it goes off.
+		if (LevelManager.Instance.CurrentRoom.MainGrid.SetTileSpawner(spawner, false) == true)
 		{
 			AudioManager.Instance.Play(AudioTrigger.BOMB_USE);
 			spawner.Spawn(LevelManager.Instance.CurrentRoom.MainGrid);

@@ -183,6 +183,8 @@ namespace UnityEngine
             Triggers.Reset();
             QuitRequested = false;
             Application.ResetPlatform();
+            Cursor.visible = true;
+            Cursor.lockState = CursorLockMode.None;
         }
 
         internal static void Register(GameObject game_object)

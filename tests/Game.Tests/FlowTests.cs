@@ -1,0 +1,418 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreTaf.Game;
+using GALNOTIA.Session;
+using InControl;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The scene flow (JOBS.md section 1): boot to MainMenu, the intro to Loadout, a run's level through the
+    /// IntermissionScreen to the Game scene, room and level exits, game over and the end, with the objects each
+    /// loaded scene holds made on SceneManager.sceneLoaded.
+    /// </summary>
+    public class FlowTests : EngineTest
+    {
+        private readonly List<string> exceptions = new List<string>();
+        private readonly List<string> log = new List<string>();
+        private readonly List<GameEventType> events = new List<GameEventType>();
+        private readonly List<string> loadedScenes = new List<string>();
+        private readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
+
+        public FlowTests()
+        {
+            DefaultUser.PATH = tempFolder + System.IO.Path.DirectorySeparatorChar;
+            Application.logMessageReceived += OnLog;
+            SceneManager.sceneLoaded += OnSceneLoaded;
+        }
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+            LevelManager.Instance.Reset();
+            GameManager.Instance.Clear();
+            GameManager.Profile = null;
+            FileHelper.ItReadsFromResources = false;
+            base.Dispose();
+        }
+
+        private void OnLog(string message, string stack_trace, LogType type)
+        {
+            if (type == LogType.Exception)
+            {
+                exceptions.Add(message + "\n" + stack_trace);
+            }
+            if (type != LogType.Log)
+            {
+                log.Add(type + ": " + message + (type == LogType.Exception ? "\n" + stack_trace : ""));
+            }
+        }
+
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            loadedScenes.Add(scene.name);
+            if (scene.name == "managers")
+            {
+                CreateManagers();
+            }
+            Action builder;
+            if (sceneBuilders.TryGetValue(scene.name, out builder))
+            {
+                builder();
+            }
+        }
+
+        /// <summary>
+        /// The managers scene; its ItemManager holds a passive item of every type (Managers/ItemManager ships none).
+        /// </summary>
+        private static void CreateManagers()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
+            var item_table = new List<Item>();
+            foreach (ItemType item_type in Enum.GetValues(typeof(ItemType)))
+            {
+                var item = ScriptableObject.CreateInstance<EquipableItem>();
+                item.itemType = new StringSerializedItemType { Value = item_type };
+                item.itemClass = new StringSerializedItemClass { Value = ItemClass.Passive };
+                item.itemCategory = new StringSerializedItemCategory();
+                item_table.Add(item);
+            }
+            ItemManager.Instance.items = item_table.ToArray();
+            ItemManager.Instance.Initialize(string.Empty);
+        }
+
+        /// <summary>
+        /// What the boot scene leaves (the managers and the started session) and the MainMenu (InControl's
+        /// device manager).
+        /// </summary>
+        private static void Boot()
+        {
+            CreateManagers();
+            Session.OnStart();
+            InControlDeviceManager.Initialize();
+            Headless.Frame();
+        }
+
+        private static T Child<T>(Component parent, string name) where T : Component
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds; the exceptions logged so far tell why it did not.
+        /// </summary>
+        private void Until(Func<bool> condition, int max_frames)
+        {
+            Assert.True(Headless.FramesUntil(condition, max_frames), "scenes: " + string.Join(", ", loadedScenes) + " DBG ts " + Time.timeScale + " dt " + Time.deltaTime + " udt " + Time.unscaledDeltaTime + " ready " + Session.IsReady + " changing " + PersistentUI.Instance.IsChangingScene + " paused " + PauseManager.IsPlatformPaused + "\n" + string.Join("\n", log));
+        }
+
+        private static GameObject Part(string name, Transform parent)
+        {
+            GameObject part = new GameObject(name, typeof(RectTransform));
+            part.transform.SetParent(parent, false);
+            return part;
+        }
+
+        /// <summary>
+        /// A prompt like the PersistentUI's: an InControlButton with its image and label.
+        /// </summary>
+        private static InControlButton Prompt(string name, Transform parent)
+        {
+            InControlButton prompt = UnityEngine.Object.Instantiate(PersistentUI.Instance.buttonSelect, parent);
+            prompt.name = name;
+            return prompt;
+        }
+
+        /// <summary>
+        /// The IntermissionScreen scene: the screen with its thumbnails, bars, texts, containers and continue prompts.
+        /// </summary>
+        private static void CreateIntermissionScene()
+        {
+            GameObject screen_object = new GameObject("IntermissionScreen", typeof(RectTransform));
+            screen_object.SetActive(false);
+            IntermissionScreen screen = screen_object.AddComponent<IntermissionScreen>();
+            Transform root = screen_object.transform;
+            screen.levelsBar = Part("LevelsBar", root);
+            screen.levelThumbnails = new RectTransform[4];
+            for (int i = 0; i < screen.levelThumbnails.Length; i++)
+            {
+                screen.levelThumbnails[i] = Child<Image>(screen.levelsBar.transform, "Level" + i).rectTransform;
+            }
+            screen.playerSprite = Part("Player", root);
+            screen.progressionBar = Part("ProgressionBar", root);
+            screen.progressionBarDot = Part("Dot", root);
+            screen.chapterTitle = Child<Text>(root, "ChapterTitle");
+            screen.chapterBackground = Child<Image>(root, "ChapterBackground");
+            screen.AdventureLoadingContainer = Part("AdventureLoading", root);
+            screen.MPLoadingContainer = Part("MPLoading", root);
+            screen.AdventureContinueContainer = Part("AdventureContinue", root);
+            screen.MPContinueContainer = Part("MPContinue", root);
+            screen.AdventureContinueButton = Prompt("AdventureContinueButton", screen.AdventureContinueContainer.transform);
+            screen.MPContinueButton = Prompt("MPContinueButton", screen.MPContinueContainer.transform);
+            screen_object.SetActive(true);
+        }
+
+        /// <summary>
+        /// The Game scene: AdventureSceneManager with its LevelAudioManager, the player prefab table and the boss
+        /// intro animator.
+        /// </summary>
+        private static void CreateGameScene()
+        {
+            GameObject manager_object = new GameObject("SceneManager");
+            manager_object.SetActive(false);
+            manager_object.AddComponent<LevelAudioManager>();
+            AdventureSceneManager scene_manager = manager_object.AddComponent<AdventureSceneManager>();
+            scene_manager.playerPrefabTable = new[] { new Utility.Memory.PlayerResource("Prefab/Player/Player") };
+            scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
+            scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
+            manager_object.SetActive(true);
+        }
+
+        /// <summary>
+        /// A run started as the Loadout starts it: the session's profile begins its run, the GameManager is
+        /// initialized for an adventure over the shipped level table and started.
+        /// </summary>
+        private void StartAdventure(params LevelInfo[] more_levels)
+        {
+            sceneBuilders["IntermissionScreen"] = CreateIntermissionScene;
+            sceneBuilders["Game"] = CreateGameScene;
+            Boot();
+            GameManager.Profile = Session.Profile;
+            GameManager.Profile.BeginRun();
+            GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
+            LevelInformation level_information = Resources.Load<GameObject>("Levels/LevelInformation").GetComponent<LevelInformation>();
+            FileHelper.ItReadsFromResources = level_information.loadFromResources;
+            LevelManager.Instance.Initialize(level_information.adventureLevelTable.Concat(more_levels).ToArray());
+            GameManager.Instance.Start();
+        }
+
+        /// <summary>
+        /// From the run's start through the IntermissionScreen (continue when loaded) to a started room.
+        /// </summary>
+        private void PlayToTheFirstRoom(params LevelInfo[] more_levels)
+        {
+            StartAdventure(more_levels);
+            GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
+            ContinueFromTheIntermission();
+        }
+
+        /// <summary>
+        /// Waits for the IntermissionScreen's level, continues, and waits for the room to be loaded.
+        /// </summary>
+        private void ContinueFromTheIntermission()
+        {
+            IntermissionScreen screen = null;
+            Until(() => (screen = UnityEngine.Object.FindObjectOfType<IntermissionScreen>()) != null && screen.AdventureContinueButton.GetComponentInChildren<Image>() != null, 600);
+            events.Clear();
+            Tap(KeyCode.Return);
+            Until(() => events.Contains(GameEventType.ROOM_LOADED) && !PersistentUI.Instance.IsChangingScene, 300);
+        }
+
+        private static void Tap(KeyCode key)
+        {
+            Headless.Press(key);
+            Headless.Frame();
+            Headless.Release(key);
+            Headless.Frame();
+        }
+
+        /// <summary>
+        /// The MainMenu scene: an EventSystem, the intro's "Background", and the GameMenu with its level
+        /// tables, title, press start and the menu dialog whose first page is the MainMenuPage.
+        /// </summary>
+        private MainMenuPage CreateMainMenuScene()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>().gameObject.AddComponent<InControlInputModule>();
+            AnimationClip transition = new AnimationClip();
+            transition.name = "Transition";
+            transition.length = 1f;
+            new GameObject("Background").AddComponent<SimpleAnimatorController>().animationClips.Add(transition);
+
+            GameObject menu_object = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Levels/LevelInformation"));
+            menu_object.SetActive(false);
+            GameMenu menu = menu_object.AddComponent<GameMenu>();
+            menu.gameTitle = new GameObject("Title");
+            menu.pressStart = new GameObject("PressStart");
+            menu.introPrefab = Resources.Load<GameObject>("UI/Intro3D");
+            menu.regularSnapshot = Resources.Load<AudioMixerSnapshot>("Audio/SnapshotRegular");
+            menu.introAudioSnapshot = Resources.Load<AudioMixerSnapshot>("Audio/SnapshotIntro");
+            menu.menuDialog = new GameObject("MenuDialog", typeof(RectTransform)).AddComponent<Dialog>();
+            GameObject page_object = new GameObject("MainMenuPage", typeof(RectTransform));
+            page_object.SetActive(false);
+            page_object.transform.SetParent(menu.menuDialog.transform, false);
+            MainMenuPage page = page_object.AddComponent<MainMenuPage>();
+            page.mainDialog = menu.menuDialog;
+            page.gameMenu = menu;
+            page.btnAdventure = Child<Button>(page, "Adventure");
+            page.btnFinalBoss = Child<Button>(page, "FinalBoss");
+            page.btnBattle = Child<Button>(page, "Battle");
+            page.btnSettings = Child<Button>(page, "Settings");
+            page.btnAchievements = Child<Button>(page, "Achievements");
+            page.btnCollection = Child<Button>(page, "Collection");
+            page.btnQuit = Child<ConfirmDialogButton>(page, "Quit");
+            menu.menuDialog.initialPage = page;
+            menu.mainMenuPage = page;
+            menu_object.SetActive(true);
+            return page;
+        }
+
+        private static Image CreateImage(string name, Transform parent)
+        {
+            GameObject image_object = new GameObject(name, typeof(RectTransform));
+            image_object.transform.SetParent(parent, false);
+            return image_object.AddComponent<Image>();
+        }
+
+        /// <summary>
+        /// The boot scene as the start makes it: LoadingScreen with its SplashScreen and containers.
+        /// </summary>
+        private static void CreateBootScene()
+        {
+            GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.SetActive(false);
+            SplashScreen splash = CreateImage("SplashScreen", canvas.transform).gameObject.AddComponent<SplashScreen>();
+            splash.fadeInCurve = AnimationCurve.Linear(0f, 0f, 0.5f, 1f);
+            splash.logos = new Utility.Memory.SpriteResource[0];
+            splash.background = CreateImage("Background", splash.transform);
+            splash.logo = CreateImage("Logo", splash.transform);
+            splash.foreground = CreateImage("Foreground", splash.transform);
+            LoadingScreen loading_screen = CreateImage("LoadingScreen", canvas.transform).gameObject.AddComponent<LoadingScreen>();
+            loading_screen.splashScreen = splash;
+            loading_screen.loadingContainer = new GameObject("Loading", typeof(RectTransform));
+            loading_screen.backgroundContainer = new GameObject("Background", typeof(RectTransform));
+            canvas.SetActive(true);
+        }
+
+        [Fact]
+        public void Boot_RunsTheSplashManagersAndSession_ToMainMenu()
+        {
+            CreateBootScene();
+
+            Until(() => SceneManager.GetActiveScene().name == "MainMenu", 600);
+
+            Assert.Equal(new[] { "managers", "MainMenu" }, loadedScenes);
+            Assert.True(Session.IsReady);
+            Assert.NotNull(Utility.Audio.AudioManager.Instance);
+            Assert.NotNull(ItemManager.Instance);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout()
+        {
+            MainMenuPage page = null;
+            sceneBuilders["MainMenu"] = () => page = CreateMainMenuScene();
+            Boot();
+            PersistentUI.Instance.LoadMenuScene("MainMenu");
+            Until(() => page != null && page.gameMenu.introContainer != null, 200);
+            Headless.Frame();
+
+            Tap(KeyCode.Return);
+            Until(() => EventSystem.current.currentSelectedGameObject == page.btnAdventure.gameObject, 200);
+            Tap(KeyCode.Return);
+            Intro3DAnimation intro = null;
+            Until(() => (intro = UnityEngine.Object.FindObjectOfType<Intro3DAnimation>()) != null && intro.skipIntroButton.GetComponentInChildren<Image>() != null, 200);
+            Assert.Equal("Intro3D_daynightAnimation", intro.GetComponent<SimpleAnimatorController>().CurrentAnimationClip.name);
+            Assert.Equal(LevelManager.Instance.LevelInfoTable, page.gameMenu.GetComponent<LevelInformation>().adventureLevelTable);
+
+            Tap(KeyCode.Return);
+            Until(() => loadedScenes.Contains("Loadout"), 300);
+            Assert.Equal(new[] { "MainMenu", "Loadout" }, loadedScenes);
+            Assert.Same(Session.Profile, GameManager.Profile);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void Run_LoadsItsLevelThroughTheIntermission_IntoAStartedRoom()
+        {
+            PlayToTheFirstRoom();
+
+            Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes);
+            Room room = LevelManager.Instance.CurrentRoom;
+            Assert.Same(LevelManager.Instance.CurrentLevel.FirstRoom, room);
+            Assert.Equal(RoomType.Start, room.Type);
+            Assert.NotNull(room.MainGrid.GetTileSpawner(room.Padding + 1, room.Padding + 1).Instance);
+            Player player = LevelManager.Instance.Player;
+            Assert.NotNull(player);
+            Assert.Equal(room.PlayerSpawnPosition, player.Tile);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void Exits_LoadTheNextRoom_AndTheLevelExitTheNextLevel()
+        {
+            var single_room_level = new LevelInfo();
+            single_room_level.type = LevelInfo.LevelType.Room;
+            single_room_level.path = "Levels/level1/rooms/start/Lvl1_start_000.json";
+            single_room_level.tileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset");
+            single_room_level.intermissionBackground = new Utility.Memory.SpriteResource();
+            PlayToTheFirstRoom(single_room_level);
+            Room first_room = LevelManager.Instance.CurrentRoom;
+            Room next_room = first_room.ConnectedRoomTable.Values.First();
+
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, next_room);
+            Until(() => loadedScenes.Count == 3 && events.Contains(GameEventType.ROOM_LOADED), 300);
+            Assert.Equal("Game", loadedScenes[2]);
+            Assert.Same(next_room, LevelManager.Instance.CurrentRoom);
+            Assert.Same(first_room, LevelManager.Instance.PreviousRoom);
+            Assert.Equal(next_room.PlayerSpawnPosition, LevelManager.Instance.Player.Tile);
+
+            // The horse asks for the next level: the intermission loads it, and after the last level none is left.
+            Assert.True(PersistentUI.Instance.LoadNextLevel());
+            ContinueFromTheIntermission();
+            Assert.Equal(new[] { "IntermissionScreen", "Game", "Game", "IntermissionScreen", "Game" }, loadedScenes);
+            Assert.Equal(1, LevelManager.Instance.PlayerLevel);
+            Assert.Same(single_room_level, LevelManager.Instance.LevelInfo);
+            Assert.NotNull(LevelManager.Instance.Player);
+            Assert.False(PersistentUI.Instance.LoadNextLevel());
+            Assert.Empty(exceptions);
+        }
+
+        [Theory]
+        [InlineData(false, "GameOverScreen")]
+        [InlineData(true, "ResurrectionScreen")]
+        public void PlayerDeath_LoadsTheGameOverScreen_OrTheResurrectionScreenWithAResurrectionItem(bool it_holds_a_resurrection_item, string expected_scene)
+        {
+            PlayToTheFirstRoom();
+            Player player = LevelManager.Instance.Player;
+            if (it_holds_a_resurrection_item)
+            {
+                var shaman_call = ScriptableObject.CreateInstance<ShamanCall>();
+                shaman_call.itemType = new StringSerializedItemType { Value = ItemType.SHAMAN_CALL };
+                shaman_call.itemClass = new StringSerializedItemClass { Value = ItemClass.Passive };
+                EquipableItem previous;
+                Assert.True(player.Data.Passive.Equip(player.Data, shaman_call, 1, out previous));
+            }
+
+            player.GetDamage(null, 100);
+            Until(() => loadedScenes.Contains(expected_scene), 600);
+            Assert.Contains(GameEventType.GAME_OVER, events);
+            Assert.Equal(it_holds_a_resurrection_item ? 1 : 0, GameManager.Instance.ResurrectionItemTable.Count);
+            Assert.Equal(new[] { "IntermissionScreen", "Game", expected_scene }, loadedScenes);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void End_ReturnsToTheMainMenu()
+        {
+            PlayToTheFirstRoom();
+            GameManager.Instance.End();
+            Until(() => loadedScenes.Contains("MainMenu"), 300);
+            Assert.Equal(new[] { "IntermissionScreen", "Game", "MainMenu" }, loadedScenes);
+            Assert.Contains(GameEventType.GAME_END, events);
+            Assert.Null(LevelManager.Instance.SceneManager);
+            Assert.Empty(exceptions);
+        }
+    }
+}

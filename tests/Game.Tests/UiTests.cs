@@ -1,0 +1,360 @@
+using System;
+using System.Collections.Generic;
+using CoreTaf.Game;
+using GALNOTIA.Session;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Utility.Audio;
+using Utility.Localization;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Menus, dialogs, pause, the HUD and audio, with their objects made as the scenes hold them:
+    /// the managers scene's AudioManager prefab, an EventSystem, and dialogs whose pages are
+    /// inactive children filled in as the inspector would (PersistentUI comes from its prefab).
+    /// </summary>
+    public class UiTests : EngineTest
+    {
+        public UiTests()
+        {
+            DefaultUser.PATH = tempFolder + System.IO.Path.DirectorySeparatorChar;
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
+            Session.OnStart();
+            InControlDeviceManager.Initialize();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            Headless.Frames(10);
+        }
+
+        private static Dialog CreateDialog(string name)
+        {
+            GameObject dialog_object = new GameObject(name);
+            dialog_object.SetActive(false);
+            dialog_object.AddComponent<RectTransform>();
+            return dialog_object.AddComponent<Dialog>();
+        }
+
+        /// <summary>
+        /// A page starts inactive under its dialog; the dialog shows it.
+        /// </summary>
+        private static T CreatePage<T>(Dialog dialog) where T : DialogPage
+        {
+            GameObject page_object = new GameObject(typeof(T).Name);
+            page_object.SetActive(false);
+            page_object.AddComponent<RectTransform>();
+            page_object.transform.SetParent(dialog.transform, false);
+            return page_object.AddComponent<T>();
+        }
+
+        private static T CreateChild<T>(Component parent, string name) where T : Component
+        {
+            GameObject child = new GameObject(name);
+            child.AddComponent<RectTransform>();
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
+        }
+
+        private static SettingsPage CreateSettingsPage(Dialog dialog)
+        {
+            SettingsPage page = CreatePage<SettingsPage>(dialog);
+            page.music = CreateChild<Scrollbar>(page, "Music");
+            page.ambience = CreateChild<Scrollbar>(page, "Ambience");
+            page.sfx = CreateChild<Scrollbar>(page, "SFX");
+            page.back = CreateChild<Button>(page, "Back");
+            return page;
+        }
+
+        /// <summary>
+        /// The managers scene's ItemManager, with an item of each type.
+        /// </summary>
+        private static Item[] CreateItemManager()
+        {
+            var item_table = new List<Item>();
+            foreach (ItemType item_type in Enum.GetValues(typeof(ItemType)))
+            {
+                var item = ScriptableObject.CreateInstance<EquipableItem>();
+                item.itemType = new StringSerializedItemType { Value = item_type };
+                item.itemClass = new StringSerializedItemClass();
+                item.itemCategory = new StringSerializedItemCategory();
+                item.icon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+                item_table.Add(item);
+            }
+            GameObject manager_object = new GameObject("ItemManager");
+            manager_object.SetActive(false);
+            manager_object.AddComponent<ItemManager>().items = item_table.ToArray();
+            manager_object.SetActive(true);
+            return item_table.ToArray();
+        }
+
+        private static GameObject Selected
+        {
+            get { return EventSystem.current.currentSelectedGameObject; }
+        }
+
+        private static float Decibels(float linear_volume)
+        {
+            return Mathf.Log10(linear_volume) * 20f;
+        }
+
+        private static float MixerVolume(AudioChannelID channel_id)
+        {
+            float volume;
+            Resources.Load<AudioMixer>("Audio/Mixer").GetFloat(channel_id + "_Volume", out volume);
+            return volume;
+        }
+
+        [Fact]
+        public void MainMenuButtonsOpenTheirPagesAndBackReturnsWithTheFocus()
+        {
+            Dialog dialog = CreateDialog("MenuDialog");
+            MainMenuPage main_page = CreatePage<MainMenuPage>(dialog);
+            main_page.btnAdventure = CreateChild<Button>(main_page, "Adventure");
+            main_page.btnFinalBoss = CreateChild<Button>(main_page, "FinalBoss");
+            main_page.btnBattle = CreateChild<Button>(main_page, "Battle");
+            main_page.btnSettings = CreateChild<Button>(main_page, "Settings");
+            main_page.btnAchievements = CreateChild<Button>(main_page, "Achievements");
+            main_page.btnCollection = CreateChild<Button>(main_page, "Collection");
+            main_page.btnQuit = CreateChild<Button>(main_page, "Quit").gameObject.AddComponent<ConfirmDialogButton>();
+            SettingsPage settings_page = CreateSettingsPage(dialog);
+            main_page.settingsStandalonePage = settings_page;
+            dialog.initialPage = main_page;
+
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => Selected == main_page.btnAdventure.gameObject, 200));
+            Assert.True(PersistentUI.Instance.buttonBack.GetComponentInChildren<Image>(true).gameObject.activeSelf);
+
+            EventSystem.current.SetSelectedGameObject(main_page.btnSettings.gameObject);
+            Headless.Frame();
+            main_page.btnSettings.onClick.Invoke();
+            Assert.True(Headless.FramesUntil(() => Selected == settings_page.music.gameObject, 200));
+            Assert.False(main_page.gameObject.activeSelf);
+
+            // Selecting something off the focused page gives the selection back to it.
+            EventSystem.current.SetSelectedGameObject(main_page.btnBattle.gameObject);
+            Headless.Frame();
+            Assert.Equal(settings_page.music.gameObject, Selected);
+
+            settings_page.back.onClick.Invoke();
+            Assert.True(Headless.FramesUntil(() => Selected == main_page.btnSettings.gameObject, 200));
+            Assert.False(settings_page.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SettingsPageSetsTheVolumesThroughAudioManagerAndSavesThem()
+        {
+            Dialog dialog = CreateDialog("SettingsDialog");
+            SettingsPage page = CreateSettingsPage(dialog);
+            dialog.initialPage = page;
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+            Assert.Equal(Settings.MusicVolume, page.music.value);
+
+            page.music.value = 0.25f;
+            page.ambience.value = 0.5f;
+            page.sfx.value = 0.1f;
+            Headless.Frame();
+            Assert.Equal(Decibels(0.25f), MixerVolume(AudioChannelID.Music), 3);
+            Assert.Equal(Decibels(0.5f), MixerVolume(AudioChannelID.Ambience), 3);
+            Assert.Equal(Decibels(0.1f), MixerVolume(AudioChannelID.SFX), 3);
+
+            page.back.onClick.Invoke();
+            Assert.True(Headless.FramesUntil(() => !dialog.gameObject.activeSelf, 200));
+
+            Session.OnStart();
+            Assert.Equal(0.25f, Settings.MusicVolume);
+            Assert.Equal(0.5f, Settings.AmbienceVolume);
+            Assert.Equal(0.1f, Settings.SfxVolume);
+        }
+
+        [Fact]
+        public void ChoosingALanguageOnTheLanguagePageLocalizesInItAndSavesIt()
+        {
+            Dialog dialog = CreateDialog("SettingsDialog");
+            SettingsPage settings_page = CreateSettingsPage(dialog);
+            settings_page.chooseLanguage = CreateChild<Button>(settings_page, "Language");
+            LanguagePage language_page = CreatePage<LanguagePage>(dialog);
+            language_page.backButton = CreateChild<Button>(language_page, "Back");
+            var language_buttons = new Dictionary<string, Button>();
+            foreach (string language in new[] { "English", "Portuguese (Brazil)" })
+            {
+                Button button = CreateChild<Button>(language_page, language);
+                I2.Loc.SetLanguage set_language = button.gameObject.AddComponent<I2.Loc.SetLanguage>();
+                set_language._Language = language;
+                button.onClick.AddListener(set_language.OnClick);
+                language_buttons[language] = button;
+            }
+            settings_page.languagePage = language_page;
+            dialog.initialPage = settings_page;
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => settings_page.gameObject.activeSelf, 200));
+
+            try
+            {
+                settings_page.chooseLanguage.onClick.Invoke();
+                Assert.True(Headless.FramesUntil(() => Selected == language_buttons["English"].gameObject, 200));
+
+                language_buttons["Portuguese (Brazil)"].onClick.Invoke();
+                Assert.Equal("Portuguese (Brazil)", I2.Loc.LocalizationManager.CurrentLanguage);
+                Assert.Equal("Voltar", new I2LocalizationTerm("BACK").Localize());
+
+                language_page.backButton.onClick.Invoke();
+                Assert.True(Headless.FramesUntil(() => settings_page.gameObject.activeSelf, 200));
+                Assert.Equal("Portuguese (Brazil)", Settings.Language);
+                settings_page.back.onClick.Invoke();
+                Assert.True(Headless.FramesUntil(() => !dialog.gameObject.activeSelf, 200));
+
+                I2.Loc.LocalizationManager.CurrentLanguage = "English";
+                Session.OnStart();
+                Headless.Frame();
+                Assert.Equal("Portuguese (Brazil)", Settings.Language);
+                Assert.Equal("Portuguese (Brazil)", I2.Loc.LocalizationManager.CurrentLanguage);
+            }
+            finally
+            {
+                I2.Loc.LocalizationManager.CurrentLanguage = "English";
+            }
+        }
+
+        [Fact]
+        public void PauseStopsTheGameAndResumeRestartsIt()
+        {
+            GameManager.Instance.Initialize(GameType.Adventure, null);
+            GameObject ui_object = new GameObject("AdventureUI");
+            ui_object.SetActive(false);
+            AdventureUI ui = ui_object.AddComponent<AdventureUI>();
+            ui.playerUIContainer = new GameObject("PlayerUI");
+            ui.countdown = new GameObject("Countdown").AddComponent<Countdown>();
+            ui.pauseDialog = CreateDialog("PauseDialog");
+            ui.pauseDialog.isPauseDialog = true;
+            PausePage pause_page = CreatePage<PausePage>(ui.pauseDialog);
+            pause_page.btnResume = CreateChild<Button>(pause_page, "Resume");
+            ui.pauseDialog.initialPage = pause_page;
+            ui_object.SetActive(true);
+
+            Text countdown_text = ui.countdown.GetComponent<Text>();
+            ui.countdown.StartCountdown(3);
+            Headless.Frame();
+            Assert.Equal("3", countdown_text.text);
+
+            ui.Pause();
+            Assert.True(PauseManager.IsPaused);
+            Assert.False(ui.playerUIContainer.activeSelf);
+            Assert.True(Headless.FramesUntil(() => Selected == pause_page.btnResume.gameObject, 200));
+            Headless.Frames(120);
+            Assert.Equal("3", countdown_text.text);
+
+            pause_page.btnResume.onClick.Invoke();
+            Assert.False(PauseManager.IsPaused);
+            Assert.True(Headless.FramesUntil(() => !ui.pauseDialog.gameObject.activeSelf, 200));
+            Assert.True(ui.playerUIContainer.activeSelf);
+            Assert.True(Headless.FramesUntil(() => countdown_text.text == "1", 200));
+
+            // The game's own pause, a battle's crate drop, does not end while the player's pause
+            // dialog is open.
+            ui.Pause();
+            PauseManager.Unpause(false);
+            Assert.True(PauseManager.IsPaused);
+            PauseManager.Unpause(true);
+            Assert.False(PauseManager.IsPaused);
+        }
+
+        [Fact]
+        public void HudShowsThePlayersHealthBombsAndXpAsTheyChange()
+        {
+            CreateItemManager();
+            PlayerProfile profile = null;
+            Session.RequestPlayerProfile(requested => profile = requested);
+            GameManager.Profile = profile;
+            GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
+            profile.BeginRun();
+            AdventureData.Instance.Reset();
+            PlayerData player_data = AdventureData.Instance.GetPlayerData(Player.ID.P1);
+
+            GameObject hud_object = new GameObject("PlayerDataUI");
+            PlayerDataUI hud = hud_object.AddComponent<PlayerDataUI>();
+            HealthBarSlot heart = new GameObject("Heart").AddComponent<HealthBarSlot>();
+            heart.filled_icon = new GameObject("Filled");
+            heart.filled_icon.transform.SetParent(heart.transform, false);
+            hud.healthBar = CreateChild<HealthBar>(hud, "Health");
+            hud.healthBar.slotPrefab = heart;
+            BombBarSlot bomb = new GameObject("Bomb").AddComponent<BombBarSlot>();
+            bomb.slot = bomb.gameObject.AddComponent<Image>();
+            bomb.fill = CreateChild<Image>(bomb, "Fill");
+            hud.bombBar = CreateChild<BombBar>(hud, "Bombs");
+            hud.bombBar.slotPrefab = bomb;
+            GameObject xp_object = new GameObject("Xp");
+            xp_object.SetActive(false);
+            hud.xpBar = xp_object.AddComponent<ProgressBar>();
+            hud.xpBar.fill = CreateChild<RectTransform>(hud.xpBar, "Fill");
+            hud.xpBar.fillImage = hud.xpBar.fill.gameObject.AddComponent<Image>();
+            hud.xpBar.borderImage = xp_object.AddComponent<Image>();
+            hud.xpBar.axis = CoreTaf.Axis.HORIZONTAL;
+            hud.xpBar.lerpSpeed = 10f;
+            xp_object.SetActive(true);
+
+            hud.Initialize(player_data);
+            int health = player_data.HealthProperties.Health.Value;
+            Assert.Equal(player_data.HealthProperties.HealthMaximum.Value, hud.healthBar.SlotCount);
+            Assert.Equal(health, hud.healthBar.FilledSlotCount);
+            Assert.Equal(player_data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
+            Assert.Equal(player_data.Bomb.BombAvailable.Value, hud.bombBar.FilledSlotCount);
+            Assert.Equal(0f, hud.xpBar.fill.localScale.x);
+
+            player_data.DecreaseValue(PropertyType.HEALTH, 1);
+            player_data.IncreaseValue(PropertyType.HEALTH_MAXIMUM, 1);
+            player_data.IncreaseValue(PropertyType.BOMB_MAXIMUM, 2);
+            player_data.Bomb.BombAvailable.Value = 1;
+            player_data.XP.SetValue(PropertyType.XP, 3);
+            Headless.Frames(60);
+
+            Assert.Equal(player_data.HealthProperties.HealthMaximum.Value, hud.healthBar.SlotCount);
+            Assert.Equal(player_data.HealthProperties.Health.Value, hud.healthBar.FilledSlotCount);
+            Assert.Equal(player_data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
+            Assert.Equal(1, hud.bombBar.FilledSlotCount);
+            Assert.Equal(3f / 9f, hud.xpBar.fill.localScale.x, 2);
+        }
+
+        [Fact]
+        public void CollectionPageListsTheItems()
+        {
+            Item[] item_table = CreateItemManager();
+
+            Dialog dialog = CreateDialog("MenuDialog");
+            CollectionPage page = CreatePage<CollectionPage>(dialog);
+            ScrollRect scroll_rect = page.gameObject.AddComponent<ScrollRect>();
+            scroll_rect.content = CreateChild<RectTransform>(page, "Content");
+            scroll_rect.verticalScrollbar = CreateChild<Scrollbar>(page, "Scrollbar");
+            GameObject item_prefab = new GameObject("CollectionItem");
+            item_prefab.AddComponent<Image>();
+            item_prefab.AddComponent<UIScrollableGridLayoutItem>();
+            page.collectionItemPrefab = item_prefab;
+            dialog.initialPage = page;
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+
+            Assert.Equal(item_table.Length, scroll_rect.content.childCount);
+            for (int i = 0; i < item_table.Length; i++)
+            {
+                Transform listed = scroll_rect.content.GetChild(i);
+                Assert.Same(item_table[i].icon, listed.GetComponent<Image>().sprite);
+                Assert.Equal(i, listed.GetComponent<UIScrollableGridLayoutItem>().index);
+                Assert.Same(scroll_rect, listed.GetComponent<UIScrollableGridLayoutItem>().scrollRect);
+            }
+        }
+
+        [Fact]
+        public void AudioManagerPlaysATriggerOnItsChannelAtTheChannelsVolume()
+        {
+            Settings.MusicVolume = 0.3f;
+            AudioManager.Instance.Play(AudioTrigger.MUSIC_MENU);
+            AudioSource source = null;
+            Assert.True(Headless.FramesUntil(() => (source = UnityEngine.Object.FindObjectOfType<AudioSource>()) != null && source.isPlaying, 10));
+            Assert.Equal("MusicMenu", source.clip.name);
+            Assert.Same(Resources.Load<ChannelMusic>("Audio/ChannelMusic").MasterAudioMixerGroup, source.outputAudioMixerGroup);
+            Assert.Equal(Decibels(0.3f), MixerVolume(AudioChannelID.Music), 3);
+        }
+    }
+}
