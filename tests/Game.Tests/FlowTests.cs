@@ -37,7 +37,12 @@ namespace Game.Tests
         {
             Application.logMessageReceived -= OnLog;
             SceneManager.sceneLoaded -= OnSceneLoaded;
+            // The rooms' enemies and items listen on the static LevelManager and GameEvent.
             LevelManager.Instance.Reset();
+            LevelManager.Instance.TileEvent.RemoveAllListeners();
+            LevelManager.Instance.PlayerEvent.RemoveAllListeners();
+            LevelManager.Instance.RoomClearedEvent.RemoveAllListeners();
+            GameEvent.RemoveAllListeners();
             GameManager.Instance.Clear();
             GameManager.Profile = null;
             FileHelper.ItReadsFromResources = false;
@@ -114,7 +119,7 @@ namespace Game.Tests
         /// </summary>
         private void Until(Func<bool> condition, int max_frames)
         {
-            Assert.True(Headless.FramesUntil(condition, max_frames), "scenes: " + string.Join(", ", loadedScenes) + " DBG ts " + Time.timeScale + " dt " + Time.deltaTime + " udt " + Time.unscaledDeltaTime + " ready " + Session.IsReady + " changing " + PersistentUI.Instance.IsChangingScene + " paused " + PauseManager.IsPlatformPaused + "\n" + string.Join("\n", log));
+            Assert.True(Headless.FramesUntil(condition, max_frames), "scenes: " + string.Join(", ", loadedScenes) + "\n" + string.Join("\n", log));
         }
 
         private static GameObject Part(string name, Transform parent)
