@@ -1,0 +1,347 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CoreTaf;
+using CoreTaf.Game;
+using UnityEngine;
+using Utility.Memory;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs 12, 16 and 17's fight: a generated level's rooms get enemies from the presets; in a room each enemy kind
+    /// runs its states over frames (idle or roam, spot the player, shoot or attack, flee), walks A* paths on the grid,
+    /// takes damage and dies, and its defeat reaches the profile's statistics; a boss's health bar follows it.
+    /// </summary>
+    public class EnemyTests : EngineTest
+    {
+        private readonly List<string> errors = new List<string>();
+
+        /// <summary>
+        /// What the boot and the menu leave: key bindings, input, an adventure game and a profile in a run.
+        /// </summary>
+        public EnemyTests()
+        {
+            Application.logMessageReceived += OnLog;
+            GALNOTIA.Session.Settings.Load(new GALNOTIA.Session.DefaultUser(), null);
+            InControlDeviceManager.Initialize();
+            GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
+            GameManager.Profile = new PlayerProfile(new GALNOTIA.Session.DefaultUser());
+            typeof(PlayerProfile).GetProperty("Run").SetValue(GameManager.Profile, new PlayerRun());
+            typeof(PlayerProfile).GetProperty("Statistics").SetValue(GameManager.Profile, new PlayerStatistics());
+        }
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            LevelManager.Instance.Reset();
+            GameManager.Profile = null;
+            FileHelper.ItReadsFromResources = false;
+            base.Dispose();
+        }
+
+        private void OnLog(string message, string stack_trace, LogType type)
+        {
+            if (type == LogType.Exception || type == LogType.Error)
+            {
+                errors.Add(message + "\n" + stack_trace);
+            }
+        }
+
+        private void Until(System.Func<bool> condition, int max_frames)
+        {
+            Assert.True(Headless.FramesUntil(condition, max_frames), string.Join("\n", errors));
+        }
+
+        /// <summary>
+        /// The room scene: audio, a shaking camera and a room of rows read top down ('#' wall, '.' floor), set as
+        /// the current room, initialized and generated.
+        /// </summary>
+        private static Room CreateRoom(params string[] rows)
+        {
+            Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
+            new GameObject("Camera").AddComponent<CameraShake>();
+            Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
+            AdventureData.Instance.Reset();
+            LevelManager.Instance.Reset();
+            LevelManager.Instance.IsRuntime = true;
+
+            int width = rows[0].Length;
+            int height = rows.Length;
+            TileType[] tile_table = new TileType[width * height];
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    tile_table[y * width + x] = rows[height - 1 - y][x] == '#' ? TileType.INDESTRUCTIBLE : TileType.FLOOR;
+                }
+            }
+            Room room = new Room(tile_table, width, height, 0, new Dictionary<Location, Point> { { Location.BOTTOM, new Point(1, 0) } });
+            Tileset tileset = new GameObject("Tileset").AddComponent<Tileset>();
+            tileset.Initialize();
+            LevelManager.Instance.Tileset = tileset;
+            TilesetResource tileset_resource = new TilesetResource();
+            tileset_resource.SetResource(tileset);
+            typeof(LevelManager).GetMethod("SetCurrentRoom", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(LevelManager.Instance, new object[] { room });
+            room.Initialize(tileset_resource);
+            room.Generate();
+            return room;
+        }
+
+        /// <summary>
+        /// A room of floor inside a wall.
+        /// </summary>
+        private static Room OpenRoom(int width, int height)
+        {
+            string wall = new string('#', width);
+            string floor = "#" + new string('.', width - 2) + "#";
+            return CreateRoom(Enumerable.Range(0, height).Select(y => y == 0 || y == height - 1 ? wall : floor).ToArray());
+        }
+
+        private static Player SpawnPlayer(Room room, int x, int y)
+        {
+            Player player = Object.Instantiate(Resources.Load<Player>("Prefab/Player/Player"));
+            player.Initialize(Player.ID.P1, room, new Point(x, y));
+            LevelManager.Instance.Players.Add(player);
+            return player;
+        }
+
+        private static T SpawnEnemy<T>(Room room, int x, int y) where T : Enemy
+        {
+            T enemy = Object.Instantiate(Resources.Load<T>("Prefab/Enemies/" + typeof(T).Name));
+            enemy.Initialize(room, new Point(x, y));
+            return enemy;
+        }
+
+        private static int Health(Player player)
+        {
+            return player.Data.HealthProperties.Health.Value;
+        }
+
+        [Fact]
+        public void Bandit_SpotsThePlayerOnItsLane_AndItsBulletHurtsThem()
+        {
+            Room room = OpenRoom(10, 5);
+            Player player = SpawnPlayer(room, 6, 2);
+            int health = Health(player);
+            Bandit bandit = SpawnEnemy<Bandit>(room, 2, 2);
+
+            Until(() => bandit.GetComponent<BanditStateContext>().CurrentState is BanditShoot, 600);
+            Until(() => Bullet.BulletTable.Count > 0, 300);
+            Until(() => Health(player) < health, 300);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void Wolf_DashesAlongTheLaneAtThePlayer_AndHurtsThemOnContact()
+        {
+            Room room = OpenRoom(10, 5);
+            Player player = SpawnPlayer(room, 8, 2);
+            int health = Health(player);
+            Wolf wolf = SpawnEnemy<Wolf>(room, 2, 2);
+
+            Until(() => wolf.GetComponent<WolfStateContext>().CurrentState is WolfDash, 60);
+            Until(() => Health(player) < health, 300);
+            Assert.True(wolf.Tile.x >= 7);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void Redneck_WakesAtABlast_WalksAroundTheWallToIt_AndGoesBackToSleep()
+        {
+            Room room = CreateRoom(
+                "############",
+                "#..........#",
+                "#.########.#",
+                "#..........#",
+                "############");
+            SpawnPlayer(room, 10, 1);
+            Redneck redneck = SpawnEnemy<Redneck>(room, 2, 1);
+            RedneckStateContext states = redneck.GetComponent<RedneckStateContext>();
+            Headless.Frames(2);
+            Assert.IsType<RedneckIdle>(states.CurrentState);
+
+            // A bomb on the far side of the wall: the redneck hears it and walks round the wall's end.
+            BombSpawner spawner = new BombSpawner(null, 2, 3);
+            spawner.Power = 1;
+            spawner.Initialize(Resources.Load<Bomb>("Prefab/Bombs/Bomb").gameObject);
+            Assert.True(room.MainGrid.SetTileSpawner(spawner));
+            spawner.Spawn(room.MainGrid);
+            Until(() => states.CurrentState is RedneckInvestigate, 300);
+            HashSet<Point> walked = new HashSet<Point>();
+            Until(() => { walked.Add(redneck.Tile); return states.CurrentState is RedneckReturnToIdle; }, 600);
+            Assert.Contains(new Point(1, 2), walked);
+            Assert.Contains(new Point(1, 3), walked);
+            Until(() => states.CurrentState is RedneckIdle, 600);
+            Assert.Equal(new Point(2, 1), redneck.Tile);
+            Assert.Equal(redneck.maxHealth, redneck.CurrentHealth);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TomahawkNative_ThrowsItsAxe_ItsShieldBreaksAfterThreeBlocks_AndItFlees()
+        {
+            Room room = OpenRoom(11, 5);
+            Player player = SpawnPlayer(room, 6, 2);
+            int health = Health(player);
+            TomahawkNative native = SpawnEnemy<TomahawkNative>(room, 2, 2);
+
+            Until(() => Object.FindObjectOfType<Tomahawk>() != null, 600);
+            Until(() => Health(player) < health, 300);
+            Until(() => native.GetComponent<TomahawkNativeStateContext>().CurrentState is TomahawkNativeIdle, 600);
+
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(native.CanBlockAttack(new Point(1, 0), player));
+                Headless.Frames(40);
+            }
+            Until(() => native.GetComponent<TomahawkNativeStateContext>().CurrentState is TomahawkNativeFlee, 300);
+            Assert.False(native.hasShield);
+            Assert.Equal("TomahawkNativeNoShield", native.enemyName);
+            // It runs along an A* path to a floor tile farthest from the player: a far corner.
+            Until(() => native.Tile == new Point(1, 1) || native.Tile == new Point(1, 3), 300);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ShamanThunder_TeleportsAway_AndItsThunderStrikesNextToThePlayer()
+        {
+            Room room = OpenRoom(10, 7);
+            Player player = SpawnPlayer(room, 5, 3);
+            int health = Health(player);
+            ShamanThunder shaman = SpawnEnemy<ShamanThunder>(room, 1, 1);
+            ShamanThunderStateContext states = shaman.GetComponent<ShamanThunderStateContext>();
+
+            Until(() => states.CurrentState is ShamanThunderAttack, 600);
+            Assert.True(Vector3.Distance(shaman.transform.position, player.transform.position) > 3);
+            Thunder[] thunders = Object.FindObjectsOfType<Thunder>();
+            Assert.InRange(thunders.Length, 1, shaman.attacks);
+            Thunder near = thunders.First(thunder => Vector3.Distance(thunder.transform.position, player.transform.position) < 1.5f);
+            // The player steps onto the charging bolt and is struck.
+            ((TileBehaviour)player).Initialize(room, new Point(near.transform.position));
+            Until(() => Health(player) < health, 300);
+            Until(() => states.CurrentState is ShamanThunderIdle, 600);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void EvilGoat_ChargesThePlayer_TakesDamage_AndItsDefeatReachesTheStatistics()
+        {
+            Room room = OpenRoom(10, 5);
+            Player player = SpawnPlayer(room, 5, 2);
+            int health = Health(player);
+            EvilGoat goat = SpawnEnemy<EvilGoat>(room, 2, 2);
+
+            Until(() => Health(player) < health, 300);
+            int xp = player.Data.XP.Value;
+            Assert.True(goat.GetDamage(player, 1));
+            Assert.True(goat.GetDamage(player, 1));
+            Assert.Equal(0, goat.CurrentHealth);
+            Assert.False(goat.GetDamage(player, 1));
+            Assert.Equal(1, GameManager.Profile.Statistics.Enemies.GetEnemyDefeatedCount(EnemyType.EvilGoat));
+            Assert.Equal(xp + goat.xpDrop, player.Data.XP.Value);
+            Until(() => goat == null, 300);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void GeneratedLevel_RoomsGetEnemiesFromTheirSizesPresets_InZonesOfAtLeast5x5()
+        {
+            FileHelper.ItReadsFromResources = true;
+            SpawnableManager.Instance.Initialize("Prefab/Spawnables", null);
+            LevelInfo info = new LevelInfo();
+            info.type = LevelInfo.LevelType.Procedural;
+            info.path = "Levels/level1";
+            info.seed = 42;
+            info.tileset = new TilesetResource("Tilesets/RanchTileset");
+            LevelManager.Instance.Initialize(new LevelInfo[] { info });
+            LoadLevelJob job;
+            Assert.True(LevelManager.Instance.NextLevel(out job));
+            job.ExecuteImmediate();
+            Level level = job.Level;
+
+            // Small rooms take the grunts, medium ones the majors and big ones the shooters of level 1.
+            Dictionary<RoomSize, ListEnemyPreset> presets = new Dictionary<RoomSize, ListEnemyPreset>
+            {
+                { RoomSize.Small, level.DeserializeEnemyPreset("Levels/enemies/level1_grunt.json") },
+                { RoomSize.Medium, level.DeserializeEnemyPreset("Levels/enemies/level1_major.json") },
+                { RoomSize.Big, level.DeserializeEnemyPreset("Levels/enemies/level1_shooter.json") },
+            };
+            var zone_tables = (Dictionary<Room, List<ProceduralEnemySpawnerZone>>)typeof(ProceduralEnemySpawner)
+                .GetField("roomZoneTable", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(level.EnemySpawnManager);
+            int total = 0;
+            foreach (Room room in level.RoomTable.Where(room => room.Type == RoomType.Standard || room.Type == RoomType.Building))
+            {
+                List<SpawnSingle> enemies = room.SpawnerTable.OfType<SpawnSingle>().Where(spawner => spawner.ItIsEnemySpawner).ToList();
+                total += enemies.Count;
+                Assert.Equal(room.EnemyCount, enemies.Count);
+                foreach (IGrouping<SpawnableType, SpawnSingle> kind in enemies.GroupBy(enemy => enemy.Type))
+                {
+                    Assert.True(kind.Count() <= presets[room.RoomSize].EnemyPreset.Single(preset => preset.enemy_name == kind.Key.ToString()).max_occurence);
+                }
+                foreach (ProceduralEnemySpawnerZone zone in zone_tables[room])
+                {
+                    Assert.True(zone.max.x - zone.min.x >= 5 && zone.max.y - zone.min.y >= 5);
+                    List<Point> in_zone = enemies.Select(enemy => enemy.Tile).Where(tile => zone.grid.Any(cell => cell.Tile == tile)).ToList();
+                    Assert.Equal(zone.enemyInZone, in_zone.Count);
+                    // Never two enemies side by side in a zone, never on a door's row or column.
+                    Assert.All(in_zone, tile => Assert.Single(in_zone, other => Mathf.Abs(other.x - tile.x) <= 1 && Mathf.Abs(other.y - tile.y) <= 1));
+                    Assert.All(in_zone, tile => Assert.False(room.IsInSafeZone(tile)));
+                }
+            }
+            Assert.True(total > 10);
+
+            // The weights: a kind of weight 0 never comes; the other comes up to its maximum.
+            Room medium = level.RoomTable.First(room => room.Type == RoomType.Standard && room.RoomSize == RoomSize.Medium);
+            ListEnemyPreset wolves = new ListEnemyPreset();
+            wolves.EnemyPreset.Add(new EnemyPreset("WOLF", 100, 2));
+            wolves.EnemyPreset.Add(new EnemyPreset("BANDIT", 0, 5));
+            new ProceduralEnemySpawner(wolves).Initialize(medium);
+            Assert.Equal(new[] { SpawnableType.WOLF, SpawnableType.WOLF }, medium.SpawnerTable.OfType<SpawnSingle>().Where(spawner => spawner.ItIsEnemySpawner).Select(spawner => spawner.Type));
+        }
+
+        /// <summary>
+        /// Job 17's fight: the boss waits for ROOM_START (sent after the intro), the health bar shows it and follows
+        /// its health, and its defeat is raised.
+        /// </summary>
+        [Fact]
+        public void BossEvilGoat_WaitsForTheRoomStart_AndTheBossHealthBarFollowsItsHealth()
+        {
+            Room room = OpenRoom(10, 5);
+            GameObject bar_object = new GameObject("BossHealthBar", typeof(RectTransform));
+            bar_object.SetActive(false);
+            UIBossHealthBar bar = bar_object.AddComponent<UIBossHealthBar>();
+            bar.fill = new GameObject("Fill", typeof(RectTransform)).GetComponent<RectTransform>();
+            bar.fillImage = bar.fill.gameObject.AddComponent<UnityEngine.UI.Image>();
+            bar.borderImage = new GameObject("Border").AddComponent<UnityEngine.UI.Image>();
+            bar.backgroundImage = new GameObject("Background").AddComponent<UnityEngine.UI.Image>();
+            bar.bossImage = new GameObject("Boss").AddComponent<UnityEngine.UI.Image>();
+            bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new SpriteResource()).ToArray();
+            bar.fillMode = ProgressBar.FillMode.SCALE;
+            bar.axis = Axis.HORIZONTAL;
+            bar.lerpSpeed = 10;
+            bar_object.SetActive(true);
+            List<GameEventType> events = new List<GameEventType>();
+            GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
+
+            Player player = SpawnPlayer(room, 7, 2);
+            int health = Health(player);
+            BossEvilGoat boss = SpawnEnemy<BossEvilGoat>(room, 2, 2);
+            Headless.Frames(120);
+            Assert.True(bar.fill.gameObject.activeSelf);
+            Assert.Equal(health, Health(player));
+
+            GameManager.Instance.HandleGameEvent(GameEventType.ROOM_START, null);
+            Until(() => Health(player) < health, 300);
+
+            Assert.True(boss.GetDamage(player, 3));
+            Until(() => Mathf.Abs(bar.fill.localScale.x - 0.5f) < 0.01f, 120);
+            boss.GetDamage(player, 3);
+            Until(() => !bar.fill.gameObject.activeSelf, 120);
+            Until(() => boss == null, 300);
+            Assert.Contains(GameEventType.BOSS_DEFEATED, events);
+            Assert.Empty(errors);
+        }
+    }
+}
