@@ -53,7 +53,7 @@ public class BossDialogue : MonoBehaviour
 	AdventureSceneManager adventureSceneManager;
 
 	// Use this for initialization
-	void Awake()
+	void Start()
 	{
 		// Requires the current scene manager to be an AdventureSceneManager; otherwise the cast
 		// yields null.
@@ -301,7 +301,7 @@ public class BossDialogue : MonoBehaviour
 	{
 		// Keeps the player disabled for as long as the dialogue runs, even if something re-enables
 		// it.
-		if (this.Player.enabled && dialogueFinished == false)
+		if (this.Player != null && this.Player.enabled && dialogueFinished == false)
 		{
 			this.Player.DisableMovement(Player.InputFlags.All);
 			this.Player.enabled = false;

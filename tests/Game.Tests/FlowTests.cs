@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using CoreTaf.Game;
 using GALNOTIA.Session;
 using InControl;
@@ -15,8 +17,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The scene flow (JOBS.md section 1): boot to MainMenu, the intro to Loadout, a run's level through the
-    /// IntermissionScreen to the Game scene, room and level exits, game over and the end, with the objects each
-    /// loaded scene holds made on SceneManager.sceneLoaded.
+    /// IntermissionScreen to the Game scene, room and level exits, a boss room's intro and dialogue, game over, the
+    /// finish, the demo's end and the end, with the objects each loaded scene holds made on SceneManager.sceneLoaded.
     /// </summary>
     public class FlowTests : EngineTest
     {
@@ -417,6 +419,173 @@ namespace Game.Tests
             Assert.Equal(new[] { "IntermissionScreen", "Game", "MainMenu" }, loadedScenes);
             Assert.Contains(GameEventType.GAME_END, events);
             Assert.Null(LevelManager.Instance.SceneManager);
+            Assert.Empty(exceptions);
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        private static void Clip(SimpleAnimatorController animator, string name, float length)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = name;
+            clip.length = length;
+            animator.animationClips.Add(clip);
+        }
+
+        /// <summary>
+        /// The Game scene of a boss room: the AdventureUI with the player's HUD and the boss's health bar, the shaking
+        /// camera, the boss intro with its encounter clip and portrait table, and the BossDialogue holding a two-line
+        /// evil goat conversation.
+        /// </summary>
+        private static void CreateBossGameScene()
+        {
+            GameObject ui_object = new GameObject("AdventureUI", typeof(RectTransform));
+            ui_object.SetActive(false);
+            AdventureUI ui = ui_object.AddComponent<AdventureUI>();
+            ui.pauseDialog = Child<Dialog>(ui, "PauseDialog");
+            PlayerDataUI hud = ui.playerDataUI = Child<PlayerDataUI>(ui, "PlayerDataUI");
+            hud.healthBar = Child<HealthBar>(hud, "Health");
+            hud.healthBar.slotPrefab = Child<HealthBarSlot>(ui, "Heart");
+            hud.healthBar.slotPrefab.filled_icon = Part("Filled", hud.healthBar.slotPrefab.transform);
+            hud.bombBar = Child<BombBar>(hud, "Bombs");
+            hud.bombBar.slotPrefab = Child<BombBarSlot>(ui, "Bomb");
+            hud.bombBar.slotPrefab.slot = hud.bombBar.slotPrefab.gameObject.AddComponent<Image>();
+            hud.bombBar.slotPrefab.fill = Child<Image>(hud.bombBar.slotPrefab, "Fill");
+            hud.xpBar = Child<ProgressBar>(hud, "Xp");
+            hud.xpBar.fill = Child<RectTransform>(hud.xpBar, "Fill");
+            hud.xpBar.fillImage = hud.xpBar.fill.gameObject.AddComponent<Image>();
+            hud.xpBar.borderImage = hud.xpBar.gameObject.AddComponent<Image>();
+            UIBossHealthBar boss_bar = Child<UIBossHealthBar>(ui, "BossHealthBar");
+            boss_bar.fill = Child<RectTransform>(boss_bar, "Fill");
+            boss_bar.fillImage = boss_bar.fill.gameObject.AddComponent<Image>();
+            boss_bar.borderImage = Child<Image>(boss_bar, "Border");
+            boss_bar.backgroundImage = Child<Image>(boss_bar, "Background");
+            boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
+            boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
+            ui_object.SetActive(true);
+
+            CreateGameScene();
+            new GameObject("Camera").AddComponent<CameraShake>();
+            BossIntro intro = UnityEngine.Object.FindObjectOfType<BossIntro>();
+            Clip(intro.GetComponent<SimpleAnimatorController>(), "BossEncounter", 1f);
+            intro.spriteLoader = intro.gameObject.AddComponent<SpriteLoader>();
+            intro.portraitPath = "UI/BossPortraits/";
+            Type portrait_type = typeof(BossIntro).GetNestedType("BossPortrait", BindingFlags.NonPublic);
+            object portrait = Activator.CreateInstance(portrait_type);
+            SetField(portrait, "bossType", SpawnableType.BOSS_EVILGOAT);
+            SetField(portrait, "filename", "BossPortraitEvilGoat");
+            Array portrait_table = Array.CreateInstance(portrait_type, 1);
+            portrait_table.SetValue(portrait, 0);
+            SetField(intro, "portraitFilenames", portrait_table);
+
+            GameObject dialogue_object = new GameObject("BossDialogue", typeof(RectTransform));
+            dialogue_object.SetActive(false);
+            BossDialogue dialogue = dialogue_object.AddComponent<BossDialogue>();
+            dialogue.UIContainer = Part("Container", dialogue_object.transform);
+            dialogue.portraitContainers = new List<Image> { Child<Image>(dialogue, "Bombslinger"), Child<Image>(dialogue, "Boss") };
+            dialogue.bossFaces = new List<Sprite>(new Sprite[8]);
+            dialogue.textField1 = Child<Text>(dialogue, "Text1");
+            dialogue.textField2 = Child<Text>(dialogue, "Text2");
+            dialogue.continueButton1 = Prompt("Continue1", dialogue_object.transform);
+            dialogue.continueButton2 = Prompt("Continue2", dialogue_object.transform);
+            var line_table = new[] { "Baa baa", "Go home" }.Select(line =>
+            {
+                var term = ScriptableObject.CreateInstance<Utility.Localization.I2ScriptableLocalizationTerm>();
+                SetField(term, "term", line);
+                return term;
+            }).ToArray();
+            var conversation = new BossDialogueData.Conversation { startCharacter = BossDialogue.CHARACTER.EVILGOAT, lineTable = line_table };
+            dialogue.dialogueData = new[] { new BossDialogueData { boss = BossDialogue.CHARACTER.EVILGOAT, conversationTable = new[] { conversation } } };
+            dialogue_object.SetActive(true);
+        }
+
+        [Fact]
+        public void BossRoom_PlaysTheIntroAndTheDialogue_ThenTheFightStarts()
+        {
+            PlayToTheFirstRoom();
+            sceneBuilders["Game"] = CreateBossGameScene;
+            // The shipped boss room holds no boss yet: its spawner as the room editor places it.
+            Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
+            SpawnSingle boss_spawner = new SpawnSingle(SpawnableType.BOSS_EVILGOAT, new Point(9, 6));
+            boss_spawner.Initialize(boss_room);
+            boss_room.AddSpawner(boss_spawner);
+            boss_room.EnemyCount++;
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
+            BossEvilGoat boss = null;
+            Until(() => (boss = UnityEngine.Object.FindObjectOfType<BossEvilGoat>()) != null, 300);
+            events.Clear();
+            AdventureSceneManager scene_manager = UnityEngine.Object.FindObjectOfType<AdventureSceneManager>();
+            BossDialogue dialogue = UnityEngine.Object.FindObjectOfType<BossDialogue>();
+            Assert.Same(boss_room, LevelManager.Instance.CurrentRoom);
+            Assert.Equal("BossEncounter", scene_manager.introAnimationController.CurrentAnimationClip.name);
+            Vector3 boss_position = boss.transform.position;
+
+            // The fight waits for the intro's clip; then ROOM_START opens the dialogue, line by line on submit.
+            Headless.Frames(30);
+            Assert.Empty(events);
+            Until(() => dialogue.textField2.text == "B", 300);
+            Assert.Equal(new[] { GameEventType.ROOM_START }, events);
+            Assert.True(dialogue.UIContainer.activeSelf);
+            Assert.False(scene_manager.UIManager.playerDataUI.gameObject.activeSelf);
+            Tap(KeyCode.Return);
+            Headless.Frames(6);
+            Assert.Equal("Baa baa", dialogue.textField2.text);
+            Assert.False(LevelManager.Instance.Player.enabled);
+            Tap(KeyCode.Return);
+            Until(() => dialogue.textField1.text == "Go home", 300);
+            Headless.Frames(10);
+            Assert.Equal(boss_position, boss.transform.position);
+            Tap(KeyCode.Return);
+
+            Until(() => dialogue == null, 300);
+            Until(() => boss.transform.position != boss_position, 300);
+            Assert.True(LevelManager.Instance.Player.enabled);
+            Assert.True(scene_manager.UIManager.playerDataUI.gameObject.activeSelf);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void LastLevelExit_RaisesGameFinished_AndTheDemoEndScreenContinuesToTheMainMenu()
+        {
+            PlayToTheFirstRoom();
+            Room room = LevelManager.Instance.CurrentRoom;
+            GameObject horse = new GameObject("LevelExit");
+            horse.SetActive(false);
+            LevelExit exit = horse.AddComponent<LevelExit>();
+            exit.animator = horse.AddComponent<SimpleAnimatorController>();
+            Clip(exit.animator, "HorseExitActivated", 0.5f);
+            Clip(exit.animator, "HorseExitScared2", 0.5f);
+            exit.poop = Part("Poop", horse.transform).AddComponent<ParticleSystem>();
+            exit.poop.gameObject.AddComponent<ParticleSystemRenderer>();
+            horse.SetActive(true);
+            exit.Initialize(room, new Point(room.PlayerSpawnPosition));
+
+            // The ride confirmed on the horse's popup (OnPress) runs ExitLevel: the only level is done, so the game is
+            // finished, and no scene follows from it.
+            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
+            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
+            Headless.Frames(60);
+            Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes);
+
+            // The demo's end, where the cheats' next level leads with no level left: Continue ends the game.
+            DemoEndScreen screen = null;
+            sceneBuilders["DemoEndScreen"] = () =>
+            {
+                GameObject screen_object = new GameObject("DemoEndScreen", typeof(RectTransform));
+                screen_object.SetActive(false);
+                screen = screen_object.AddComponent<DemoEndScreen>();
+                screen.button = Prompt("Continue", screen_object.transform);
+                screen_object.SetActive(true);
+            };
+            PersistentUI.Instance.LoadMenuScene("DemoEndScreen");
+            Until(() => screen != null && screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
+            Tap(KeyCode.Return);
+            Until(() => loadedScenes.Contains("MainMenu"), 300);
+            Assert.Equal(new[] { "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
+            Assert.Contains(GameEventType.GAME_END, events);
             Assert.Empty(exceptions);
         }
     }
