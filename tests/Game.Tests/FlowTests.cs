@@ -437,10 +437,9 @@ namespace Game.Tests
 
         /// <summary>
         /// The Game scene of a boss room: the AdventureUI with the player's HUD and the boss's health bar, the shaking
-        /// camera, the boss intro with its encounter clip and portrait table, and the BossDialogue holding a two-line
-        /// evil goat conversation.
+        /// camera, and the boss intro with its encounter clip and portrait table.
         /// </summary>
-        private static void CreateBossGameScene()
+        internal static void CreateBossGameScene()
         {
             GameObject ui_object = new GameObject("AdventureUI", typeof(RectTransform));
             ui_object.SetActive(false);
@@ -480,7 +479,13 @@ namespace Game.Tests
             Array portrait_table = Array.CreateInstance(portrait_type, 1);
             portrait_table.SetValue(portrait, 0);
             SetField(intro, "portraitFilenames", portrait_table);
+        }
 
+        /// <summary>
+        /// The boss room's BossDialogue, holding a two-line evil goat conversation.
+        /// </summary>
+        private static void CreateBossDialogue()
+        {
             GameObject dialogue_object = new GameObject("BossDialogue", typeof(RectTransform));
             dialogue_object.SetActive(false);
             BossDialogue dialogue = dialogue_object.AddComponent<BossDialogue>();
@@ -506,13 +511,8 @@ namespace Game.Tests
         public void BossRoom_PlaysTheIntroAndTheDialogue_ThenTheFightStarts()
         {
             PlayToTheFirstRoom();
-            sceneBuilders["Game"] = CreateBossGameScene;
-            // The shipped boss room holds no boss yet: its spawner as the room editor places it.
+            sceneBuilders["Game"] = () => { CreateBossGameScene(); CreateBossDialogue(); };
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
-            SpawnSingle boss_spawner = new SpawnSingle(SpawnableType.BOSS_EVILGOAT, new Point(9, 6));
-            boss_spawner.Initialize(boss_room);
-            boss_room.AddSpawner(boss_spawner);
-            boss_room.EnemyCount++;
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
             BossEvilGoat boss = null;
             Until(() => (boss = UnityEngine.Object.FindObjectOfType<BossEvilGoat>()) != null, 300);
