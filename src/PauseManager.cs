@@ -6,8 +6,8 @@ using UnityEngine.Events;
 /// Pauses the game by stopping its time (Time.timeScale 0) and tells the registered pausables.
 /// The player's pause and resume (by_player true) reach every IPausable; the game's own pauses
 /// (by_player false, a battle's crate drop for instance) only stop and restart time, and the
-/// game's own resume waits while a platform pausable blocks it (the pause dialog is open). A
-/// platform pause (the system's overlay) raises OnPlatformPause so the HUD can show its dialog.
+/// game's own resume waits while a platform pausable blocks it (the pause dialog is open).
+/// IsPlatformPaused and OnPlatformPause belong to a console platform's overlay, which is not rebuilt.
 /// </summary>
 public static class PauseManager
 {
@@ -56,7 +56,7 @@ public static class PauseManager
 
     public static void Unpause(bool by_player)
     {
-        if (!IsPaused || (!by_player && ItBlocks(false)))
+        if (!IsPaused || (!by_player && ItBlocksUnpause()))
         {
             return;
         }
@@ -80,40 +80,6 @@ public static class PauseManager
         else
         {
             Pause(true);
-        }
-    }
-
-    /// <summary>
-    /// Called by the platform when its overlay takes the screen: time stops and OnPlatformPause
-    /// is raised.
-    /// </summary>
-    public static void PlatformPause()
-    {
-        if (IsPlatformPaused)
-        {
-            return;
-        }
-
-        IsPlatformPaused = true;
-        Time.timeScale = 0f;
-        OnPlatformPause.Invoke();
-    }
-
-    /// <summary>
-    /// Called by the platform when its overlay is gone. Time runs again unless a platform pausable
-    /// blocks it; a pause dialog opened by the platform pause keeps the game paused.
-    /// </summary>
-    public static void PlatformUnpause()
-    {
-        if (!IsPlatformPaused)
-        {
-            return;
-        }
-
-        IsPlatformPaused = false;
-        if (!ItBlocks(true) && !ItBlocks(false))
-        {
-            Time.timeScale = 1f;
         }
     }
 
@@ -146,11 +112,11 @@ public static class PauseManager
         platformPausableTable.Remove(platform_pausable);
     }
 
-    private static bool ItBlocks(bool platform_unpause)
+    private static bool ItBlocksUnpause()
     {
         foreach (IPlatformPausable platform_pausable in GetLive(platformPausableTable))
         {
-            if (platform_unpause ? platform_pausable.ItBlocksPlatformUnpause : platform_pausable.ItBlocksUnpause)
+            if (platform_pausable.ItBlocksUnpause)
             {
                 return true;
             }
