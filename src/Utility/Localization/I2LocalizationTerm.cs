@@ -30,20 +30,9 @@ namespace Utility.Localization
             get { return string.IsNullOrEmpty(this.term); }
         }
 
-        /// <summary>
-        /// Sets the Text of game_object to the translation. Returns false, leaving the text as it
-        /// is, when the object has no Text or the term has no translation.
-        /// </summary>
         public bool Apply(GameObject game_object)
         {
-            Text text = game_object == null ? null : game_object.GetComponent<Text>();
-            string translation;
-            if (text == null || !TryLocalize(out translation))
-            {
-                return false;
-            }
-            text.text = translation;
-            return true;
+            return LocalizationTermText.Apply(this, game_object);
         }
 
         public void ApplyToText(Text text)
@@ -53,18 +42,12 @@ namespace Utility.Localization
 
         public void ApplyToTextFormatted(Text text, params object[] args)
         {
-            // Without arguments the text is kept as it is, so the braces of {[PARAM]} parameters
-            // that were not filled in don't break it.
-            text.text = args == null || args.Length == 0 ? Localize() : string.Format(Localize(), args);
+            text.text = LocalizationTermText.Format(this, args);
         }
 
-        /// <summary>
-        /// The translation in the current language, or the term itself when there is none.
-        /// </summary>
         public string Localize()
         {
-            string translation;
-            return TryLocalize(out translation) ? translation : this.term;
+            return LocalizationTermText.Localize(this);
         }
 
         public bool TryLocalize(out string translation)
