@@ -525,6 +525,9 @@ public class AdventureSceneManager : SceneManagerBase
             yield return null;
         }
 
+        // The room the player has been in is explored.
+        LevelManager.Instance.CurrentRoom.State = RoomState.Explored;
+
         // Without a target room, the current room decides the exit from the player. Otherwise the
         // given room is used.
         if (next_room == null)

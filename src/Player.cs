@@ -277,6 +277,13 @@ public class Player : RoomBehaviour, IWeapon
 			return false;
 		}
 
+		// Past the room's edge from the open connection the player's tile stays on: the player walks
+		// out of the room until the camera loses it (PLAYER_EXIT).
+		if (IsBeyondTheRoom(target_tile))
+		{
+			return GetTileType() == TileType.ROOM_CONNECTION;
+		}
+
 		switch (GetTileType(target_tile, true))
 		{
 			case TileType.FLOOR:
@@ -474,8 +481,17 @@ public class Player : RoomBehaviour, IWeapon
 		{
 			return false;
 		}
+		if (IsBeyondTheRoom(tile))
+		{
+			return true;
+		}
 		TileType tile_type = GetTileType(tile, true);
 		return tile_type == TileType.PATH || tile_type == TileType.ROOM_CONNECTION;
+	}
+
+	private bool IsBeyondTheRoom(Point tile)
+	{
+		return tile.x < 0 || tile.x >= Room.Width || tile.y < 0 || tile.y >= Room.Height;
 	}
 
 	private void SetFacing(Point direction)

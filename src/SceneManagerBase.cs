@@ -90,6 +90,20 @@ public abstract class SceneManagerBase : MonoBehaviour
 
     private void InitializeMinimap()
     {
+        // The room the player is in and its neighbours are seen; the room becomes Explored when the
+        // player leaves it, so on a first visit its doors still find it unexplored.
+        Room.State = RoomState.Discovered;
+        if (Room.ConnectedRoomTable != null)
+        {
+            foreach (Room neighbour in Room.ConnectedRoomTable.Values)
+            {
+                if (neighbour != null)
+                {
+                    neighbour.State = RoomState.Discovered;
+                }
+            }
+        }
+
         Minimap minimap = GameObject.FindObjectOfType<Minimap>();
 
         // The minimap is optional; scenes without one skip it.

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CoreTaf;
 using CoreTaf.Game;
 using GALNOTIA.Session;
 using InControl;
@@ -184,6 +185,12 @@ namespace Game.Tests
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
             scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
             manager_object.SetActive(true);
+            GameObject camera_object = new GameObject("Main Camera");
+            Camera camera = camera_object.AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.fieldOfView = 30f;
+            camera_object.AddComponent<CameraShake>();
+            camera_object.AddComponent<CameraTracking>();
         }
 
         /// <summary>
@@ -373,7 +380,9 @@ namespace Game.Tests
             Assert.Equal("Game", loadedScenes[2]);
             Assert.Same(next_room, LevelManager.Instance.CurrentRoom);
             Assert.Same(first_room, LevelManager.Instance.PreviousRoom);
-            Assert.Equal(next_room.PlayerSpawnPosition, LevelManager.Instance.Player.Tile);
+            Point entry;
+            Assert.True(next_room.TryGetEntryPoint(out entry));
+            Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, next_room.Padding + 1);
 
             // The horse asks for the next level: the intermission loads it, and after the last level none is left.
             Assert.True(PersistentUI.Instance.LoadNextLevel());
@@ -588,5 +597,34 @@ namespace Game.Tests
             Assert.Contains(GameEventType.GAME_END, events);
             Assert.Empty(exceptions);
         }
-    }
+    
+        [Fact]
+        public void WalkingOutOfAnOpenConnection_EntersTheNextRoomByItsDoor_AndTheRoomsAreSeen()
+        {
+            PlayToTheFirstRoom();
+            Room first_room = LevelManager.Instance.CurrentRoom;
+            Room next_room = first_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom);
+            Assert.Equal(RoomState.Discovered, first_room.State);
+            Assert.Equal(RoomState.Discovered, next_room.State);
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, next_room);
+            Until(() => loadedScenes.Count == 3 && events.Contains(GameEventType.ROOM_LOADED), 300);
+            Assert.Equal(RoomState.Explored, first_room.State);
+            Assert.All(next_room.ConnectedRoomTable.Values.Where(room => room != null), room => Assert.NotEqual(RoomState.Undiscovered, room.State));
+
+            // The player stands by the door it came in through; walking on out of it goes back.
+            KeyValuePair<Point, Room.Connection> door = next_room.ConnectionTable.First(pair => pair.Value.room == first_room);
+            var outward = new Dictionary<Location, KeyCode> { { Location.LEFT, KeyCode.LeftArrow }, { Location.RIGHT, KeyCode.RightArrow }, { Location.TOP, KeyCode.UpArrow }, { Location.BOTTOM, KeyCode.DownArrow } };
+            events.Clear();
+            Headless.Press(outward[door.Value.location]);
+            Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
+            Assert.Same(first_room, LevelManager.Instance.CurrentRoom);
+            Assert.Same(next_room, LevelManager.Instance.PreviousRoom);
+            Assert.Equal(RoomState.Explored, next_room.State);
+            Point entry;
+            Assert.True(first_room.TryGetEntryPoint(out entry));
+            Assert.Same(next_room, first_room.ConnectionTable[entry].room);
+            Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, first_room.Padding + 1);
+            Assert.Empty(exceptions);
+        }
+}
 }
