@@ -88,14 +88,14 @@ public class ItemStack<T> : IItemProperty where T : EquipableItem
 	{
 		previously_equiped_item= null;
 
-		if (item.itemClass==this.acceptedItemClass && item.Equip(player_data))
+		// A held type is refused before item.Equip runs, so a duplicate never applies its effect.
+		if (item.itemClass==this.acceptedItemClass && !this.ItHoldsItem(item.itemType as StringSerializedEnum<ItemType>) && item.Equip(player_data))
 		{
 			if (this.ItemTable==null)
 			{
 				this.ItemTable= new List<T>();
 				this.UITable= new List<T>();
 			}
-			if (this.ItHoldsItem(item.itemType as StringSerializedEnum<ItemType>)) { return false; }
 
 			if (item.itIsVisibleInUI) { this.UITable.Add(item as T); }
 

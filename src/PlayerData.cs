@@ -289,6 +289,8 @@ public class PlayerData : PropertyGroup, IPropertyEventDispatcher{
 	/// Set loadout of choosen items for Story mode.
 	/// </summary>
 	public void SetLoadout(){
+		// Every player holds the regular bomb from the start; a bomb of the loadout replaces it.
+		EquipItem (ItemManager.Instance.GetItem (ItemType.BOMB) as EquipableItem, 1);
 		if (GameManager.Instance.GameType == GameType.Adventure) {
 			///Equip the chosen story mode loadout
 			foreach (ItemType item_type in GameManager.Profile.Run.Loadout){

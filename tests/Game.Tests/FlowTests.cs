@@ -78,23 +78,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The managers scene; its ItemManager holds a passive item of every type (Managers/ItemManager ships none).
+        /// The managers scene: the shipped AudioManager and ItemManager.
         /// </summary>
         private static void CreateManagers()
         {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
-            var item_table = new List<Item>();
-            foreach (ItemType item_type in Enum.GetValues(typeof(ItemType)))
-            {
-                var item = ScriptableObject.CreateInstance<EquipableItem>();
-                item.itemType = new StringSerializedItemType { Value = item_type };
-                item.itemClass = new StringSerializedItemClass { Value = ItemClass.Passive };
-                item.itemCategory = new StringSerializedItemCategory();
-                item_table.Add(item);
-            }
-            ItemManager.Instance.items = item_table.ToArray();
-            ItemManager.Instance.Initialize(string.Empty);
         }
 
         /// <summary>
@@ -395,11 +384,8 @@ namespace Game.Tests
             Player player = LevelManager.Instance.Player;
             if (it_holds_a_resurrection_item)
             {
-                var shaman_call = ScriptableObject.CreateInstance<ShamanCall>();
-                shaman_call.itemType = new StringSerializedItemType { Value = ItemType.SHAMAN_CALL };
-                shaman_call.itemClass = new StringSerializedItemClass { Value = ItemClass.Passive };
                 EquipableItem previous;
-                Assert.True(player.Data.Passive.Equip(player.Data, shaman_call, 1, out previous));
+                Assert.True(player.Data.Passive.Equip(player.Data, (EquipableItem)ItemManager.Instance.GetItem(ItemType.SHAMAN_CALL), 1, out previous));
             }
 
             player.GetDamage(null, 100);

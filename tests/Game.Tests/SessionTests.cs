@@ -24,24 +24,11 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The managers scene's ItemManager, holding one item of every type.
+        /// The managers scene's shipped ItemManager.
         /// </summary>
         private static void CreateItemManager()
         {
-            var item_table = new System.Collections.Generic.List<Item>();
-            foreach (ItemType item_type in Enum.GetValues(typeof(ItemType)))
-            {
-                var item = ScriptableObject.CreateInstance<EquipableItem>();
-                item.itemType = new StringSerializedItemType { Value = item_type };
-                item.itemClass = new StringSerializedItemClass();
-                item.itemCategory = new StringSerializedItemCategory();
-                item_table.Add(item);
-            }
-
-            var manager_object = new GameObject("ItemManager");
-            manager_object.SetActive(false);
-            manager_object.AddComponent<ItemManager>().items = item_table.ToArray();
-            manager_object.SetActive(true);
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
         }
 
         private static PlayerProfile RequestProfile()

@@ -68,25 +68,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The managers scene's ItemManager, with an item of each type.
+        /// The managers scene's shipped ItemManager; returns its items.
         /// </summary>
         private static Item[] CreateItemManager()
         {
-            var item_table = new List<Item>();
-            foreach (ItemType item_type in Enum.GetValues(typeof(ItemType)))
-            {
-                var item = ScriptableObject.CreateInstance<EquipableItem>();
-                item.itemType = new StringSerializedItemType { Value = item_type };
-                item.itemClass = new StringSerializedItemClass();
-                item.itemCategory = new StringSerializedItemCategory();
-                item.icon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
-                item_table.Add(item);
-            }
-            GameObject manager_object = new GameObject("ItemManager");
-            manager_object.SetActive(false);
-            manager_object.AddComponent<ItemManager>().items = item_table.ToArray();
-            manager_object.SetActive(true);
-            return item_table.ToArray();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
+            return ItemManager.Instance.items;
         }
 
         private static GameObject Selected

@@ -29,6 +29,9 @@ namespace UnityEngine
                 if (copy is ScriptableObject)
                 {
                     Headless.RegisterAsset(copy);
+                    // As in Unity, the copy of a ScriptableObject gets Awake and OnEnable.
+                    Headless.InvokeAssetMessage(copy, "Awake");
+                    Headless.InvokeAssetMessage(copy, "OnEnable");
                 }
                 return copy;
             }
