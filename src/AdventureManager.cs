@@ -74,6 +74,11 @@ public class AdventureManager : IGameManager
                     PersistentUI.Instance.LoadGameScene("ResurrectionScreen", null, false);
                 }
                 break;
+
+            // No level is left after the last level's exit: the demo's end screen ends the run.
+            case GameEventType.GAME_FINISHED:
+                PersistentUI.Instance.LoadMenuScene("DemoEndScreen");
+                break;
         }
 
         // Every event type, handled or not, reports true.

@@ -82,8 +82,8 @@ public class PlayerProfile
     }
 
     /// <summary>
-    /// Ends the run (its duration stops), stops the achievements listening and saves. Does nothing
-    /// outside a run.
+    /// Ends the run (its duration stops), records the gold and chickens the next run starts with,
+    /// stops the achievements listening and saves. Does nothing outside a run.
     /// </summary>
     public void EndRun()
     {
@@ -94,6 +94,7 @@ public class PlayerProfile
 
         itIsInRun = false;
         Run.End();
+        Statistics.LastRun.Record(AdventureData.Instance.Gold.Value, AdventureData.Instance.Chickens.Value);
         Achievements.OnRunEnd();
         Save();
     }

@@ -15,4 +15,13 @@ public class Stats_LastRun
     public int RetainedGold { get { return retainedGold; } }
 
     public int Chickens { get { return chickens; } }
+
+    /// <summary>
+    /// Keeps what a run ended with for the next run.
+    /// </summary>
+    public void Record(int retained_gold, int chickens)
+    {
+        this.retainedGold = retained_gold;
+        this.chickens = chickens;
+    }
 }

@@ -559,13 +559,9 @@ namespace Game.Tests
             exit.Initialize(room, new Point(room.PlayerSpawnPosition));
 
             // The ride confirmed on the horse's popup (OnPress) runs ExitLevel: the only level is done, so the game is
-            // finished, and no scene follows from it.
-            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
-            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
-            Headless.Frames(60);
-            Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes);
-
-            // The demo's end, where the cheats' next level leads with no level left: Continue ends the game.
+            // finished, the run ends with the gold and chickens it holds, and the demo's end screen opens.
+            AdventureData.Instance.Gold.Value = 7;
+            AdventureData.Instance.Chickens.Value = 2;
             DemoEndScreen screen = null;
             sceneBuilders["DemoEndScreen"] = () =>
             {
@@ -575,15 +571,25 @@ namespace Game.Tests
                 screen.button = Prompt("Continue", screen_object.transform);
                 screen_object.SetActive(true);
             };
-            PersistentUI.Instance.LoadMenuScene("DemoEndScreen");
+            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
+            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
             Until(() => screen != null && screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
+            Assert.Equal(7, GameManager.Profile.Statistics.LastRun.RetainedGold);
+            Assert.Equal(2, GameManager.Profile.Statistics.LastRun.Chickens);
+
+            // Continue ends the game; the next run starts with what this one kept.
             Tap(KeyCode.Return);
             Until(() => loadedScenes.Contains("MainMenu"), 300);
             Assert.Equal(new[] { "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
             Assert.Contains(GameEventType.GAME_END, events);
+            GameManager.Profile.BeginRun();
+            GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
+            GameManager.Instance.Start();
+            Assert.Equal(7, AdventureData.Instance.Gold.Value);
+            Assert.Equal(2, AdventureData.Instance.Chickens.Value);
             Assert.Empty(exceptions);
         }
-    
+
         [Fact]
         public void WalkingOutOfAnOpenConnection_EntersTheNextRoomByItsDoor_AndTheRoomsAreSeen()
         {
