@@ -161,11 +161,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: AdventureSceneManager with its LevelAudioManager, the player prefab table and the boss
-        /// intro animator.
+        /// The Game scene: the tracking camera, AdventureSceneManager with its LevelAudioManager, the player prefab
+        /// table and the boss intro animator.
         /// </summary>
         private static void CreateGameScene()
         {
+            GameObject camera_object = new GameObject("Main Camera");
+            Camera camera = camera_object.AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.fieldOfView = 30f;
+            camera_object.AddComponent<CameraShake>();
+            camera_object.AddComponent<CameraTracking>();
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
             manager_object.AddComponent<LevelAudioManager>();
@@ -174,12 +180,6 @@ namespace Game.Tests
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
             scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
             manager_object.SetActive(true);
-            GameObject camera_object = new GameObject("Main Camera");
-            Camera camera = camera_object.AddComponent<Camera>();
-            camera.tag = "MainCamera";
-            camera.fieldOfView = 30f;
-            camera_object.AddComponent<CameraShake>();
-            camera_object.AddComponent<CameraTracking>();
         }
 
         /// <summary>
@@ -605,9 +605,8 @@ namespace Game.Tests
 
             // The player stands by the door it came in through; walking on out of it goes back.
             KeyValuePair<Point, Room.Connection> door = next_room.ConnectionTable.First(pair => pair.Value.room == first_room);
-            var outward = new Dictionary<Location, KeyCode> { { Location.LEFT, KeyCode.LeftArrow }, { Location.RIGHT, KeyCode.RightArrow }, { Location.TOP, KeyCode.UpArrow }, { Location.BOTTOM, KeyCode.DownArrow } };
             events.Clear();
-            Headless.Press(outward[door.Value.location]);
+            Headless.Press(OUTWARD[door.Value.location]);
             Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
             Assert.Same(first_room, LevelManager.Instance.CurrentRoom);
             Assert.Same(next_room, LevelManager.Instance.PreviousRoom);
@@ -616,6 +615,54 @@ namespace Game.Tests
             Assert.True(first_room.TryGetEntryPoint(out entry));
             Assert.Same(next_room, first_room.ConnectionTable[entry].room);
             Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, first_room.Padding + 1);
+            Assert.Empty(exceptions);
+        }
+
+        private static readonly Dictionary<Location, KeyCode> OUTWARD = new Dictionary<Location, KeyCode>
+        {
+            { Location.LEFT, KeyCode.LeftArrow }, { Location.RIGHT, KeyCode.RightArrow }, { Location.TOP, KeyCode.UpArrow }, { Location.BOTTOM, KeyCode.DownArrow }
+        };
+
+        /// <summary>
+        /// Leaves the current room for room, as its exit does, and waits until room is loaded.
+        /// </summary>
+        private void EnterRoom(Room room)
+        {
+            events.Clear();
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, room);
+            Until(() => LevelManager.Instance.CurrentRoom == room && events.Contains(GameEventType.ROOM_LOADED), 300);
+        }
+
+        [Fact]
+        public void ARoomWithEnemies_LocksWhenThePlayerWalksIn_AndOpensWhenCleared()
+        {
+            PlayToTheFirstRoom();
+            Room locked_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Standard && room.EnemyCount > 0);
+            Room neighbour = locked_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom && !room.ItIsBossRoom);
+            if (neighbour != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(neighbour);
+            }
+            EnterRoom(locked_room);
+
+            // From the doorway, a step into the room closes its entrances.
+            RoomEntrance[] entrances = UnityEngine.Object.FindObjectsOfType<RoomEntrance>();
+            Assert.NotEmpty(entrances);
+            Assert.All(entrances, entrance => Assert.True(entrance.IsOpen));
+            Location door = locked_room.ConnectionTable.Values.First(connection => connection.room == neighbour).location;
+            KeyCode inward = OUTWARD[door == Location.LEFT ? Location.RIGHT : door == Location.RIGHT ? Location.LEFT : door == Location.TOP ? Location.BOTTOM : Location.TOP];
+            Headless.Press(inward);
+            Until(() => events.Contains(GameEventType.ROOM_CLOSED), 120);
+            Headless.Release(inward);
+            Assert.All(entrances, entrance => Assert.False(entrance.IsOpen));
+
+            // The last enemy's death opens them.
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => entrances.All(entrance => entrance.IsOpen), 600);
             Assert.Empty(exceptions);
         }
 }
