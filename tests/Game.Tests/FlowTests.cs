@@ -186,7 +186,7 @@ namespace Game.Tests
         /// A run started as the Loadout starts it: the session's profile begins its run, the GameManager is
         /// initialized for an adventure over the shipped level table and started.
         /// </summary>
-        private void StartAdventure(params LevelInfo[] more_levels)
+        private void StartAdventure()
         {
             sceneBuilders["IntermissionScreen"] = CreateIntermissionScene;
             sceneBuilders["Game"] = CreateGameScene;
@@ -196,16 +196,16 @@ namespace Game.Tests
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
             LevelInformation level_information = Resources.Load<GameObject>("Levels/LevelInformation").GetComponent<LevelInformation>();
             FileHelper.ItReadsFromResources = level_information.loadFromResources;
-            LevelManager.Instance.Initialize(level_information.adventureLevelTable.Concat(more_levels).ToArray());
+            LevelManager.Instance.Initialize(level_information.adventureLevelTable);
             GameManager.Instance.Start();
         }
 
         /// <summary>
         /// From the run's start through the IntermissionScreen (continue when loaded) to a started room.
         /// </summary>
-        private void PlayToTheFirstRoom(params LevelInfo[] more_levels)
+        private void PlayToTheFirstRoom()
         {
-            StartAdventure(more_levels);
+            StartAdventure();
             GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
             ContinueFromTheIntermission();
         }
@@ -355,12 +355,7 @@ namespace Game.Tests
         [Fact]
         public void Exits_LoadTheNextRoom_AndTheLevelExitTheNextLevel()
         {
-            var single_room_level = new LevelInfo();
-            single_room_level.type = LevelInfo.LevelType.Room;
-            single_room_level.path = "Levels/level1/rooms/start/Lvl1_start_000.json";
-            single_room_level.tileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset");
-            single_room_level.intermissionBackground = new Utility.Memory.SpriteResource();
-            PlayToTheFirstRoom(single_room_level);
+            PlayToTheFirstRoom();
             Room first_room = LevelManager.Instance.CurrentRoom;
             Room next_room = first_room.ConnectedRoomTable.Values.First();
 
@@ -373,12 +368,14 @@ namespace Game.Tests
             Assert.True(next_room.TryGetEntryPoint(out entry));
             Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, next_room.Padding + 1);
 
-            // The horse asks for the next level: the intermission loads it, and after the last level none is left.
+            // The horse asks for the next level: the intermission loads the shipped second level (its rooms named
+            // Lvl2_), and after the last level none is left.
             Assert.True(PersistentUI.Instance.LoadNextLevel());
             ContinueFromTheIntermission();
             Assert.Equal(new[] { "IntermissionScreen", "Game", "Game", "IntermissionScreen", "Game" }, loadedScenes);
             Assert.Equal(1, LevelManager.Instance.PlayerLevel);
-            Assert.Same(single_room_level, LevelManager.Instance.LevelInfo);
+            Assert.Same(LevelManager.Instance.LevelInfoTable[1], LevelManager.Instance.LevelInfo);
+            Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
             Assert.NotNull(LevelManager.Instance.Player);
             Assert.False(PersistentUI.Instance.LoadNextLevel());
             Assert.Empty(exceptions);
@@ -546,6 +543,8 @@ namespace Game.Tests
         public void LastLevelExit_RaisesGameFinished_AndTheDemoEndScreenContinuesToTheMainMenu()
         {
             PlayToTheFirstRoom();
+            Assert.True(PersistentUI.Instance.LoadNextLevel());
+            ContinueFromTheIntermission();
             Room room = LevelManager.Instance.CurrentRoom;
             GameObject horse = new GameObject("LevelExit");
             horse.SetActive(false);
@@ -580,7 +579,7 @@ namespace Game.Tests
             // Continue ends the game; the next run starts with what this one kept.
             Tap(KeyCode.Return);
             Until(() => loadedScenes.Contains("MainMenu"), 300);
-            Assert.Equal(new[] { "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
+            Assert.Equal(new[] { "IntermissionScreen", "Game", "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
             Assert.Contains(GameEventType.GAME_END, events);
             GameManager.Profile.BeginRun();
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
