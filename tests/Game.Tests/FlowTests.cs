@@ -664,5 +664,20 @@ namespace Game.Tests
             Until(() => entrances.All(entrance => entrance.IsOpen), 600);
             Assert.Empty(exceptions);
         }
+
+        [Fact]
+        public void TheShopRoom_HoldsTheShopBuilding_StockedAndOpenAtItsDoor()
+        {
+            PlayToTheFirstRoom();
+            Room shop_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Building);
+            EnterRoom(shop_room);
+
+            Shop shop = Assert.IsType<Shop>(Assert.Single(shop_room.buildingTable));
+            ShopStorey storey = Assert.IsType<ShopStorey>(Assert.Single(shop.StoreyTable));
+            Assert.Equal(3, storey.StockTable.Count(item => item != null));
+            Assert.Equal(TileType.DOOR_OPEN, shop_room.GetTileType(11, 8));
+            Assert.Equal(TileType.PICKUP_SPAWN, shop_room.GetTileType(9, 11));
+            Assert.Empty(exceptions);
+        }
 }
 }
