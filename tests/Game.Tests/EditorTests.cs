@@ -430,6 +430,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SetPieceEditorPlacesAPlayerSpawnWithItsLabel()
+        {
+            RuntimeEditor editor;
+            SetPieceEditor view = CreateSetPieceEditor(out editor);
+            Room room = view.GetRoomInstance();
+            Point tile = new Point(room.Width / 2, room.Height / 2);
+
+            PaintTiles(tile, tile, view.comboBoxTileType, "PLAYER_SPAWN");
+            Assert.Single(view.GetRoomInstance().PlayerSpawnPointTable);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TextMesh>(), text_mesh => text_mesh.text == "P1");
+        }
+
+        [Fact]
         public void SetPieceFloorEditorFillsTheFloorWithTheChosenBrush()
         {
             RuntimeEditor editor;

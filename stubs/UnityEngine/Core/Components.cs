@@ -381,6 +381,7 @@ namespace UnityEngine
         Right
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         public string text = string.Empty;
