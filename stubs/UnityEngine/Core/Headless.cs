@@ -1,6 +1,6 @@
 // Engine stand-in: the headless player loop. Headless is the one name Unity does not have: the start and the tests
 // drive frames, keys and folders through it. It sends the messages (Awake, OnEnable, Start, FixedUpdate, Update,
-// LateUpdate, OnDisable, OnDestroy), runs coroutines, advances time, destroys objects at the end of the frame and
+// LateUpdate, OnDisable, OnDestroy), runs the BeforeSceneLoad methods before the first object, runs coroutines, advances time, destroys objects at the end of the frame and
 // loads scenes by name.
 using System;
 using System.Collections;
@@ -37,6 +37,7 @@ namespace UnityEngine
         private static readonly List<PendingDestroy> pendingDestroys = new List<PendingDestroy>();
         private static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
         private static bool inFrame;
+        private static bool bootSceneStarted;
 
         public const float DefaultFrameTime = 1f / 60f;
 
@@ -182,6 +183,7 @@ namespace UnityEngine
             Resources.ClearCache();
             Triggers.Reset();
             QuitRequested = false;
+            bootSceneStarted = false;
             Application.ResetPlatform();
             Cursor.visible = true;
             Cursor.lockState = CursorLockMode.None;
@@ -189,7 +191,45 @@ namespace UnityEngine
 
         internal static void Register(GameObject game_object)
         {
+            if (!bootSceneStarted)
+            {
+                bootSceneStarted = true;
+                RunBeforeSceneLoadMethods();
+            }
             gameObjects.Add(game_object);
+        }
+
+        /// <summary>
+        /// As the player does before its first scene loads: runs the scripts' static methods marked
+        /// [RuntimeInitializeOnLoadMethod(BeforeSceneLoad)].
+        /// </summary>
+        private static void RunBeforeSceneLoadMethods()
+        {
+            try
+            {
+                Assembly.Load("Assembly-CSharp");
+            }
+            catch (IOException)
+            {
+            }
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.GetName().Name != "Assembly-CSharp")
+                {
+                    continue;
+                }
+                foreach (Type type in assembly.GetTypes())
+                {
+                    foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        RuntimeInitializeOnLoadMethodAttribute attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (attribute != null && attribute.loadType == RuntimeInitializeLoadType.BeforeSceneLoad)
+                        {
+                            method.Invoke(null, null);
+                        }
+                    }
+                }
+            }
         }
 
         internal static void RegisterAsset(Object asset)
