@@ -42,7 +42,7 @@ public class SimpleAnimatorController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The clip last played, or null before the first Play.
+	/// The clip last played, or the first clip before the first Play.
 	/// </summary>
 	public AnimationClip CurrentAnimationClip { get; private set; }
 
@@ -62,6 +62,12 @@ public class SimpleAnimatorController : MonoBehaviour
 	private void Awake()
 	{
 		animator.speed = speed;
+
+		// As Unity's Animator starts in its default state, the controller starts in its first clip.
+		if (animationClips != null && animationClips.Count > 0 && animationClips[0] != null)
+		{
+			CurrentAnimationClip = animationClips[0];
+		}
 	}
 
 	private void Update()
@@ -69,7 +75,10 @@ public class SimpleAnimatorController : MonoBehaviour
 		if (CurrentAnimationClip == null)
 			return;
 
+		AnimationClip clip = CurrentAnimationClip;
+		float previous_time = time;
 		time += (itIsUnscaled ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+		float end_time = time;
 
 		float length = CurrentAnimationClip.length;
 		if (length <= 0f)
@@ -80,6 +89,15 @@ public class SimpleAnimatorController : MonoBehaviour
 		{
 			// A looping clip starts over, any other clip holds its last frame.
 			time = (CurrentAnimationClip.wrapMode == WrapMode.Loop || CurrentAnimationClip.wrapMode == WrapMode.PingPong) ? time % length : length;
+		}
+
+		// The clip's events between the last frame and this one call the object's behaviours, as Unity's do.
+		foreach (AnimationEvent animation_event in clip.events)
+		{
+			if (animation_event.time > previous_time && animation_event.time <= end_time && CurrentAnimationClip == clip)
+			{
+				SendMessage(animation_event.functionName, animation_event.intParameter, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 

@@ -310,13 +310,16 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "managers", "MainMenu" }, loadedScenes);
             Assert.True(Session.IsReady);
+            Assert.Equal(GameEventPlatform.Steam, GameEvent.Platform);
             Assert.NotNull(Utility.Audio.AudioManager.Instance);
             Assert.NotNull(ItemManager.Instance);
             Assert.Empty(exceptions);
         }
 
-        [Fact]
-        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout(bool it_skips_the_intro)
         {
             MainMenuPage page = null;
             sceneBuilders["MainMenu"] = () => page = CreateMainMenuScene();
@@ -333,8 +336,17 @@ namespace Game.Tests
             Assert.Equal("Intro3D_daynightAnimation", intro.GetComponent<SimpleAnimatorController>().CurrentAnimationClip.name);
             Assert.Equal(LevelManager.Instance.LevelInfoTable, page.gameMenu.GetComponent<LevelInformation>().adventureLevelTable);
 
-            Tap(KeyCode.Return);
-            Until(() => loadedScenes.Contains("Loadout"), 300);
+            if (it_skips_the_intro)
+            {
+                Tap(KeyCode.Return);
+            }
+            else
+            {
+                // The clip's events show the cuts one after the other, then start the game.
+                Until(() => intro.fullScreenCuts[1].activeSelf, 2400);
+                Assert.False(intro.fullScreenCuts[0].activeSelf);
+            }
+            Until(() => loadedScenes.Contains("Loadout"), 400);
             Assert.Equal(new[] { "MainMenu", "Loadout" }, loadedScenes);
             Assert.Same(Session.Profile, GameManager.Profile);
             Assert.Empty(exceptions);

@@ -293,6 +293,24 @@ namespace Game.Tests
             hud.xpBar.borderImage = xp_object.AddComponent<Image>();
             hud.xpBar.axis = CoreTaf.Axis.HORIZONTAL;
             hud.xpBar.lerpSpeed = 10f;
+            XpBar xp_slide = xp_object.AddComponent<XpBar>();
+            xp_slide.xpBarAnimator = xp_object.AddComponent<SimpleAnimatorController>();
+            foreach (string clip_name in new[] { "Offscreen", "In", "Onscreen", "Out" })
+            {
+                AnimationClip clip = new AnimationClip();
+                clip.name = clip_name;
+                clip.length = 0.5f;
+                xp_slide.xpBarAnimator.animationClips.Add(clip);
+            }
+            List<string> exceptions = new List<string>();
+            Application.LogCallback on_log = (message, stack_trace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions.Add(message);
+                }
+            };
+            Application.logMessageReceived += on_log;
             xp_object.SetActive(true);
 
             hud.Initialize(player_data);
@@ -315,6 +333,9 @@ namespace Game.Tests
             Assert.Equal(player_data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
             Assert.Equal(1, hud.bombBar.FilledSlotCount);
             Assert.Equal(3f / 9f, hud.xpBar.fill.localScale.x, 2);
+            Application.logMessageReceived -= on_log;
+            Assert.Equal("Offscreen", xp_slide.xpBarAnimator.CurrentAnimationClip.name);
+            Assert.Empty(exceptions);
         }
 
         [Fact]

@@ -402,6 +402,20 @@ namespace UnityEngine
         public float frameRate = 60f;
         public bool legacy;
         public WrapMode wrapMode;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    /// <summary>
+    /// A clip's call at its time of a method of the animated object's behaviours, with one parameter.
+    /// </summary>
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public int intParameter;
+        public float floatParameter;
+        public string stringParameter = string.Empty;
+        public Object objectReferenceParameter;
     }
 
     public enum WrapMode
