@@ -144,7 +144,7 @@ namespace Game.Tests
         /// <summary>
         /// The IntermissionScreen scene: the screen with its thumbnails, bars, texts, containers and continue prompts.
         /// </summary>
-        private static void CreateIntermissionScene()
+        internal static void CreateIntermissionScene()
         {
             GameObject screen_object = new GameObject("IntermissionScreen", typeof(RectTransform));
             screen_object.SetActive(false);
