@@ -403,6 +403,7 @@ namespace Game.Tests
         [InlineData(true, "ResurrectionScreen")]
         public void PlayerDeath_LoadsTheGameOverScreen_OrTheResurrectionScreenWithAResurrectionItem(bool it_holds_a_resurrection_item, string expected_scene)
         {
+            sceneBuilders["ResurrectionScreen"] = CreateResurrectionScene;
             PlayToTheFirstRoom();
             Player player = LevelManager.Instance.Player;
             if (it_holds_a_resurrection_item)
@@ -410,6 +411,12 @@ namespace Game.Tests
                 var shaman_call = ScriptableObject.CreateInstance<ShamanCall>();
                 shaman_call.itemType = new StringSerializedItemType { Value = ItemType.SHAMAN_CALL };
                 shaman_call.itemClass = new StringSerializedItemClass { Value = ItemClass.Passive };
+                foreach (string term_field in new[] { "itemNameLocalizationTerm", "itemDescriptionLocalizationTerm" })
+                {
+                    var term = ScriptableObject.CreateInstance<Utility.Localization.I2ScriptableLocalizationTerm>();
+                    SetField(term, "term", "SHAMAN_CALL");
+                    typeof(Item).GetField(term_field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shaman_call, term);
+                }
                 EquipableItem previous;
                 Assert.True(player.Data.Passive.Equip(player.Data, shaman_call, 1, out previous));
             }
@@ -419,7 +426,47 @@ namespace Game.Tests
             Assert.Contains(GameEventType.GAME_OVER, events);
             Assert.Equal(it_holds_a_resurrection_item ? 1 : 0, GameManager.Instance.ResurrectionItemTable.Count);
             Assert.Equal(new[] { "IntermissionScreen", "Game", expected_scene }, loadedScenes);
-            Assert.Empty(exceptions);
+            if (it_holds_a_resurrection_item)
+            {
+                // The shaman call, chosen, brings the player back in a reloaded Game scene.
+                Until(() => EventSystem.current.currentSelectedGameObject != null, 200);
+                Tap(KeyCode.Return);
+                Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
+                Assert.Equal("Game", loadedScenes[3]);
+                Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
+            }
+            Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+        }
+
+        /// <summary>
+        /// The ResurrectionScreen scene: an EventSystem and the ResurrectionUI with its texts, container and item
+        /// prefab.
+        /// </summary>
+        private static void CreateResurrectionScene()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>().gameObject.AddComponent<InControlInputModule>();
+            GameObject item_object = new GameObject("ResurrectionItem", typeof(RectTransform));
+            item_object.SetActive(false);
+            ResurrectionUIItem item = item_object.AddComponent<ResurrectionUIItem>();
+            item.selectionImage = Child<Image>(item, "Selection");
+            item.itemImage = Child<Image>(item, "Icon");
+            SimpleAnimatorController item_animator = item_object.AddComponent<SimpleAnimatorController>();
+            foreach (string clip in new[] { "resurrection_item_in", "resurrection_item_select", "resurrection_item_idle", "resurrection_item_submit" })
+            {
+                Clip(item_animator, clip, 0.5f);
+            }
+            GameObject ui_object = new GameObject("ResurrectionUI", typeof(RectTransform));
+            ui_object.SetActive(false);
+            ResurrectionUI ui = ui_object.AddComponent<ResurrectionUI>();
+            ui.resurrectionItemContainer = Part("Items", ui_object.transform).transform;
+            ui.resurrectionItemPrefab = item;
+            ui.background = Part("Background", ui_object.transform);
+            ui.title = Child<Text>(ui, "Title");
+            ui.choose = Child<Text>(ui, "Choose");
+            ui.itemTitle = Child<Text>(ui, "ItemTitle");
+            ui.itemDescription = Child<Text>(ui, "ItemDescription");
+            ui.resurrectionBackground = Child<Image>(ui, "ItemBackground");
+            ui_object.SetActive(true);
         }
 
         [Fact]
