@@ -732,5 +732,26 @@ namespace Game.Tests
             Assert.Equal(TileType.PICKUP_SPAWN, shop_room.GetTileType(9, 11));
             Assert.Empty(exceptions);
         }
+
+        [Fact]
+        public void TheDoorToTheBossRoom_OpensWhenItsRoomIsCleared()
+        {
+            PlayToTheFirstRoom();
+            Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
+            Room room_before = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ConnectedRoomTable.ContainsValue(boss_room));
+            if (room_before != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(room_before);
+            }
+            RoomBossDoor door = UnityEngine.Object.FindObjectOfType<RoomBossDoor>();
+            Assert.NotNull(door);
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => room_before.MainGrid.GetTileType(door.Tile.x, door.Tile.y) == TileType.DOOR_OPEN, 600);
+            Assert.Empty(exceptions);
+        }
 }
 }
