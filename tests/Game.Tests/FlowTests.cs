@@ -470,6 +470,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PathTester_FindsAPathBetweenTheTypedTiles()
+        {
+            PlayToTheFirstRoom();
+            var tester = new GameObject("AStarTester").AddComponent<Utility.AI.PathFinding.AStarTester>();
+            tester.testPath = true;
+            Headless.Frame();
+
+            // From the player's spawn to the last tile a walk over the tester's neighbours reaches.
+            Point start = new Point(LevelManager.Instance.CurrentRoom.PlayerSpawnPosition);
+            var reached = new List<Point> { start };
+            for (int i = 0; i < reached.Count; i++)
+            {
+                reached.AddRange(tester.GetNeighbours(reached[i]).Where(tile => !reached.Any(seen => seen.x == tile.x && seen.y == tile.y)));
+            }
+            Point exit = reached.Last();
+            string[] typed = { start.x.ToString(), start.y.ToString(), exit.x.ToString(), exit.y.ToString() };
+            for (int field = 0; field < typed.Length; field++)
+            {
+                Headless.TypeInGUIField(field, typed[field]);
+            }
+            Headless.Frame();
+            Headless.ClickGUIButton("Calculate Path");
+            Headless.Frame();
+            Vector3[] cubes = UnityEngine.Object.FindObjectsOfType<MeshFilter>().Where(cube => cube.name == "Cube").Select(cube => cube.transform.position).ToArray();
+            Assert.Equal(new Vector3(start.x, 0.5f, start.y), cubes.First());
+            Assert.Equal(new Vector3(exit.x, 0.5f, exit.y), cubes.Last());
+            Assert.All(cubes.Skip(1).Zip(cubes), step => Assert.Equal(1f, Vector3.Distance(step.First, step.Second)));
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void End_ReturnsToTheMainMenu()
         {
             PlayToTheFirstRoom();

@@ -1,6 +1,6 @@
 // Engine stand-in: the headless player loop. Headless is the one name Unity does not have: the start and the tests
 // drive frames, keys and folders through it. It sends the messages (Awake, OnEnable, Start, FixedUpdate, Update,
-// LateUpdate, OnDisable, OnDestroy), runs the BeforeSceneLoad methods before the first object, runs coroutines, advances time, destroys objects at the end of the frame and
+// LateUpdate, OnGUI, OnDisable, OnDestroy), runs the BeforeSceneLoad methods before the first object, runs coroutines, advances time, destroys objects at the end of the frame and
 // loads scenes by name.
 using System;
 using System.Collections;
@@ -111,6 +111,16 @@ namespace UnityEngine
                     Call(behaviour.lateUpdateMessage);
                 }
             }
+            foreach (MonoBehaviour behaviour in RunningBehaviours())
+            {
+                if (behaviour.started && IsRunning(behaviour) && FindMessage(behaviour.GetType(), "OnGUI", 0) != null)
+                {
+                    GUILayout.textFieldCount = 0;
+                    InvokeMessage(behaviour, "OnGUI", null);
+                }
+            }
+            GUILayout.typedFields.Clear();
+            GUILayout.clickedButtons.Clear();
             StepRoutines(true);
             ProcessDestroys();
             inFrame = false;
@@ -157,6 +167,18 @@ namespace UnityEngine
             Input.QueueText(text);
         }
 
+        /// <summary>Types text into a GUILayout text field (numbered in the order OnGUI lays them out) for the next frame.</summary>
+        public static void TypeInGUIField(int field, string text)
+        {
+            GUILayout.typedFields[field] = text;
+        }
+
+        /// <summary>Clicks the GUILayout button of that text in the next frame.</summary>
+        public static void ClickGUIButton(string text)
+        {
+            GUILayout.clickedButtons.Add(text);
+        }
+
         /// <summary>Moves the mouse pointer.</summary>
         public static void SetMousePosition(Vector3 position)
         {
@@ -184,6 +206,8 @@ namespace UnityEngine
             Triggers.Reset();
             QuitRequested = false;
             bootSceneStarted = false;
+            GUILayout.typedFields.Clear();
+            GUILayout.clickedButtons.Clear();
             Application.ResetPlatform();
             Cursor.visible = true;
             Cursor.lockState = CursorLockMode.None;

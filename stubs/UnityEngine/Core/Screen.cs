@@ -1,4 +1,5 @@
-// Engine stand-in: UnityEngine.Screen with one resolution, Cursor, and the immediate-mode GUILayout that draws nothing.
+// Engine stand-in: UnityEngine.Screen with one resolution, Cursor, and the immediate-mode GUILayout that draws nothing;
+// its text fields and buttons answer what Headless typed into them and clicked for the frame.
 namespace UnityEngine
 {
     public struct Resolution
@@ -71,6 +72,10 @@ namespace UnityEngine
 
     public static class GUILayout
     {
+        internal static readonly System.Collections.Generic.Dictionary<int, string> typedFields = new System.Collections.Generic.Dictionary<int, string>();
+        internal static readonly System.Collections.Generic.HashSet<string> clickedButtons = new System.Collections.Generic.HashSet<string>();
+        internal static int textFieldCount;
+
         public static void BeginArea(Rect screen_rect)
         {
         }
@@ -101,12 +106,13 @@ namespace UnityEngine
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
-            return false;
+            return clickedButtons.Contains(text);
         }
 
         public static string TextField(string text, params GUILayoutOption[] options)
         {
-            return text;
+            string typed;
+            return typedFields.TryGetValue(textFieldCount++, out typed) ? typed : text;
         }
 
         public static GUILayoutOption Width(float width)
