@@ -501,6 +501,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level_PlaysItsMusicAndAmbience()
+        {
+            PlayToTheFirstRoom();
+            Headless.Frames(60);
+            string[] playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(source => source.isPlaying).Select(source => source.clip.name).ToArray();
+            Assert.Contains("MusicRanch", playing);
+            Assert.Contains("AmbienceRanch", playing);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void End_ReturnsToTheMainMenu()
         {
             PlayToTheFirstRoom();
