@@ -507,6 +507,24 @@ namespace Game.Tests
             Headless.Release(KeyCode.Alpha1);
             Assert.Equal(xp + 10, (int)player.Data.XP);
 
+            // Each item shortcut equips its shipped item: page 4's first is the snake oil, page 6's the map.
+            System.Action<KeyCode, int> tap = (key, times) =>
+            {
+                for (int i = 0; i < times; i++)
+                {
+                    Headless.Press(key);
+                    Headless.Frame();
+                    Headless.Release(key);
+                    Headless.Frame();
+                }
+            };
+            tap(KeyCode.KeypadPlus, 4);
+            tap(KeyCode.Alpha1, 1);
+            Assert.True(player.Data.Consumable.ItHoldsItem(ItemType.POTION_SNAKE));
+            tap(KeyCode.KeypadPlus, 2);
+            tap(KeyCode.Alpha1, 1);
+            Assert.True(player.Data.Passive.ItHoldsItem(ItemType.MAP));
+
             int gold = AdventureData.Instance.Gold;
             Headless.Type("showmethemoney");
             Headless.Frames(10, 0.25f);
