@@ -133,7 +133,7 @@ namespace Game.Tests
         /// <summary>
         /// The IntermissionScreen scene: the screen with its thumbnails, bars, texts, containers and continue prompts.
         /// </summary>
-        private static void CreateIntermissionScene()
+        internal static void CreateIntermissionScene()
         {
             GameObject screen_object = new GameObject("IntermissionScreen", typeof(RectTransform));
             screen_object.SetActive(false);
@@ -299,13 +299,16 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "managers", "MainMenu" }, loadedScenes);
             Assert.True(Session.IsReady);
+            Assert.Equal(GameEventPlatform.Steam, GameEvent.Platform);
             Assert.NotNull(Utility.Audio.AudioManager.Instance);
             Assert.NotNull(ItemManager.Instance);
             Assert.Empty(exceptions);
         }
 
-        [Fact]
-        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout(bool it_skips_the_intro)
         {
             MainMenuPage page = null;
             sceneBuilders["MainMenu"] = () => page = CreateMainMenuScene();
@@ -322,8 +325,17 @@ namespace Game.Tests
             Assert.Equal("Intro3D_daynightAnimation", intro.GetComponent<SimpleAnimatorController>().CurrentAnimationClip.name);
             Assert.Equal(LevelManager.Instance.LevelInfoTable, page.gameMenu.GetComponent<LevelInformation>().adventureLevelTable);
 
-            Tap(KeyCode.Return);
-            Until(() => loadedScenes.Contains("Loadout"), 300);
+            if (it_skips_the_intro)
+            {
+                Tap(KeyCode.Return);
+            }
+            else
+            {
+                // The clip's events show the cuts one after the other, then start the game.
+                Until(() => intro.fullScreenCuts[1].activeSelf, 2400);
+                Assert.False(intro.fullScreenCuts[0].activeSelf);
+            }
+            Until(() => loadedScenes.Contains("Loadout"), 400);
             Assert.Equal(new[] { "MainMenu", "Loadout" }, loadedScenes);
             Assert.Same(Session.Profile, GameManager.Profile);
             Assert.Empty(exceptions);
@@ -380,6 +392,7 @@ namespace Game.Tests
         [InlineData(true, "ResurrectionScreen")]
         public void PlayerDeath_LoadsTheGameOverScreen_OrTheResurrectionScreenWithAResurrectionItem(bool it_holds_a_resurrection_item, string expected_scene)
         {
+            sceneBuilders["ResurrectionScreen"] = CreateResurrectionScene;
             PlayToTheFirstRoom();
             Player player = LevelManager.Instance.Player;
             if (it_holds_a_resurrection_item)
@@ -393,7 +406,47 @@ namespace Game.Tests
             Assert.Contains(GameEventType.GAME_OVER, events);
             Assert.Equal(it_holds_a_resurrection_item ? 1 : 0, GameManager.Instance.ResurrectionItemTable.Count);
             Assert.Equal(new[] { "IntermissionScreen", "Game", expected_scene }, loadedScenes);
-            Assert.Empty(exceptions);
+            if (it_holds_a_resurrection_item)
+            {
+                // The shaman call, chosen, brings the player back in a reloaded Game scene.
+                Until(() => EventSystem.current.currentSelectedGameObject != null, 200);
+                Tap(KeyCode.Return);
+                Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
+                Assert.Equal("Game", loadedScenes[3]);
+                Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
+            }
+            Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+        }
+
+        /// <summary>
+        /// The ResurrectionScreen scene: an EventSystem and the ResurrectionUI with its texts, container and item
+        /// prefab.
+        /// </summary>
+        private static void CreateResurrectionScene()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>().gameObject.AddComponent<InControlInputModule>();
+            GameObject item_object = new GameObject("ResurrectionItem", typeof(RectTransform));
+            item_object.SetActive(false);
+            ResurrectionUIItem item = item_object.AddComponent<ResurrectionUIItem>();
+            item.selectionImage = Child<Image>(item, "Selection");
+            item.itemImage = Child<Image>(item, "Icon");
+            SimpleAnimatorController item_animator = item_object.AddComponent<SimpleAnimatorController>();
+            foreach (string clip in new[] { "resurrection_item_in", "resurrection_item_select", "resurrection_item_idle", "resurrection_item_submit" })
+            {
+                Clip(item_animator, clip, 0.5f);
+            }
+            GameObject ui_object = new GameObject("ResurrectionUI", typeof(RectTransform));
+            ui_object.SetActive(false);
+            ResurrectionUI ui = ui_object.AddComponent<ResurrectionUI>();
+            ui.resurrectionItemContainer = Part("Items", ui_object.transform).transform;
+            ui.resurrectionItemPrefab = item;
+            ui.background = Part("Background", ui_object.transform);
+            ui.title = Child<Text>(ui, "Title");
+            ui.choose = Child<Text>(ui, "Choose");
+            ui.itemTitle = Child<Text>(ui, "ItemTitle");
+            ui.itemDescription = Child<Text>(ui, "ItemDescription");
+            ui.resurrectionBackground = Child<Image>(ui, "ItemBackground");
+            ui_object.SetActive(true);
         }
 
         [Fact]
