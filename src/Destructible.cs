@@ -79,6 +79,16 @@ public class Destructible : TileGridBehaviour
         return false;
     }
 
+    /// <summary>
+    /// A flame that reaches a BLOCKED tile damages the block on it (Explosive.SpawnFlame), which breaks as a
+    /// DESTRUCTIBLE one does.
+    /// </summary>
+    public override bool GetDamage(TileBehaviour inflictor, int damage, IWeapon weapon = null)
+    {
+        Dispose();
+        return true;
+    }
+
     public override void Dispose()
     {
         // Repeated Dispose calls start only one destroy sequence.

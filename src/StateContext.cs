@@ -97,6 +97,14 @@ public class StateContext<T> : MonoBehaviour, IStateContext where T : Component
 		this.itIsDisposed = true;
 	}
 
+	/// <summary>
+	/// A context destroyed with its room exits its state, so the listeners the state added on the level go too.
+	/// </summary>
+	protected virtual void OnDestroy()
+	{
+		Dispose();
+	}
+
 	protected virtual void Update()
 	{
 		if (this.currentState == null || this.itIsDisposed)

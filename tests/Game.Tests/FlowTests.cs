@@ -421,7 +421,7 @@ namespace Game.Tests
                 Assert.Equal("Game", loadedScenes[3]);
                 Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
             }
-            Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+            Assert.Empty(exceptions);
         }
 
         /// <summary>
@@ -757,6 +757,55 @@ namespace Game.Tests
                 enemy.GetDamage(player, 1000);
             }
             Until(() => entrances.All(entrance => entrance.IsOpen), 600);
+            Assert.Empty(exceptions);
+        }
+
+        private static readonly Dictionary<Location, Point> INWARD = new Dictionary<Location, Point>
+        {
+            { Location.LEFT, Point.DIRECTION_RIGHT }, { Location.RIGHT, Point.DIRECTION_LEFT }, { Location.TOP, Point.DIRECTION_DOWN }, { Location.BOTTOM, Point.DIRECTION_UP }
+        };
+
+        /// <summary>
+        /// The first tile in from a door that is neither the door, its path nor floor.
+        /// </summary>
+        private static Point FirstObstacleInFrom(Room room, Point door, Location location)
+        {
+            Point tile = door;
+            while (room.GetTileType(tile) == TileType.ROOM_CONNECTION || room.GetTileType(tile) == TileType.PATH || room.GetTileType(tile) == TileType.FLOOR)
+            {
+                tile += INWARD[location];
+            }
+            return tile;
+        }
+
+        [Fact]
+        public void ABombDroppedWhereTheEntryRingStopsThePlayer_BreaksTheBlockedTile()
+        {
+            PlayToTheFirstRoom();
+            // A standard room whose entry ring puts a BLOCKED tile straight in from one of its doors.
+            var entry = LevelManager.Instance.CurrentLevel.RoomTable.Where(room => room.Type == RoomType.Standard)
+                .SelectMany(room => room.ConnectionTable.Where(door => door.Value.room != null && !door.Value.room.ItIsSecretRoom && !door.Value.room.ItIsBossRoom)
+                    .Select(door => new { room, door.Value, blocked = FirstObstacleInFrom(room, door.Key, door.Value.location) }))
+                .First(candidate => candidate.room.GetTileType(candidate.blocked) == TileType.BLOCKED);
+            if (entry.Value.room != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(entry.Value.room);
+            }
+            EnterRoom(entry.room);
+
+            // The player walks in up to the BLOCKED tile and drops a bomb with the bomb key: the flame breaks it.
+            Player player = LevelManager.Instance.Player;
+            Location door = entry.Value.location;
+            KeyCode inward = OUTWARD[door == Location.LEFT ? Location.RIGHT : door == Location.RIGHT ? Location.LEFT : door == Location.TOP ? Location.BOTTOM : Location.TOP];
+            Headless.Press(inward);
+            Until(() => player.Tile == entry.blocked - INWARD[door], 300);
+            Headless.Frames(20);
+            Headless.Release(inward);
+            Tap(KeyCode.Space);
+            Assert.Single(Bomb.BombTable);
+
+            Until(() => entry.room.GetTileType(entry.blocked) == TileType.FLOOR, 600);
+            Assert.True(player.IsAlive);
             Assert.Empty(exceptions);
         }
 
