@@ -396,7 +396,10 @@ public abstract class Enemy : RoomBehaviour {
 			onDispose.Invoke(this);
 		}
 		base.OnDestroy();
-		enemyTable.Remove(this);
+		// An enemy destroyed with its room before it ever started (the table is made in Start) is in no table.
+		if (enemyTable != null) {
+			enemyTable.Remove(this);
+		}
 	}
 
 	public override bool GetDamage(IWeapon weapon) {

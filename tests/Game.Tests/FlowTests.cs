@@ -162,7 +162,7 @@ namespace Game.Tests
 
         /// <summary>
         /// The Game scene: the tracking camera, AdventureSceneManager with its LevelAudioManager, the player prefab
-        /// table and the boss intro animator.
+        /// table and the boss intro animator, and the PickupManager.
         /// </summary>
         private static void CreateGameScene()
         {
@@ -180,6 +180,7 @@ namespace Game.Tests
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
             scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
             manager_object.SetActive(true);
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
         }
 
         /// <summary>
@@ -380,11 +381,11 @@ namespace Game.Tests
             Assert.True(next_room.TryGetEntryPoint(out entry));
             Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, next_room.Padding + 1);
 
-            // The horse asks for the next level: the intermission loads the shipped second level (its rooms named
-            // Lvl2_), and after the last level none is left.
-            Assert.True(PersistentUI.Instance.LoadNextLevel());
+            // The horse, ridden after the boss falls, asks for the next level: the intermission loads the shipped second
+            // level (its rooms named Lvl2_), and after the last level none is left.
+            RideTheHorse();
             ContinueFromTheIntermission();
-            Assert.Equal(new[] { "IntermissionScreen", "Game", "Game", "IntermissionScreen", "Game" }, loadedScenes);
+            Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes.Skip(loadedScenes.Count - 2));
             Assert.Equal(1, LevelManager.Instance.PlayerLevel);
             Assert.Same(LevelManager.Instance.LevelInfoTable[1], LevelManager.Instance.LevelInfo);
             Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
@@ -638,24 +639,8 @@ namespace Game.Tests
         public void LastLevelExit_RaisesGameFinished_AndTheDemoEndScreenContinuesToTheMainMenu()
         {
             PlayToTheFirstRoom();
-            Assert.True(PersistentUI.Instance.LoadNextLevel());
+            RideTheHorse();
             ContinueFromTheIntermission();
-            Room room = LevelManager.Instance.CurrentRoom;
-            GameObject horse = new GameObject("LevelExit");
-            horse.SetActive(false);
-            LevelExit exit = horse.AddComponent<LevelExit>();
-            exit.animator = horse.AddComponent<SimpleAnimatorController>();
-            Clip(exit.animator, "HorseExitActivated", 0.5f);
-            Clip(exit.animator, "HorseExitScared2", 0.5f);
-            exit.poop = Part("Poop", horse.transform).AddComponent<ParticleSystem>();
-            exit.poop.gameObject.AddComponent<ParticleSystemRenderer>();
-            horse.SetActive(true);
-            exit.Initialize(room, new Point(room.PlayerSpawnPosition));
-
-            // The ride confirmed on the horse's popup (OnPress) runs ExitLevel: the only level is done, so the game is
-            // finished, the run ends with the gold and chickens it holds, and the demo's end screen opens.
-            AdventureData.Instance.Gold.Value = 7;
-            AdventureData.Instance.Chickens.Value = 2;
             DemoEndScreen screen = null;
             sceneBuilders["DemoEndScreen"] = () =>
             {
@@ -665,7 +650,12 @@ namespace Game.Tests
                 screen.button = Prompt("Continue", screen_object.transform);
                 screen_object.SetActive(true);
             };
-            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
+
+            // The ride on the last level's horse finds no level left, so the game is finished, the run ends with the
+            // gold and chickens it holds, and the demo's end screen opens.
+            RideTheHorse();
+            AdventureData.Instance.Gold.Value = 7;
+            AdventureData.Instance.Chickens.Value = 2;
             Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
             Until(() => screen != null && screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
             Assert.Equal(7, GameManager.Profile.Statistics.LastRun.RetainedGold);
@@ -674,7 +664,8 @@ namespace Game.Tests
             // Continue ends the game; the next run starts with what this one kept.
             Tap(KeyCode.Return);
             Until(() => loadedScenes.Contains("MainMenu"), 300);
-            Assert.Equal(new[] { "IntermissionScreen", "Game", "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
+            Assert.Equal(new[] { "Game", "DemoEndScreen", "MainMenu" }, loadedScenes.Skip(loadedScenes.Count - 3));
+            Assert.Equal(2, loadedScenes.Count(scene => scene == "IntermissionScreen"));
             Assert.Contains(GameEventType.GAME_END, events);
             GameManager.Profile.BeginRun();
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
@@ -716,6 +707,48 @@ namespace Game.Tests
         {
             { Location.LEFT, KeyCode.LeftArrow }, { Location.RIGHT, KeyCode.RightArrow }, { Location.TOP, KeyCode.UpArrow }, { Location.BOTTOM, KeyCode.DownArrow }
         };
+
+        /// <summary>
+        /// Holds key until the condition holds.
+        /// </summary>
+        private void Walk(KeyCode key, Func<bool> condition)
+        {
+            Headless.Press(key);
+            Until(condition, 600);
+            Headless.Release(key);
+        }
+
+        /// <summary>
+        /// Plays the level's end: from the room before the boss room into it, fells the boss, walks through the path door
+        /// that opens onto the horse and confirms the ride popup with the bomb key.
+        /// </summary>
+        private void RideTheHorse()
+        {
+            sceneBuilders["Game"] = CreateBossGameScene;
+            Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
+            Room room_before = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ConnectedRoomTable.ContainsValue(boss_room));
+            if (room_before != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(room_before);
+            }
+            events.Clear();
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
+            Until(() => events.Contains(GameEventType.ROOM_START), 600);
+            Enemy boss = UnityEngine.Object.FindObjectOfType<BossEvilGoat>();
+            LevelExit horse = UnityEngine.Object.FindObjectOfType<LevelExit>();
+            Point door = horse.Tile + Point.DIRECTION_LEFT;
+            Assert.Equal(TileType.DOOR_CLOSED, boss_room.GetTileType(door));
+
+            Player player = LevelManager.Instance.Player;
+            boss.GetDamage(player, 1000);
+            Until(() => boss_room.GetTileType(door) == TileType.DOOR_OPEN, 600);
+            Walk(KeyCode.RightArrow, () => player.Tile.x == door.x - 1);
+            Walk(player.Tile.y < door.y ? KeyCode.UpArrow : KeyCode.DownArrow, () => player.Tile.y == door.y);
+            Walk(KeyCode.RightArrow, () => player.Tile == horse.Tile);
+            PickupPopup popup = UnityEngine.Object.FindObjectOfType<PickupPopup>();
+            Until(() => popup.nameText.text == "Ride", 60);
+            Tap(KeyCode.Space);
+        }
 
         /// <summary>
         /// Leaves the current room for room, as its exit does, and waits until room is loaded.
@@ -844,5 +877,6 @@ namespace Game.Tests
             Until(() => room_before.MainGrid.GetTileType(door.Tile.x, door.Tile.y) == TileType.DOOR_OPEN, 600);
             Assert.Empty(exceptions);
         }
+
 }
 }
