@@ -1090,6 +1090,7 @@ public abstract class Enemy : RoomBehaviour {
 		case TileType.FLOOR_BRIDGE:
 		case TileType.HAZARD:
 		case TileType.PLAYER_SPAWN:
+		case TileType.ENEMY:
 			return true;
 		case TileType.BLOCKED:
 			return traverse_water;

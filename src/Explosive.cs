@@ -587,6 +587,7 @@ public abstract class Explosive : TileGridBehaviour, IWeapon
 		case TileType.DOOR_OPEN:
 		case TileType.FLOOR_BRIDGE:
 		case TileType.BOSS_HATCH:
+		case TileType.ENEMY:
 			break;
 
 		case TileType.DESTRUCTIBLE:

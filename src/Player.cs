@@ -291,6 +291,7 @@ public class Player : RoomBehaviour, IWeapon
 			case TileType.FLOOR_BRIDGE:
 			case TileType.LEVEL_EXIT:
 			case TileType.PICKUP_SPAWN:
+			case TileType.ENEMY:
 				return true;
 			default:
 				return false;
