@@ -79,7 +79,7 @@ public class BattleSettingsPage : DialogPage
         SetRoomPicture(GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_ROOM, 0));
         roomPager.OnValueChanged.AddListener(SetRoomPicture);
 
-        healthPager.Initialize(1, 5, GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_HEALTH, 1));
+        healthPager.Initialize(1, 5, 1 + GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_HEALTH, 0));
 
 
 
