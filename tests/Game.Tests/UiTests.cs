@@ -68,25 +68,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The managers scene's ItemManager, with an item of each type.
+        /// The managers scene's shipped ItemManager; returns its items.
         /// </summary>
         private static Item[] CreateItemManager()
         {
-            var item_table = new List<Item>();
-            foreach (ItemType item_type in Enum.GetValues(typeof(ItemType)))
-            {
-                var item = ScriptableObject.CreateInstance<EquipableItem>();
-                item.itemType = new StringSerializedItemType { Value = item_type };
-                item.itemClass = new StringSerializedItemClass();
-                item.itemCategory = new StringSerializedItemCategory();
-                item.icon = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
-                item_table.Add(item);
-            }
-            GameObject manager_object = new GameObject("ItemManager");
-            manager_object.SetActive(false);
-            manager_object.AddComponent<ItemManager>().items = item_table.ToArray();
-            manager_object.SetActive(true);
-            return item_table.ToArray();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
+            return ItemManager.Instance.items;
         }
 
         private static GameObject Selected
@@ -293,6 +280,24 @@ namespace Game.Tests
             hud.xpBar.borderImage = xp_object.AddComponent<Image>();
             hud.xpBar.axis = CoreTaf.Axis.HORIZONTAL;
             hud.xpBar.lerpSpeed = 10f;
+            XpBar xp_slide = xp_object.AddComponent<XpBar>();
+            xp_slide.xpBarAnimator = xp_object.AddComponent<SimpleAnimatorController>();
+            foreach (string clip_name in new[] { "Offscreen", "In", "Onscreen", "Out" })
+            {
+                AnimationClip clip = new AnimationClip();
+                clip.name = clip_name;
+                clip.length = 0.5f;
+                xp_slide.xpBarAnimator.animationClips.Add(clip);
+            }
+            List<string> exceptions = new List<string>();
+            Application.LogCallback on_log = (message, stack_trace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions.Add(message);
+                }
+            };
+            Application.logMessageReceived += on_log;
             xp_object.SetActive(true);
 
             hud.Initialize(player_data);
@@ -315,6 +320,9 @@ namespace Game.Tests
             Assert.Equal(player_data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
             Assert.Equal(1, hud.bombBar.FilledSlotCount);
             Assert.Equal(3f / 9f, hud.xpBar.fill.localScale.x, 2);
+            Application.logMessageReceived -= on_log;
+            Assert.Equal("Offscreen", xp_slide.xpBarAnimator.CurrentAnimationClip.name);
+            Assert.Empty(exceptions);
         }
 
         [Fact]
