@@ -111,11 +111,12 @@ public class DeathMatchManager : BattleManager
 
                 //	Handle score
                 murderer.Data.IncreaseValue(PropertyType.SCORE, 1);
-                // Only ids seeded in Initialize are counted in the table. Any other killer still
-                // gets its Data score raised.
-                if (playerScoreTable.ContainsKey(murderer.Id))
+                // A CPU scores in the slot of its P id, where Initialize seeded it. Any other
+                // killer still gets its Data score raised.
+                Player.ID score_id = murderer.Id > Player.ID.P4 ? murderer.Id - 4 : murderer.Id;
+                if (playerScoreTable.ContainsKey(score_id))
                 {
-                    playerScoreTable[murderer.Id]++;
+                    playerScoreTable[score_id]++;
                 }
 
                 //	Evaluate winner
@@ -231,7 +232,7 @@ public class DeathMatchManager : BattleManager
 
         if (winner_table.Count == 1)
         {
-            RoundFinished(LevelManager.Instance.GetPlayer(winner_table[0]));
+            RoundFinished(LevelManager.Instance.GetPlayer(winner_table[0]) ?? LevelManager.Instance.GetPlayer(winner_table[0] + 4));
         }
         else if (TimeOut && !itIsSuddenDeath)
         {
