@@ -494,6 +494,7 @@ namespace Game.Tests
             GameManager.Instance.Initialize(CoreTaf.Game.GameType.Adventure, new AdventureManager());
             GameManager.Profile = new PlayerProfile(new GALNOTIA.Session.DefaultUser());
             typeof(PlayerProfile).GetProperty("Run").SetValue(GameManager.Profile, new PlayerRun());
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
             Room room = new Room(new TileType[25], 5, 5, 0, new System.Collections.Generic.Dictionary<CoreTaf.Location, Point> { { CoreTaf.Location.BOTTOM, new Point(2, 0) } });
             Player player = UnityEngine.Object.Instantiate(Resources.Load<Player>("Prefab/Player/Player"));
@@ -503,7 +504,8 @@ namespace Game.Tests
             GameObject cheats_object = new GameObject("Cheats");
             cheats_object.SetActive(false);
             cheats_object.AddComponent<Canvas>();
-            FillWidgets(cheats_object.AddComponent<Cheats>());
+            Cheats cheats = cheats_object.AddComponent<Cheats>();
+            FillWidgets(cheats);
             cheats_object.SetActive(true);
             Headless.Frame();
 
@@ -542,6 +544,31 @@ namespace Game.Tests
             Headless.Type("showmethemoney");
             Headless.Frames(10, 0.25f);
             Assert.True(AdventureData.Instance.Gold > gold);
+
+            // Every item shortcut (pages 2 to 9) equips its shipped item into a fresh player, but those
+            // whose item no class of the game makes yet: specials that place bombs, barrels, thunder or
+            // guns, and fixed-effect consumables.
+            string[] blocked = { "Colt", "Shotgun", "Trap", "Nuclear Bomb", "Molotov", "Seeker Bomb", "Nitro Seeker Bomb", "Power Nitro Bomb", "Tomahawk", "Power Nitro Barrel", "Non Explosive Barrel", "ThunderStrike", "ThunderStorm", "Medkit", "Elixir", "Spirit Syringe", "Health Syringe", "Bandage" };
+            Array table = (Array)typeof(Cheats).GetField("shortcutTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cheats);
+            for (int page = 2; page < 10; page++)
+            {
+                for (int key = 0; key < 10; key++)
+                {
+                    object shortcut = table.GetValue(page, key);
+                    string description = shortcut == null ? null : (string)shortcut.GetType().GetField("description").GetValue(shortcut);
+                    if (shortcut == null || Array.IndexOf(blocked, description) >= 0)
+                    {
+                        continue;
+                    }
+                    player.Data.Reset();
+                    Item equipped = null;
+                    player.Data.ItemChanged.AddListener((item_class, item, amount) => { equipped = item ?? equipped; });
+                    ((UnityEngine.Events.UnityAction)shortcut.GetType().GetField("action").GetValue(shortcut))();
+                    Assert.True(equipped != null, description);
+                    ItemType type = equipped.Type;
+                    Assert.True(player.Data.Bomb.ItHoldsItem(type) || player.Data.Special.ItHoldsItem(type) || player.Data.Consumable.ItHoldsItem(type) || player.Data.Ability.ItHoldsItem(type) || player.Data.Passive.ItHoldsItem(type), description);
+                }
+            }
             LevelManager.Instance.Reset();
             GameManager.Instance.Clear();
             GameManager.Profile = null;
