@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CoreTaf;
 using CoreTaf.Game;
 using GALNOTIA.Session;
 using InControl;
@@ -160,11 +161,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: AdventureSceneManager with its LevelAudioManager, the player prefab table and the boss
-        /// intro animator.
+        /// The Game scene: the tracking camera, AdventureSceneManager with its LevelAudioManager, the player prefab
+        /// table and the boss intro animator.
         /// </summary>
         private static void CreateGameScene()
         {
+            GameObject camera_object = new GameObject("Main Camera");
+            Camera camera = camera_object.AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.fieldOfView = 30f;
+            camera_object.AddComponent<CameraShake>();
+            camera_object.AddComponent<CameraTracking>();
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
             manager_object.AddComponent<LevelAudioManager>();
@@ -179,7 +186,7 @@ namespace Game.Tests
         /// A run started as the Loadout starts it: the session's profile begins its run, the GameManager is
         /// initialized for an adventure over the shipped level table and started.
         /// </summary>
-        private void StartAdventure(params LevelInfo[] more_levels)
+        private void StartAdventure()
         {
             sceneBuilders["IntermissionScreen"] = CreateIntermissionScene;
             sceneBuilders["Game"] = CreateGameScene;
@@ -189,16 +196,16 @@ namespace Game.Tests
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
             LevelInformation level_information = Resources.Load<GameObject>("Levels/LevelInformation").GetComponent<LevelInformation>();
             FileHelper.ItReadsFromResources = level_information.loadFromResources;
-            LevelManager.Instance.Initialize(level_information.adventureLevelTable.Concat(more_levels).ToArray());
+            LevelManager.Instance.Initialize(level_information.adventureLevelTable);
             GameManager.Instance.Start();
         }
 
         /// <summary>
         /// From the run's start through the IntermissionScreen (continue when loaded) to a started room.
         /// </summary>
-        private void PlayToTheFirstRoom(params LevelInfo[] more_levels)
+        private void PlayToTheFirstRoom()
         {
-            StartAdventure(more_levels);
+            StartAdventure();
             GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
             ContinueFromTheIntermission();
         }
@@ -360,12 +367,7 @@ namespace Game.Tests
         [Fact]
         public void Exits_LoadTheNextRoom_AndTheLevelExitTheNextLevel()
         {
-            var single_room_level = new LevelInfo();
-            single_room_level.type = LevelInfo.LevelType.Room;
-            single_room_level.path = "Levels/level1/rooms/start/Lvl1_start_000.json";
-            single_room_level.tileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset");
-            single_room_level.intermissionBackground = new Utility.Memory.SpriteResource();
-            PlayToTheFirstRoom(single_room_level);
+            PlayToTheFirstRoom();
             Room first_room = LevelManager.Instance.CurrentRoom;
             Room next_room = first_room.ConnectedRoomTable.Values.First();
 
@@ -374,14 +376,18 @@ namespace Game.Tests
             Assert.Equal("Game", loadedScenes[2]);
             Assert.Same(next_room, LevelManager.Instance.CurrentRoom);
             Assert.Same(first_room, LevelManager.Instance.PreviousRoom);
-            Assert.Equal(next_room.PlayerSpawnPosition, LevelManager.Instance.Player.Tile);
+            Point entry;
+            Assert.True(next_room.TryGetEntryPoint(out entry));
+            Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, next_room.Padding + 1);
 
-            // The horse asks for the next level: the intermission loads it, and after the last level none is left.
+            // The horse asks for the next level: the intermission loads the shipped second level (its rooms named
+            // Lvl2_), and after the last level none is left.
             Assert.True(PersistentUI.Instance.LoadNextLevel());
             ContinueFromTheIntermission();
             Assert.Equal(new[] { "IntermissionScreen", "Game", "Game", "IntermissionScreen", "Game" }, loadedScenes);
             Assert.Equal(1, LevelManager.Instance.PlayerLevel);
-            Assert.Same(single_room_level, LevelManager.Instance.LevelInfo);
+            Assert.Same(LevelManager.Instance.LevelInfoTable[1], LevelManager.Instance.LevelInfo);
+            Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
             Assert.NotNull(LevelManager.Instance.Player);
             Assert.False(PersistentUI.Instance.LoadNextLevel());
             Assert.Empty(exceptions);
@@ -632,6 +638,8 @@ namespace Game.Tests
         public void LastLevelExit_RaisesGameFinished_AndTheDemoEndScreenContinuesToTheMainMenu()
         {
             PlayToTheFirstRoom();
+            Assert.True(PersistentUI.Instance.LoadNextLevel());
+            ContinueFromTheIntermission();
             Room room = LevelManager.Instance.CurrentRoom;
             GameObject horse = new GameObject("LevelExit");
             horse.SetActive(false);
@@ -645,13 +653,9 @@ namespace Game.Tests
             exit.Initialize(room, new Point(room.PlayerSpawnPosition));
 
             // The ride confirmed on the horse's popup (OnPress) runs ExitLevel: the only level is done, so the game is
-            // finished, and no scene follows from it.
-            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
-            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
-            Headless.Frames(60);
-            Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes);
-
-            // The demo's end, where the cheats' next level leads with no level left: Continue ends the game.
+            // finished, the run ends with the gold and chickens it holds, and the demo's end screen opens.
+            AdventureData.Instance.Gold.Value = 7;
+            AdventureData.Instance.Chickens.Value = 2;
             DemoEndScreen screen = null;
             sceneBuilders["DemoEndScreen"] = () =>
             {
@@ -661,13 +665,135 @@ namespace Game.Tests
                 screen.button = Prompt("Continue", screen_object.transform);
                 screen_object.SetActive(true);
             };
-            PersistentUI.Instance.LoadMenuScene("DemoEndScreen");
+            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
+            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
             Until(() => screen != null && screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
+            Assert.Equal(7, GameManager.Profile.Statistics.LastRun.RetainedGold);
+            Assert.Equal(2, GameManager.Profile.Statistics.LastRun.Chickens);
+
+            // Continue ends the game; the next run starts with what this one kept.
             Tap(KeyCode.Return);
             Until(() => loadedScenes.Contains("MainMenu"), 300);
-            Assert.Equal(new[] { "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
+            Assert.Equal(new[] { "IntermissionScreen", "Game", "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
             Assert.Contains(GameEventType.GAME_END, events);
+            GameManager.Profile.BeginRun();
+            GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
+            GameManager.Instance.Start();
+            Assert.Equal(7, AdventureData.Instance.Gold.Value);
+            Assert.Equal(2, AdventureData.Instance.Chickens.Value);
             Assert.Empty(exceptions);
         }
-    }
+
+        [Fact]
+        public void WalkingOutOfAnOpenConnection_EntersTheNextRoomByItsDoor_AndTheRoomsAreSeen()
+        {
+            PlayToTheFirstRoom();
+            Room first_room = LevelManager.Instance.CurrentRoom;
+            Room next_room = first_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom);
+            Assert.Equal(RoomState.Discovered, first_room.State);
+            Assert.Equal(RoomState.Discovered, next_room.State);
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, next_room);
+            Until(() => loadedScenes.Count == 3 && events.Contains(GameEventType.ROOM_LOADED), 300);
+            Assert.Equal(RoomState.Explored, first_room.State);
+            Assert.All(next_room.ConnectedRoomTable.Values.Where(room => room != null), room => Assert.NotEqual(RoomState.Undiscovered, room.State));
+
+            // The player stands by the door it came in through; walking on out of it goes back.
+            KeyValuePair<Point, Room.Connection> door = next_room.ConnectionTable.First(pair => pair.Value.room == first_room);
+            events.Clear();
+            Headless.Press(OUTWARD[door.Value.location]);
+            Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
+            Assert.Same(first_room, LevelManager.Instance.CurrentRoom);
+            Assert.Same(next_room, LevelManager.Instance.PreviousRoom);
+            Assert.Equal(RoomState.Explored, next_room.State);
+            Point entry;
+            Assert.True(first_room.TryGetEntryPoint(out entry));
+            Assert.Same(next_room, first_room.ConnectionTable[entry].room);
+            Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, first_room.Padding + 1);
+            Assert.Empty(exceptions);
+        }
+
+        private static readonly Dictionary<Location, KeyCode> OUTWARD = new Dictionary<Location, KeyCode>
+        {
+            { Location.LEFT, KeyCode.LeftArrow }, { Location.RIGHT, KeyCode.RightArrow }, { Location.TOP, KeyCode.UpArrow }, { Location.BOTTOM, KeyCode.DownArrow }
+        };
+
+        /// <summary>
+        /// Leaves the current room for room, as its exit does, and waits until room is loaded.
+        /// </summary>
+        private void EnterRoom(Room room)
+        {
+            events.Clear();
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, room);
+            Until(() => LevelManager.Instance.CurrentRoom == room && events.Contains(GameEventType.ROOM_LOADED), 300);
+        }
+
+        [Fact]
+        public void ARoomWithEnemies_LocksWhenThePlayerWalksIn_AndOpensWhenCleared()
+        {
+            PlayToTheFirstRoom();
+            Room locked_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Standard && room.EnemyCount > 0);
+            Room neighbour = locked_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom && !room.ItIsBossRoom);
+            if (neighbour != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(neighbour);
+            }
+            EnterRoom(locked_room);
+
+            // From the doorway, a step into the room closes its entrances.
+            RoomEntrance[] entrances = UnityEngine.Object.FindObjectsOfType<RoomEntrance>();
+            Assert.NotEmpty(entrances);
+            Assert.All(entrances, entrance => Assert.True(entrance.IsOpen));
+            Location door = locked_room.ConnectionTable.Values.First(connection => connection.room == neighbour).location;
+            KeyCode inward = OUTWARD[door == Location.LEFT ? Location.RIGHT : door == Location.RIGHT ? Location.LEFT : door == Location.TOP ? Location.BOTTOM : Location.TOP];
+            Headless.Press(inward);
+            Until(() => events.Contains(GameEventType.ROOM_CLOSED), 120);
+            Headless.Release(inward);
+            Assert.All(entrances, entrance => Assert.False(entrance.IsOpen));
+
+            // The last enemy's death opens them.
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => entrances.All(entrance => entrance.IsOpen), 600);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheShopRoom_HoldsTheShopBuilding_StockedAndOpenAtItsDoor()
+        {
+            PlayToTheFirstRoom();
+            Room shop_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Building);
+            EnterRoom(shop_room);
+
+            Shop shop = Assert.IsType<Shop>(Assert.Single(shop_room.buildingTable));
+            ShopStorey storey = Assert.IsType<ShopStorey>(Assert.Single(shop.StoreyTable));
+            Assert.Equal(3, storey.StockTable.Count(item => item != null));
+            Assert.Equal(TileType.DOOR_OPEN, shop_room.GetTileType(11, 8));
+            Assert.Equal(TileType.PICKUP_SPAWN, shop_room.GetTileType(9, 11));
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheDoorToTheBossRoom_OpensWhenItsRoomIsCleared()
+        {
+            PlayToTheFirstRoom();
+            Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
+            Room room_before = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ConnectedRoomTable.ContainsValue(boss_room));
+            if (room_before != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(room_before);
+            }
+            RoomBossDoor door = UnityEngine.Object.FindObjectOfType<RoomBossDoor>();
+            Assert.NotNull(door);
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => room_before.MainGrid.GetTileType(door.Tile.x, door.Tile.y) == TileType.DOOR_OPEN, 600);
+            Assert.Empty(exceptions);
+        }
+}
 }
