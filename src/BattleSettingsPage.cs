@@ -72,7 +72,7 @@ public class BattleSettingsPage : DialogPage
             new TimePagerItem(600)
         }, GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_TIMER, 0));
 
-        roomPager.Initialize(1, levelInfoTable.Length, 0);
+        roomPager.Initialize(1, levelInfoTable.Length, 1);
         // Index 0 becomes RANDOM, so pager index i maps to levelInfoTable[i - 1].
         roomPager.InsertValue(new I2LocalizationTerm("RANDOM").Localize(), 0);
         roomPager.SelectedIndex = GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_ROOM, 0);
