@@ -82,11 +82,11 @@ namespace M4
 			System.Predicate<Point> it_aims = from => FlameLine(from, power).Exists(targets.Contains);
 
 			// On a tile to bomb from: no direction, so the player ends its step on the tile's
-			// centre, then the bomb once it stands there, when one is left and a way out of its
-			// lines; without a bomb left it waits there.
+			// centre, then the bomb once it stands there, when one is left, no other is lit and a
+			// way out of its lines is left; without a bomb to place it waits there.
 			if (!danger.Contains(tile) && it_aims(tile))
 			{
-				bool it_has_bomb = !this.player.Data.Bomb.IsEmpty && this.player.Data.Bomb.BombAvailable.Value > 0;
+				bool it_has_bomb = danger.Count == 0 && !this.player.Data.Bomb.IsEmpty && this.player.Data.Bomb.BombAvailable.Value > 0;
 				HashSet<Point> danger_after = new HashSet<Point>(danger);
 				danger_after.Add(tile);
 				danger_after.UnionWith(FlameLine(tile, power));
