@@ -343,5 +343,84 @@ namespace Game.Tests
             Assert.Contains(GameEventType.BOSS_DEFEATED, events);
             Assert.Empty(errors);
         }
+
+        /// <summary>
+        /// An enemy as a level's room spawns it: its SpawnSingle reserves the tile as ENEMY, then spawns the kind.
+        /// </summary>
+        private static Enemy SpawnFromPreset(Room room, SpawnableType kind, int x, int y)
+        {
+            SpawnableManager.Instance.Initialize("Prefab/Spawnables", null);
+            SpawnSingle spawner = new SpawnSingle(kind, new Point(x, y));
+            spawner.Initialize(room);
+            spawner.Spawn(room, null);
+            return (Enemy)spawner.Instance;
+        }
+
+        /// <summary>
+        /// Holds the arrow key until the player is on the tile; let go there, it ends its step on the tile.
+        /// </summary>
+        private void Walk(Player player, KeyCode key, int x, int y)
+        {
+            Headless.Press(key);
+            Until(() => player.Tile == new Point(x, y), 120);
+            Headless.Release(key);
+            Until(() => player.transform.position == new Vector3(x, player.transform.position.y, y), 60);
+        }
+
+        /// <summary>
+        /// Job 16: the kinds that stood on the tile their spawner reserved walk off it, roaming as their states say.
+        /// </summary>
+        [Theory]
+        [InlineData(SpawnableType.BANDIT)]
+        [InlineData(SpawnableType.WOLF)]
+        [InlineData(SpawnableType.EVILGOAT)]
+        public void AnEnemySpawnedOnItsReservedTile_WalksOffIt(SpawnableType kind)
+        {
+            Room room = OpenRoom(12, 9);
+            SpawnPlayer(room, 8, 6);
+            Enemy enemy = SpawnFromPreset(room, kind, 4, 3);
+            Assert.Equal(TileType.ENEMY, room.GetTileType(4, 3));
+
+            Until(() => enemy.Tile != new Point(4, 3), 600);
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// Jobs 15 and 16: a redneck in a pocket, on the tile its spawner reserved, is reached there by the flames of
+        /// a bomb placed with the bomb key at the pocket's mouth; it wakes, looks at the blast and goes back to its
+        /// tile, and the second bomb kills it: its XP goes to the player and its defeat reaches the statistics.
+        /// </summary>
+        [Fact]
+        public void BombsPlacedWithTheBombKey_ReachARedneckOnItsSpawnTile_AndKillIt()
+        {
+            Room room = CreateRoom(
+                "#######",
+                "#.....#",
+                "#.....#",
+                "##.####",
+                "#######");
+            Player player = SpawnPlayer(room, 3, 3);
+            Redneck redneck = (Redneck)SpawnFromPreset(room, SpawnableType.REDNECK, 2, 1);
+            RedneckStateContext states = redneck.GetComponent<RedneckStateContext>();
+            int xp = player.Data.XP.Value + AdventureData.Instance.ApplyXpBonus(redneck.xpDrop);
+
+            for (int health = redneck.maxHealth - 1; health >= 0; health--)
+            {
+                Until(() => states.CurrentState is RedneckIdle && redneck.Tile == new Point(2, 1) && Bomb.BombTable.Count == 0, 900);
+                Walk(player, KeyCode.DownArrow, 3, 2);
+                Walk(player, KeyCode.LeftArrow, 2, 2);
+                Headless.Press(KeyCode.Space);
+                Headless.Frame();
+                Headless.Release(KeyCode.Space);
+                Walk(player, KeyCode.UpArrow, 2, 3);
+                Walk(player, KeyCode.RightArrow, 3, 3);
+                Until(() => redneck.CurrentHealth == health, 300);
+                Assert.Equal(new Point(2, 1), redneck.Tile);
+            }
+            Until(() => redneck == null, 300);
+            Assert.Equal(xp, player.Data.XP.Value);
+            Assert.Equal(1, GameManager.Profile.Statistics.Enemies.GetEnemyDefeatedCount(EnemyType.Redneck));
+            Assert.Empty(errors);
+        }
     }
 }
