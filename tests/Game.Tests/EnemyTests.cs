@@ -63,6 +63,7 @@ namespace Game.Tests
             Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
             new GameObject("Camera").AddComponent<CameraShake>();
             Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
+            Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
             AdventureData.Instance.Reset();
             LevelManager.Instance.Reset();
             LevelManager.Instance.IsRuntime = true;
@@ -388,7 +389,8 @@ namespace Game.Tests
         /// <summary>
         /// Jobs 15 and 16: a redneck in a pocket, on the tile its spawner reserved, is reached there by the flames of
         /// a bomb placed with the bomb key at the pocket's mouth; it wakes, looks at the blast and goes back to its
-        /// tile, and the second bomb kills it: its XP goes to the player and its defeat reaches the statistics.
+        /// tile, and the second bomb kills it: its XP goes to the player, it drops an item of its list, and its defeat
+        /// reaches the statistics.
         /// </summary>
         [Fact]
         public void BombsPlacedWithTheBombKey_ReachARedneckOnItsSpawnTile_AndKillIt()
@@ -419,6 +421,7 @@ namespace Game.Tests
             }
             Until(() => redneck == null, 300);
             Assert.Equal(xp, player.Data.XP.Value);
+            Assert.Contains(room.SpawnerTable.Concat(room.PickupSpawnerTable), drop => drop is GoldSpawner || drop is ManaSpawner || drop is PickupSpawner);
             Assert.Equal(1, GameManager.Profile.Statistics.Enemies.GetEnemyDefeatedCount(EnemyType.Redneck));
             Assert.Empty(errors);
         }

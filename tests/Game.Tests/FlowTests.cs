@@ -161,7 +161,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: the tracking camera, AdventureSceneManager with its LevelAudioManager, the player prefab
+        /// The Game scene: the tracking camera, the PickupManager, AdventureSceneManager with its LevelAudioManager, the player prefab
         /// table and the boss intro animator.
         /// </summary>
         private static void CreateGameScene()
@@ -172,6 +172,7 @@ namespace Game.Tests
             camera.fieldOfView = 30f;
             camera_object.AddComponent<CameraShake>();
             camera_object.AddComponent<CameraTracking>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
             manager_object.AddComponent<LevelAudioManager>();
