@@ -56,7 +56,7 @@ namespace Game.Tests
 
         /// <summary>
         /// The room scene: audio, a shaking camera and a room of rows read top down ('#' wall, '.' floor), set as
-        /// the current room, initialized and generated.
+        /// the current room, initialized and generated; 'x' is floor that enemies do not walk on.
         /// </summary>
         private static Room CreateRoom(params string[] rows)
         {
@@ -75,7 +75,7 @@ namespace Game.Tests
             {
                 for (int x = 0; x < width; x++)
                 {
-                    tile_table[y * width + x] = rows[height - 1 - y][x] == '#' ? TileType.INDESTRUCTIBLE : TileType.FLOOR;
+                    tile_table[y * width + x] = rows[height - 1 - y][x] == '#' ? TileType.INDESTRUCTIBLE : rows[height - 1 - y][x] == 'x' ? TileType.BLOCKS_ENEMY : TileType.FLOOR;
                 }
             }
             Room room = new Room(tile_table, width, height, 0, new Dictionary<Location, Point> { { Location.BOTTOM, new Point(1, 0) } });
@@ -303,13 +303,10 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Job 17's fight: the boss waits for ROOM_START (sent after the intro), the health bar shows it and follows
-        /// its health, and its defeat is raised.
+        /// The boss room's health bar, as the AdventureUI holds it.
         /// </summary>
-        [Fact]
-        public void BossEvilGoat_WaitsForTheRoomStart_AndTheBossHealthBarFollowsItsHealth()
+        private static UIBossHealthBar CreateBossHealthBar()
         {
-            Room room = OpenRoom(10, 5);
             GameObject bar_object = new GameObject("BossHealthBar", typeof(RectTransform));
             bar_object.SetActive(false);
             UIBossHealthBar bar = bar_object.AddComponent<UIBossHealthBar>();
@@ -323,6 +320,18 @@ namespace Game.Tests
             bar.axis = Axis.HORIZONTAL;
             bar.lerpSpeed = 10;
             bar_object.SetActive(true);
+            return bar;
+        }
+
+        /// <summary>
+        /// Job 17's fight: the boss waits for ROOM_START (sent after the intro), the health bar shows it and follows
+        /// its health, and its defeat is raised.
+        /// </summary>
+        [Fact]
+        public void BossEvilGoat_WaitsForTheRoomStart_AndTheBossHealthBarFollowsItsHealth()
+        {
+            Room room = OpenRoom(10, 5);
+            UIBossHealthBar bar = CreateBossHealthBar();
             List<GameEventType> events = new List<GameEventType>();
             GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
 
@@ -423,6 +432,51 @@ namespace Game.Tests
             Assert.Equal(xp, player.Data.XP.Value);
             Assert.Contains(room.SpawnerTable.Concat(room.PickupSpawnerTable), drop => drop is GoldSpawner || drop is ManaSpawner || drop is PickupSpawner);
             Assert.Equal(1, GameManager.Profile.Statistics.Enemies.GetEnemyDefeatedCount(EnemyType.Redneck));
+            Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// Job 17's fight by bombs: after ROOM_START the goat roams its corridor. From a nook at the corridor's end
+        /// (which the goat does not enter) the player shows itself on the corridor, goes back and leaves a bomb at the
+        /// nook's mouth; the goat charges, is stunned against the end wall, and the bomb's flames reach it there. Six
+        /// rounds defeat it: BOSS_DEFEATED, and the health bar is gone.
+        /// </summary>
+        [Fact]
+        public void BossEvilGoat_StunnedAgainstTheWallByItsCharge_IsDefeatedByBombsPlacedWithTheBombKey()
+        {
+            Room room = CreateRoom(
+                "#########",
+                "######..#",
+                "#######x#",
+                "#.......#",
+                "#########");
+            UIBossHealthBar bar = CreateBossHealthBar();
+            List<GameEventType> events = new List<GameEventType>();
+            GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
+            Player player = SpawnPlayer(room, 6, 3);
+            BossEvilGoat boss = SpawnEnemy<BossEvilGoat>(room, 1, 1);
+            Headless.Frame();
+            GameManager.Instance.HandleGameEvent(GameEventType.ROOM_START, null);
+
+            for (int health = boss.maxHealth - 1; health >= 0; health--)
+            {
+                Headless.Frames(60);
+                Until(() => boss.Tile.x <= 4 && Bomb.BombTable.Count == 0, 900);
+                Walk(player, KeyCode.RightArrow, 7, 3);
+                Walk(player, KeyCode.DownArrow, 7, 2);
+                Walk(player, KeyCode.DownArrow, 7, 1);
+                Walk(player, KeyCode.UpArrow, 7, 2);
+                Headless.Press(KeyCode.Space);
+                Headless.Frame();
+                Headless.Release(KeyCode.Space);
+                Walk(player, KeyCode.UpArrow, 7, 3);
+                Walk(player, KeyCode.LeftArrow, 6, 3);
+                Until(() => boss.CurrentHealth == health, 300);
+            }
+            Until(() => boss == null, 300);
+            Assert.Contains(GameEventType.BOSS_DEFEATED, events);
+            Assert.False(bar.fill.gameObject.activeSelf);
+            Assert.True(player.IsAlive);
             Assert.Empty(errors);
         }
     }
