@@ -138,6 +138,13 @@ public class RuntimeEditor : MonoBehaviour {
             EnvironmentTileset r = RuntimeEditorManager.Instance.EnvironmentTileset;
             Tileset            t = RuntimeEditorManager.Instance.Tileset;
 
+            // A fresh editor has no profile; the play-test gets one and begins a run, as the
+            // loadout page does.
+            if(GameManager.Profile == null) {
+                GALNOTIA.Session.Session.RequestPlayerProfile(null);
+                GameManager.Profile = GALNOTIA.Session.Session.Profile;
+            }
+            GameManager.Profile.BeginRun();
             LevelManager.Instance.IsRuntime = true;
             LevelManager.Instance.Reset();
             Level                           = activeView.GetLevelInstance();
