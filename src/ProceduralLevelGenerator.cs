@@ -173,9 +173,9 @@ public class ProceduralLevelGenerator
         // Parse game files
         finalPath = FileHelper.ConcatenatePath(new string[] { "Levels", level, "rooms" });
         foreach (var room in roomData) {
-            // One pool per RoomData, all reading from the level's rooms folder with the player
-            // level plus one.
-            roomPoolTable.Add(new RoomPool(room, this.finalPath, LevelManager.Instance.PlayerLevel + 1));
+            // One pool per RoomData, all reading from the level's rooms folder with the level's
+            // number (level1 reads Lvl1_ files).
+            roomPoolTable.Add(new RoomPool(room, this.finalPath, (int)Enum.Parse(typeof(LevelEnum), level)));
         }
     }
 
