@@ -88,7 +88,8 @@ public class LevelManager
     }
 
     /// <summary>
-    /// The room the game is in. While the editor play-tests, the editor's room.
+    /// The room the game is in. While the editor play-tests, the editor's room, or its level's
+    /// first room.
     /// </summary>
     public Room CurrentRoom
     {
@@ -96,7 +97,7 @@ public class LevelManager
         {
             if (currentRoom == null && IsPlayTesting)
             {
-                return editor.Room;
+                return editor.Room ?? (editor.Level != null ? editor.Level.FirstRoom : null);
             }
             return currentRoom;
         }

@@ -138,17 +138,24 @@ public class RuntimeEditor : MonoBehaviour {
             EnvironmentTileset r = RuntimeEditorManager.Instance.EnvironmentTileset;
             Tileset            t = RuntimeEditorManager.Instance.Tileset;
 
-            // A fresh editor has no profile; the play-test gets one and begins a run, as the
-            // loadout page does.
+            // A fresh editor has no profile nor input devices; the play-test gets a profile and
+            // begins a run, as the loadout page does, and sets up the devices, as the menu does.
             if(GameManager.Profile == null) {
                 GALNOTIA.Session.Session.RequestPlayerProfile(null);
                 GameManager.Profile = GALNOTIA.Session.Session.Profile;
             }
             GameManager.Profile.BeginRun();
+            InControlDeviceManager.Initialize();
             LevelManager.Instance.IsRuntime = true;
             LevelManager.Instance.Reset();
             Level                           = activeView.GetLevelInstance();
             Room                            = activeView.GetRoomInstance();
+            if(Level != null) {
+                // A level's rooms are built on the environment's tilesets, and it plays from its
+                // first room.
+                LevelManager.Instance.Tileset   = r.defaultTileset.Prefab;
+                Level.Initialize(r.defaultTileset, r.introTileset, r.bossRoomTileset);
+            }
             if(Room != null) {
                 TilesetResource tileset_resource;
 
