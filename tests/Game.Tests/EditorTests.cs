@@ -19,8 +19,18 @@ namespace Game.Tests
         private FileDialog fileDialogPrefab;
         private UnityEngine.Events.UnityAction<Scene, LoadSceneMode> editorSceneBuilder;
 
+        private readonly System.Collections.Generic.List<string> exceptions = new System.Collections.Generic.List<string>();
+        private readonly Application.LogCallback onLog;
+
+        public EditorTests()
+        {
+            onLog = (message, stack_trace, type) => { if (type == LogType.Exception) exceptions.Add(message + "\n" + stack_trace); };
+            Application.logMessageReceived += onLog;
+        }
+
         public override void Dispose()
         {
+            Application.logMessageReceived -= onLog;
             SceneManager.sceneLoaded -= editorSceneBuilder;
             base.Dispose();
         }
@@ -98,6 +108,8 @@ namespace Game.Tests
             UnityEngine.Object.DontDestroyOnLoad(fileDialogPrefab.gameObject);
             foreach (EditorView view in views)
             {
+                // The editor shows the view that it activates; the view starts then.
+                view.gameObject.SetActive(false);
                 view.transform.SetParent(canvas.transform, false);
             }
 
@@ -161,10 +173,19 @@ namespace Game.Tests
             Headless.Frame();
         }
 
+        /// <summary>
+        /// The procedural view's room kinds, as its inspector holds them: those of the shipped level-1 preset.
+        /// </summary>
+        private static void ShippedRoomData(ProceduralLevelEditor view)
+        {
+            string preset = Resources.Load<TextAsset>("Levels/level1/presets/level1").text;
+            view.roomData = ((LevelSetPiece)new Utility.JSON.JSONReader().Deserialize<Utility.JSON.JSONSerializableBase<LevelTechnique>>(preset).Instance).roomData;
+        }
+
         [Fact]
         public void ProceduralLevelEditorSavesItsRangesThroughTheFileDialogAndOpensThemAgain()
         {
-            ProceduralLevelEditor view = CreateView<ProceduralLevelEditor>("Procedural");
+            ProceduralLevelEditor view = CreateView<ProceduralLevelEditor>("Procedural", ShippedRoomData);
             RuntimeEditor editor = CreateEditor(view);
             Headless.Frames(3);
             Assert.Same(view, editor.ActiveView);
@@ -181,6 +202,10 @@ namespace Game.Tests
             ClickMenu("File", "Open");
             ConfirmDialog(tempFolder, "level.json");
             Assert.Equal(new Point(12, 14), view.totalRange.GetRangeAsPoint());
+
+            // Generate reads the rooms of the level the view selects.
+            view.generate.onClick.Invoke();
+            Assert.True(view.GetLevelInstance().RoomTable.Exists(room => room.Path == "Levels/level1/rooms/start/Lvl1_start_000"));
 
             // The view's folders and the active view go to their settings files on destroy and
             // come back in the next editor.
@@ -352,7 +377,7 @@ namespace Game.Tests
         /// The set piece editor with its floor editor and the world selector, on the ranch
         /// tileset. The Editor scene holds the grid and a camera looking down on the room.
         /// </summary>
-        private SetPieceEditor CreateSetPieceEditor(out RuntimeEditor editor)
+        private SetPieceEditor CreateSetPieceEditor(out RuntimeEditor editor, EditorView level_view = null)
         {
             editorSceneBuilder = (scene, mode) =>
             {
@@ -362,6 +387,10 @@ namespace Game.Tests
                     Camera camera = new GameObject("Camera").AddComponent<Camera>();
                     camera.tag = "MainCamera";
                     camera.transform.rotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
+                }
+                else if (scene.name == "Game")
+                {
+                    FlowTests.CreateGameScene();
                 }
             };
             SceneManager.sceneLoaded += editorSceneBuilder;
@@ -376,7 +405,7 @@ namespace Game.Tests
             });
             SetPieceEditor set_piece_editor = CreateView<SetPieceEditor>("SetPiece", view => view.floorEditor = floor_editor);
             floor_editor.gameObject.SetActive(false);
-            editor = CreateEditor(set_piece_editor);
+            editor = level_view == null ? CreateEditor(set_piece_editor) : CreateEditor(set_piece_editor, level_view);
             editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
 
             Transform canvas = editor.transform.parent;
@@ -449,28 +478,55 @@ namespace Game.Tests
             Assert.Same(view, view.Container.ActiveView);
         }
 
-        [Fact]
-        public void F5PlaysTheViewsRoomInTheGameSceneAndEscapeReturnsToTheEditor()
+        private static void Tap(KeyCode key)
         {
-            RuntimeEditor editor;
-            CreateSetPieceEditor(out editor);
+            Headless.Press(key);
+            Headless.Frame();
+            Headless.Release(key);
+            Headless.Frame();
+        }
 
-            Headless.Press(KeyCode.F5);
-            Headless.Frame();
-            Headless.Release(KeyCode.F5);
-            Headless.Frame();
+        /// <summary>
+        /// F5 plays the view's room in the Game scene, where the player walks; Escape returns to the editor.
+        /// </summary>
+        private void PlayTest(RuntimeEditor editor, Func<Room> room)
+        {
+            Tap(KeyCode.F5);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             Assert.True(LevelManager.Instance.IsRuntime);
-            Assert.NotNull(editor.Room);
+            Assert.True(room() == LevelManager.Instance.CurrentRoom, "not the view's room");
             Assert.False(editor.viewPort.gameObject.activeSelf);
+            Headless.Frames(3);
+            Player player = LevelManager.Instance.Player;
+            Point tile = player.Tile;
+            Headless.Press(KeyCode.RightArrow);
+            Headless.Frames(30);
+            Headless.Release(KeyCode.RightArrow);
+            Headless.Frames(30);
+            Assert.NotEqual(tile, player.Tile);
 
-            Headless.Press(KeyCode.Escape);
+            Tap(KeyCode.Escape);
             Headless.Frame();
-            Headless.Release(KeyCode.Escape);
-            Headless.Frames(2);
             Assert.Equal("Editor", SceneManager.GetActiveScene().name);
             Assert.False(LevelManager.Instance.IsRuntime);
             Assert.True(editor.viewPort.gameObject.activeSelf);
+            Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
+        }
+
+        [Fact]
+        public void F5PlaysTheViewsRoomOrLevelInTheGameSceneAndEscapeReturnsToTheEditor()
+        {
+            RuntimeEditor editor;
+            ProceduralLevelEditor level_view = CreateView<ProceduralLevelEditor>("Procedural", ShippedRoomData);
+            CreateSetPieceEditor(out editor, level_view);
+            FlowTests.CreateManagers();
+            PlayTest(editor, () => editor.Room);
+
+            // From a level view, the play-test enters the level's first room.
+            ClickMenu("View", "Procedural");
+            Headless.Frames(2);
+            level_view.generate.onClick.Invoke();
+            PlayTest(editor, () => editor.Level.FirstRoom);
         }
 
         [Fact]

@@ -80,7 +80,7 @@ namespace Game.Tests
         /// <summary>
         /// The managers scene: the shipped AudioManager and ItemManager.
         /// </summary>
-        private static void CreateManagers()
+        internal static void CreateManagers()
         {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
@@ -163,7 +163,7 @@ namespace Game.Tests
         /// The Game scene: AdventureSceneManager with its LevelAudioManager, the player prefab table and the boss
         /// intro animator.
         /// </summary>
-        private static void CreateGameScene()
+        internal static void CreateGameScene()
         {
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
