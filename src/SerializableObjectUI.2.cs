@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Builds one UI field per public field of a serializable type and can turn the entered values back
+/// Builds one UI field per serialized field of a serializable type and can turn the entered values back
 /// into a new instance of that type.
 /// </summary>
 public class SerializableObjectUI : BaseSerializableUI
@@ -58,9 +58,9 @@ public class SerializableObjectUI : BaseSerializableUI
         // back.
         FieldTable = new List<Field>();
 
-        // Type.GetFields() returns public fields only, static ones included, so private
-        // [SerializeField] members get no UI.
-        List<FieldInfo> fields = new List<FieldInfo>(type.GetFields());
+        // The serialized fields, as the JSON writer and Unity's inspector take them: the public
+        // instance fields and the private [SerializeField] ones (no constants, which can't be set).
+        List<FieldInfo> fields = new List<FieldInfo>(Array.FindAll(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), field => field.IsPublic || field.IsDefined(typeof(SerializeField), false)));
 
         for (int i = 0; i < fields.Count; i++)
         {
