@@ -96,10 +96,26 @@ namespace Game.Tests
 
         /// <summary>
         /// The editor scene: canvas, event system, the file dialog prefab, the view container and
-        /// the editor itself. Start runs on the next frame.
+        /// the editor itself. Start runs on the next frame. The Editor scene holds the grid and a
+        /// camera looking down on the room; the Game scene its scene manager.
         /// </summary>
         private RuntimeEditor CreateEditor(params EditorView[] views)
         {
+            editorSceneBuilder = (scene, mode) =>
+            {
+                if (scene.name == "Editor")
+                {
+                    new GameObject("Grid").AddComponent<Grid>();
+                    Camera camera = new GameObject("Camera").AddComponent<Camera>();
+                    camera.tag = "MainCamera";
+                    camera.transform.rotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
+                }
+                else if (scene.name == "Game")
+                {
+                    FlowTests.CreateGameScene();
+                }
+            };
+            SceneManager.sceneLoaded += editorSceneBuilder;
             Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             // The prefab is an asset and the views sit under the canvas, so the Editor scene load
@@ -324,30 +340,68 @@ namespace Game.Tests
             Assert.Equal(json, view.Serialize());
         }
 
+        /// <summary>
+        /// The value field of a reflection UI's row for the named field.
+        /// </summary>
+        private static UIField Row(BaseSerializableUI form, string field_name)
+        {
+            return form.FieldTable.Find(field => field.fieldInfo != null && field.fieldInfo.Name == field_name).uiField;
+        }
+
         [Fact]
-        public void SaveFileUIWritesTheRoomGeneratorFromTheReflectionUI()
+        public void RoomGeneratorEditorEditsGeneratesSavesAndOpensAGenerator()
         {
             GameObject save_object = new GameObject("SaveFile");
             UIComponentFactory.Instance.InstantiateInputField(save_object.transform);
             UIComponentFactory.Instance.InstantiateButton("Save file", save_object.transform);
             SaveFileUI save_file = save_object.AddComponent<SaveFileUI>();
+            RoomGeneratorEditor view = CreateView<RoomGeneratorEditor>("RoomGenerator", generator_view =>
+            {
+                SerializableObjectUI form = generator_view.GetComponent<SerializableObjectUI>();
+                typeof(SerializableObjectUI).GetField("typeName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "RoomGenerator");
+                typeof(SerializableObjectUI).GetField("saveFileUI", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, save_file);
+            });
+            RuntimeEditor editor = CreateEditor(view);
+            editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+            save_object.transform.SetParent(editor.transform.parent, false);
+            FlowTests.CreateManagers();
+            Headless.Frames(3);
 
-            RoomGeneratorEditor view = CreateView<RoomGeneratorEditor>("RoomGenerator");
+            // The form lists the generator's serialized fields; one area of 4 by 3 is added.
             SerializableObjectUI root = view.GetComponent<SerializableObjectUI>();
-            typeof(SerializableObjectUI).GetField("typeName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(root, "RoomGenerator");
-            typeof(SerializableObjectUI).GetField("saveFileUI", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(root, save_file);
-            Headless.Frame();
+            Row(root, "roomPadding").SetValue(1);
+            SerializableArrayUI areas = root.FieldTable.Find(field => field.fieldInfo.Name == "areaGenerator").field.GetComponent<SerializableArrayUI>();
+            areas.GetComponentInChildren<Button>().onClick.Invoke();
+            SerializableObjectUI area = areas.FieldTable[0].field.GetComponent<SerializableObjectUI>();
+            Row(area, "amountToGenerate").SetValue(1);
+            Row(area, "minimumWidth").SetValue(4);
+            Row(area, "maximumWidth").SetValue(4);
+            Row(area, "minimumHeight").SetValue(3);
+            Row(area, "maximumHeight").SetValue(3);
+            SerializableObjectUI connector = root.FieldTable.Find(field => field.fieldInfo.Name == "areaConnector").field.GetComponent<SerializableObjectUI>();
+            Row(connector, "minimumIntersection").SetValue(2);
+            Row(connector, "maximumIntersection").SetValue(6);
+            SerializableObjectUI chance = root.FieldTable.Find(field => field.fieldInfo.Name == "gridGenerator").field.GetComponent<SerializableObjectUI>().FieldTable[2].field.GetComponent<SerializableObjectUI>();
+            Row(chance, "x").SetValue(0.0f);
+            Row(chance, "y").SetValue(0.0f);
+            FindButton("Generate").onClick.Invoke();
+            Assert.True(UnityEngine.Object.FindObjectOfType<Grid>().Room.Width > 4);
 
-            // The view's JSON opens again as a room generator.
-            view.Deserialize(view.Serialize());
-            Assert.IsType<RoomGenerator>(view.GetComponent<SerializableObjectUI>().CreateInstance());
-
-            FindButton("Save").onClick.Invoke();
-            Assert.True(save_object.activeSelf);
-            save_object.GetComponentInChildren<InputField>().text = Path.GetRelativePath(Application.dataPath, Path.Combine(tempFolder, "generator.json"));
-            FindButton("Save file").onClick.Invoke();
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "generator.json");
             string saved = File.ReadAllText(Path.Combine(tempFolder, "generator.json"));
-            Assert.Contains("\"roomPadding\":5", saved);
+            Assert.Contains("\"minimumWidth\": 4", saved);
+            Row(root, "roomPadding").SetValue(3);
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "generator.json");
+            Assert.Equal(saved, view.Serialize());
+            PlayTest(editor, () => editor.Room);
+
+            // The form's own Save writes through the SaveFileUI, under the data folder.
+            FindButton("Save").onClick.Invoke();
+            save_object.GetComponentInChildren<InputField>().text = Path.GetRelativePath(Application.dataPath, Path.Combine(tempFolder, "form.json"));
+            FindButton("Save file").onClick.Invoke();
+            Assert.Contains("\"roomPadding\":1", File.ReadAllText(Path.Combine(tempFolder, "form.json")));
             Assert.False(save_object.activeSelf);
         }
 
@@ -375,26 +429,10 @@ namespace Game.Tests
 
         /// <summary>
         /// The set piece editor with its floor editor and the world selector, on the ranch
-        /// tileset. The Editor scene holds the grid and a camera looking down on the room.
+        /// tileset.
         /// </summary>
         private SetPieceEditor CreateSetPieceEditor(out RuntimeEditor editor, EditorView level_view = null)
         {
-            editorSceneBuilder = (scene, mode) =>
-            {
-                if (scene.name == "Editor")
-                {
-                    new GameObject("Grid").AddComponent<Grid>();
-                    Camera camera = new GameObject("Camera").AddComponent<Camera>();
-                    camera.tag = "MainCamera";
-                    camera.transform.rotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
-                }
-                else if (scene.name == "Game")
-                {
-                    FlowTests.CreateGameScene();
-                }
-            };
-            SceneManager.sceneLoaded += editorSceneBuilder;
-
             SetPieceFloorEditor floor_editor = CreateView<SetPieceFloorEditor>("Floor", view =>
             {
                 GameObject brush_object = new GameObject("Brush");
@@ -525,6 +563,8 @@ namespace Game.Tests
             // From a level view, the play-test enters the level's first room.
             ClickMenu("View", "Procedural");
             Headless.Frames(2);
+            level_view.keepSeed.isOn = true;
+            level_view.inputSeed.text = "1";
             level_view.generate.onClick.Invoke();
             PlayTest(editor, () => editor.Level.FirstRoom);
         }
