@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CoreTaf;
 using CoreTaf.Game;
 using GALNOTIA.Session;
 using InControl;
@@ -133,7 +134,7 @@ namespace Game.Tests
         /// <summary>
         /// The IntermissionScreen scene: the screen with its thumbnails, bars, texts, containers and continue prompts.
         /// </summary>
-        private static void CreateIntermissionScene()
+        internal static void CreateIntermissionScene()
         {
             GameObject screen_object = new GameObject("IntermissionScreen", typeof(RectTransform));
             screen_object.SetActive(false);
@@ -160,11 +161,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: AdventureSceneManager with its LevelAudioManager, the player prefab table and the boss
-        /// intro animator.
+        /// The Game scene: the tracking camera, AdventureSceneManager with its LevelAudioManager, the player prefab
+        /// table and the boss intro animator.
         /// </summary>
         internal static void CreateGameScene()
         {
+            GameObject camera_object = new GameObject("Main Camera");
+            Camera camera = camera_object.AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.fieldOfView = 30f;
+            camera_object.AddComponent<CameraShake>();
+            camera_object.AddComponent<CameraTracking>();
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
             manager_object.AddComponent<LevelAudioManager>();
@@ -179,7 +186,7 @@ namespace Game.Tests
         /// A run started as the Loadout starts it: the session's profile begins its run, the GameManager is
         /// initialized for an adventure over the shipped level table and started.
         /// </summary>
-        private void StartAdventure(params LevelInfo[] more_levels)
+        private void StartAdventure()
         {
             sceneBuilders["IntermissionScreen"] = CreateIntermissionScene;
             sceneBuilders["Game"] = CreateGameScene;
@@ -189,16 +196,16 @@ namespace Game.Tests
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
             LevelInformation level_information = Resources.Load<GameObject>("Levels/LevelInformation").GetComponent<LevelInformation>();
             FileHelper.ItReadsFromResources = level_information.loadFromResources;
-            LevelManager.Instance.Initialize(level_information.adventureLevelTable.Concat(more_levels).ToArray());
+            LevelManager.Instance.Initialize(level_information.adventureLevelTable);
             GameManager.Instance.Start();
         }
 
         /// <summary>
         /// From the run's start through the IntermissionScreen (continue when loaded) to a started room.
         /// </summary>
-        private void PlayToTheFirstRoom(params LevelInfo[] more_levels)
+        private void PlayToTheFirstRoom()
         {
-            StartAdventure(more_levels);
+            StartAdventure();
             GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
             ContinueFromTheIntermission();
         }
@@ -299,13 +306,16 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "managers", "MainMenu" }, loadedScenes);
             Assert.True(Session.IsReady);
+            Assert.Equal(GameEventPlatform.Steam, GameEvent.Platform);
             Assert.NotNull(Utility.Audio.AudioManager.Instance);
             Assert.NotNull(ItemManager.Instance);
             Assert.Empty(exceptions);
         }
 
-        [Fact]
-        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Adventure_FromTheMainMenu_RunsTheIntro_ToLoadout(bool it_skips_the_intro)
         {
             MainMenuPage page = null;
             sceneBuilders["MainMenu"] = () => page = CreateMainMenuScene();
@@ -322,8 +332,17 @@ namespace Game.Tests
             Assert.Equal("Intro3D_daynightAnimation", intro.GetComponent<SimpleAnimatorController>().CurrentAnimationClip.name);
             Assert.Equal(LevelManager.Instance.LevelInfoTable, page.gameMenu.GetComponent<LevelInformation>().adventureLevelTable);
 
-            Tap(KeyCode.Return);
-            Until(() => loadedScenes.Contains("Loadout"), 300);
+            if (it_skips_the_intro)
+            {
+                Tap(KeyCode.Return);
+            }
+            else
+            {
+                // The clip's events show the cuts one after the other, then start the game.
+                Until(() => intro.fullScreenCuts[1].activeSelf, 2400);
+                Assert.False(intro.fullScreenCuts[0].activeSelf);
+            }
+            Until(() => loadedScenes.Contains("Loadout"), 400);
             Assert.Equal(new[] { "MainMenu", "Loadout" }, loadedScenes);
             Assert.Same(Session.Profile, GameManager.Profile);
             Assert.Empty(exceptions);
@@ -348,12 +367,7 @@ namespace Game.Tests
         [Fact]
         public void Exits_LoadTheNextRoom_AndTheLevelExitTheNextLevel()
         {
-            var single_room_level = new LevelInfo();
-            single_room_level.type = LevelInfo.LevelType.Room;
-            single_room_level.path = "Levels/level1/rooms/start/Lvl1_start_000.json";
-            single_room_level.tileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset");
-            single_room_level.intermissionBackground = new Utility.Memory.SpriteResource();
-            PlayToTheFirstRoom(single_room_level);
+            PlayToTheFirstRoom();
             Room first_room = LevelManager.Instance.CurrentRoom;
             Room next_room = first_room.ConnectedRoomTable.Values.First();
 
@@ -362,14 +376,18 @@ namespace Game.Tests
             Assert.Equal("Game", loadedScenes[2]);
             Assert.Same(next_room, LevelManager.Instance.CurrentRoom);
             Assert.Same(first_room, LevelManager.Instance.PreviousRoom);
-            Assert.Equal(next_room.PlayerSpawnPosition, LevelManager.Instance.Player.Tile);
+            Point entry;
+            Assert.True(next_room.TryGetEntryPoint(out entry));
+            Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, next_room.Padding + 1);
 
-            // The horse asks for the next level: the intermission loads it, and after the last level none is left.
+            // The horse asks for the next level: the intermission loads the shipped second level (its rooms named
+            // Lvl2_), and after the last level none is left.
             Assert.True(PersistentUI.Instance.LoadNextLevel());
             ContinueFromTheIntermission();
             Assert.Equal(new[] { "IntermissionScreen", "Game", "Game", "IntermissionScreen", "Game" }, loadedScenes);
             Assert.Equal(1, LevelManager.Instance.PlayerLevel);
-            Assert.Same(single_room_level, LevelManager.Instance.LevelInfo);
+            Assert.Same(LevelManager.Instance.LevelInfoTable[1], LevelManager.Instance.LevelInfo);
+            Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
             Assert.NotNull(LevelManager.Instance.Player);
             Assert.False(PersistentUI.Instance.LoadNextLevel());
             Assert.Empty(exceptions);
@@ -380,6 +398,7 @@ namespace Game.Tests
         [InlineData(true, "ResurrectionScreen")]
         public void PlayerDeath_LoadsTheGameOverScreen_OrTheResurrectionScreenWithAResurrectionItem(bool it_holds_a_resurrection_item, string expected_scene)
         {
+            sceneBuilders["ResurrectionScreen"] = CreateResurrectionScene;
             PlayToTheFirstRoom();
             Player player = LevelManager.Instance.Player;
             if (it_holds_a_resurrection_item)
@@ -393,6 +412,88 @@ namespace Game.Tests
             Assert.Contains(GameEventType.GAME_OVER, events);
             Assert.Equal(it_holds_a_resurrection_item ? 1 : 0, GameManager.Instance.ResurrectionItemTable.Count);
             Assert.Equal(new[] { "IntermissionScreen", "Game", expected_scene }, loadedScenes);
+            if (it_holds_a_resurrection_item)
+            {
+                // The shaman call, chosen, brings the player back in a reloaded Game scene.
+                Until(() => EventSystem.current.currentSelectedGameObject != null, 200);
+                Tap(KeyCode.Return);
+                Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
+                Assert.Equal("Game", loadedScenes[3]);
+                Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
+            }
+            Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+        }
+
+        /// <summary>
+        /// The ResurrectionScreen scene: an EventSystem and the ResurrectionUI with its texts, container and item
+        /// prefab.
+        /// </summary>
+        private static void CreateResurrectionScene()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>().gameObject.AddComponent<InControlInputModule>();
+            GameObject item_object = new GameObject("ResurrectionItem", typeof(RectTransform));
+            item_object.SetActive(false);
+            ResurrectionUIItem item = item_object.AddComponent<ResurrectionUIItem>();
+            item.selectionImage = Child<Image>(item, "Selection");
+            item.itemImage = Child<Image>(item, "Icon");
+            SimpleAnimatorController item_animator = item_object.AddComponent<SimpleAnimatorController>();
+            foreach (string clip in new[] { "resurrection_item_in", "resurrection_item_select", "resurrection_item_idle", "resurrection_item_submit" })
+            {
+                Clip(item_animator, clip, 0.5f);
+            }
+            GameObject ui_object = new GameObject("ResurrectionUI", typeof(RectTransform));
+            ui_object.SetActive(false);
+            ResurrectionUI ui = ui_object.AddComponent<ResurrectionUI>();
+            ui.resurrectionItemContainer = Part("Items", ui_object.transform).transform;
+            ui.resurrectionItemPrefab = item;
+            ui.background = Part("Background", ui_object.transform);
+            ui.title = Child<Text>(ui, "Title");
+            ui.choose = Child<Text>(ui, "Choose");
+            ui.itemTitle = Child<Text>(ui, "ItemTitle");
+            ui.itemDescription = Child<Text>(ui, "ItemDescription");
+            ui.resurrectionBackground = Child<Image>(ui, "ItemBackground");
+            ui_object.SetActive(true);
+        }
+
+        [Fact]
+        public void PathTester_FindsAPathBetweenTheTypedTiles()
+        {
+            PlayToTheFirstRoom();
+            var tester = new GameObject("AStarTester").AddComponent<Utility.AI.PathFinding.AStarTester>();
+            tester.testPath = true;
+            Headless.Frame();
+
+            // From the player's spawn to the last tile a walk over the tester's neighbours reaches.
+            Point start = new Point(LevelManager.Instance.CurrentRoom.PlayerSpawnPosition);
+            var reached = new List<Point> { start };
+            for (int i = 0; i < reached.Count; i++)
+            {
+                reached.AddRange(tester.GetNeighbours(reached[i]).Where(tile => !reached.Any(seen => seen.x == tile.x && seen.y == tile.y)));
+            }
+            Point exit = reached.Last();
+            string[] typed = { start.x.ToString(), start.y.ToString(), exit.x.ToString(), exit.y.ToString() };
+            for (int field = 0; field < typed.Length; field++)
+            {
+                Headless.TypeInGUIField(field, typed[field]);
+            }
+            Headless.Frame();
+            Headless.ClickGUIButton("Calculate Path");
+            Headless.Frame();
+            Vector3[] cubes = UnityEngine.Object.FindObjectsOfType<MeshFilter>().Where(cube => cube.name == "Cube").Select(cube => cube.transform.position).ToArray();
+            Assert.Equal(new Vector3(start.x, 0.5f, start.y), cubes.First());
+            Assert.Equal(new Vector3(exit.x, 0.5f, exit.y), cubes.Last());
+            Assert.All(cubes.Skip(1).Zip(cubes), step => Assert.Equal(1f, Vector3.Distance(step.First, step.Second)));
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void Level_PlaysItsMusicAndAmbience()
+        {
+            PlayToTheFirstRoom();
+            Headless.Frames(60);
+            string[] playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(source => source.isPlaying).Select(source => source.clip.name).ToArray();
+            Assert.Contains("MusicRanch", playing);
+            Assert.Contains("AmbienceRanch", playing);
             Assert.Empty(exceptions);
         }
 
@@ -537,6 +638,8 @@ namespace Game.Tests
         public void LastLevelExit_RaisesGameFinished_AndTheDemoEndScreenContinuesToTheMainMenu()
         {
             PlayToTheFirstRoom();
+            Assert.True(PersistentUI.Instance.LoadNextLevel());
+            ContinueFromTheIntermission();
             Room room = LevelManager.Instance.CurrentRoom;
             GameObject horse = new GameObject("LevelExit");
             horse.SetActive(false);
@@ -550,13 +653,9 @@ namespace Game.Tests
             exit.Initialize(room, new Point(room.PlayerSpawnPosition));
 
             // The ride confirmed on the horse's popup (OnPress) runs ExitLevel: the only level is done, so the game is
-            // finished, and no scene follows from it.
-            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
-            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
-            Headless.Frames(60);
-            Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes);
-
-            // The demo's end, where the cheats' next level leads with no level left: Continue ends the game.
+            // finished, the run ends with the gold and chickens it holds, and the demo's end screen opens.
+            AdventureData.Instance.Gold.Value = 7;
+            AdventureData.Instance.Chickens.Value = 2;
             DemoEndScreen screen = null;
             sceneBuilders["DemoEndScreen"] = () =>
             {
@@ -566,13 +665,135 @@ namespace Game.Tests
                 screen.button = Prompt("Continue", screen_object.transform);
                 screen_object.SetActive(true);
             };
-            PersistentUI.Instance.LoadMenuScene("DemoEndScreen");
+            exit.StartCoroutine((IEnumerator)typeof(LevelExit).GetMethod("ExitLevel", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(exit, new object[] { LevelManager.Instance.Player }));
+            Until(() => events.Contains(GameEventType.GAME_FINISHED), 120);
             Until(() => screen != null && screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
+            Assert.Equal(7, GameManager.Profile.Statistics.LastRun.RetainedGold);
+            Assert.Equal(2, GameManager.Profile.Statistics.LastRun.Chickens);
+
+            // Continue ends the game; the next run starts with what this one kept.
             Tap(KeyCode.Return);
             Until(() => loadedScenes.Contains("MainMenu"), 300);
-            Assert.Equal(new[] { "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
+            Assert.Equal(new[] { "IntermissionScreen", "Game", "IntermissionScreen", "Game", "DemoEndScreen", "MainMenu" }, loadedScenes);
             Assert.Contains(GameEventType.GAME_END, events);
+            GameManager.Profile.BeginRun();
+            GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
+            GameManager.Instance.Start();
+            Assert.Equal(7, AdventureData.Instance.Gold.Value);
+            Assert.Equal(2, AdventureData.Instance.Chickens.Value);
             Assert.Empty(exceptions);
         }
-    }
+
+        [Fact]
+        public void WalkingOutOfAnOpenConnection_EntersTheNextRoomByItsDoor_AndTheRoomsAreSeen()
+        {
+            PlayToTheFirstRoom();
+            Room first_room = LevelManager.Instance.CurrentRoom;
+            Room next_room = first_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom);
+            Assert.Equal(RoomState.Discovered, first_room.State);
+            Assert.Equal(RoomState.Discovered, next_room.State);
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, next_room);
+            Until(() => loadedScenes.Count == 3 && events.Contains(GameEventType.ROOM_LOADED), 300);
+            Assert.Equal(RoomState.Explored, first_room.State);
+            Assert.All(next_room.ConnectedRoomTable.Values.Where(room => room != null), room => Assert.NotEqual(RoomState.Undiscovered, room.State));
+
+            // The player stands by the door it came in through; walking on out of it goes back.
+            KeyValuePair<Point, Room.Connection> door = next_room.ConnectionTable.First(pair => pair.Value.room == first_room);
+            events.Clear();
+            Headless.Press(OUTWARD[door.Value.location]);
+            Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
+            Assert.Same(first_room, LevelManager.Instance.CurrentRoom);
+            Assert.Same(next_room, LevelManager.Instance.PreviousRoom);
+            Assert.Equal(RoomState.Explored, next_room.State);
+            Point entry;
+            Assert.True(first_room.TryGetEntryPoint(out entry));
+            Assert.Same(next_room, first_room.ConnectionTable[entry].room);
+            Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, first_room.Padding + 1);
+            Assert.Empty(exceptions);
+        }
+
+        private static readonly Dictionary<Location, KeyCode> OUTWARD = new Dictionary<Location, KeyCode>
+        {
+            { Location.LEFT, KeyCode.LeftArrow }, { Location.RIGHT, KeyCode.RightArrow }, { Location.TOP, KeyCode.UpArrow }, { Location.BOTTOM, KeyCode.DownArrow }
+        };
+
+        /// <summary>
+        /// Leaves the current room for room, as its exit does, and waits until room is loaded.
+        /// </summary>
+        private void EnterRoom(Room room)
+        {
+            events.Clear();
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, room);
+            Until(() => LevelManager.Instance.CurrentRoom == room && events.Contains(GameEventType.ROOM_LOADED), 300);
+        }
+
+        [Fact]
+        public void ARoomWithEnemies_LocksWhenThePlayerWalksIn_AndOpensWhenCleared()
+        {
+            PlayToTheFirstRoom();
+            Room locked_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Standard && room.EnemyCount > 0);
+            Room neighbour = locked_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom && !room.ItIsBossRoom);
+            if (neighbour != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(neighbour);
+            }
+            EnterRoom(locked_room);
+
+            // From the doorway, a step into the room closes its entrances.
+            RoomEntrance[] entrances = UnityEngine.Object.FindObjectsOfType<RoomEntrance>();
+            Assert.NotEmpty(entrances);
+            Assert.All(entrances, entrance => Assert.True(entrance.IsOpen));
+            Location door = locked_room.ConnectionTable.Values.First(connection => connection.room == neighbour).location;
+            KeyCode inward = OUTWARD[door == Location.LEFT ? Location.RIGHT : door == Location.RIGHT ? Location.LEFT : door == Location.TOP ? Location.BOTTOM : Location.TOP];
+            Headless.Press(inward);
+            Until(() => events.Contains(GameEventType.ROOM_CLOSED), 120);
+            Headless.Release(inward);
+            Assert.All(entrances, entrance => Assert.False(entrance.IsOpen));
+
+            // The last enemy's death opens them.
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => entrances.All(entrance => entrance.IsOpen), 600);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheShopRoom_HoldsTheShopBuilding_StockedAndOpenAtItsDoor()
+        {
+            PlayToTheFirstRoom();
+            Room shop_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Building);
+            EnterRoom(shop_room);
+
+            Shop shop = Assert.IsType<Shop>(Assert.Single(shop_room.buildingTable));
+            ShopStorey storey = Assert.IsType<ShopStorey>(Assert.Single(shop.StoreyTable));
+            Assert.Equal(3, storey.StockTable.Count(item => item != null));
+            Assert.Equal(TileType.DOOR_OPEN, shop_room.GetTileType(11, 8));
+            Assert.Equal(TileType.PICKUP_SPAWN, shop_room.GetTileType(9, 11));
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheDoorToTheBossRoom_OpensWhenItsRoomIsCleared()
+        {
+            PlayToTheFirstRoom();
+            Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
+            Room room_before = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ConnectedRoomTable.ContainsValue(boss_room));
+            if (room_before != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(room_before);
+            }
+            RoomBossDoor door = UnityEngine.Object.FindObjectOfType<RoomBossDoor>();
+            Assert.NotNull(door);
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => room_before.MainGrid.GetTileType(door.Tile.x, door.Tile.y) == TileType.DOOR_OPEN, 600);
+            Assert.Empty(exceptions);
+        }
+}
 }
