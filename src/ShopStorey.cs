@@ -86,7 +86,8 @@ public class ShopStorey : Storey
         informationTable = new ShopItemInformation[slotTable.Count];
         activeSlot = -1;
 
-        if (ItemManager.Instance == null)
+        // The editor shows the storey without playing it (no run, no stock).
+        if (ItemManager.Instance == null || !LevelManager.Instance.IsRuntime)
         {
             return;
         }
