@@ -287,11 +287,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BuildingEditorAddsAStoreyThroughTheFieldDialog()
+        public void BuildingEditorAddsAShopStoreySavesAndOpensIt()
         {
             BuildingEditor view = CreateView<BuildingEditor>("Building");
-            view.transform.SetParent(new GameObject("Canvas").AddComponent<Canvas>().transform, false);
-            Headless.Frame();
+            CreateEditor(view);
+            FlowTests.CreateManagers();
+            Headless.Frames(3);
 
             FindButton("Add storey").onClick.Invoke();
             UIField[] fields = UnityEngine.Object.FindObjectOfType<FieldDialog>().GetComponentsInChildren<UIField>();
@@ -302,10 +303,14 @@ namespace Game.Tests
             FindButton("Add").onClick.Invoke();
             Headless.Frame();
 
-            string json = view.Serialize();
-            view.Deserialize(json);
-            Assert.Equal(json, view.Serialize());
-            Assert.Contains("ShopStorey", json);
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "building.json");
+            string saved = File.ReadAllText(Path.Combine(tempFolder, "building.json"));
+            Assert.Contains("ShopStorey", saved);
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "building.json");
+            Assert.Equal(saved, view.Serialize());
+            Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
         }
 
         [Fact]
