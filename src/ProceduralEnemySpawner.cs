@@ -153,8 +153,9 @@ public class ProceduralEnemySpawner
     {
         blockedTiles = new List<Point>();
         // Indexed loop so a removal followed by i-- does not skip the next spawner. Fire patches
-        // are collected as blocked tiles.
-        for (int i = 0; i < room.SpawnerTable.Count; i++)
+        // are collected as blocked tiles. A room shown in the editor that holds no spawner has no
+        // list yet.
+        for (int i = 0; room.SpawnerTable != null && i < room.SpawnerTable.Count; i++)
         {
             SpawnSingle spawner = room.SpawnerTable[i] as SpawnSingle;
             if (spawner == null) continue;
