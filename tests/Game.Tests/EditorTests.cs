@@ -75,7 +75,7 @@ namespace Game.Tests
                 else if (type == typeof(Text)) widget = factory.InstantiateText(field.Name, component.transform);
                 else if (type == typeof(RectTransform) || type == typeof(Transform)) widget = factory.InstantiatePanel(component.transform);
                 else if (type == typeof(Slider)) widget = new GameObject(field.Name).AddComponent<Slider>();
-                else if (type == typeof(UIList)) widget = new GameObject(field.Name).AddComponent<UIList>();
+                else if (type == typeof(UIList)) widget = factory.InstantiatePanel(component.transform).gameObject.AddComponent<UIList>();
                 else if (type == typeof(UIFileSelector))
                 {
                     GameObject selector_object = new GameObject(field.Name);
@@ -314,35 +314,43 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EnemySpawnEditorSavesItsPresetListAndLoadsItBack()
+        public void EnemySpawnEditorGeneratesOnTheShippedRoomSavesItsPresetsAndOpensThem()
         {
             GameObject template = new GameObject("Preset");
             template.SetActive(false);
             UIEnemyPreset preset_prefab = template.AddComponent<UIEnemyPreset>();
             FillWidgets(preset_prefab);
-            preset_prefab.enemyTable = new SpawnableType[] { SpawnableType.BANDIT, SpawnableType.COYOTE };
-            GameObject view_object = new GameObject("EnemySpawn");
-            view_object.SetActive(false);
-            EnemySpawnEditor view = view_object.AddComponent<EnemySpawnEditor>();
-            view.presetPrefab = preset_prefab;
-            FillWidgets(view);
-            view_object.SetActive(true);
-            Headless.Frame();
+            preset_prefab.enemyTable = new SpawnableType[] { SpawnableType.BANDIT, SpawnableType.WOLF };
+            UnityEngine.Object.DontDestroyOnLoad(template);
+            EnemySpawnEditor view = CreateView<EnemySpawnEditor>("EnemySpawn", spawn_view => spawn_view.presetPrefab = preset_prefab);
+            RuntimeEditor editor = CreateEditor(view);
+            editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+            FlowTests.CreateManagers();
+            Headless.Frames(3);
 
             view.btnAddPreset.onClick.Invoke();
             Headless.Frames(2);
             UIEnemyPreset preset = view.presetList.GetComponentInChildren<UIEnemyPreset>();
-            preset.cbxSpawnableType.Select("COYOTE");
+            preset.cbxSpawnableType.Select("WOLF");
             preset.fldSpawnChance.text = "40";
             preset.fldSpawnMax.text = "3";
             Headless.Frame();
-            string json = view.Serialize();
-            Assert.Contains("COYOTE", json);
+            view.btnOpenRoom.onClick.Invoke();
+            ConfirmDialog(Path.Combine(Application.dataPath, "Resources", "Levels", "level1", "rooms", "standard", "small"), "Lvl1_standard_small_000.json");
+            view.btnGenerateEnemies.onClick.Invoke();
+            Assert.True(view.GetRoomInstance().SpawnerTable.Exists(spawner => spawner is SpawnSingle && ((SpawnSingle)spawner).Type == SpawnableType.WOLF));
 
-            view.Deserialize(json);
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "presets.json");
+            string saved = File.ReadAllText(Path.Combine(tempFolder, "presets.json"));
+            Assert.Contains("WOLF", saved);
+            view.presetList.Clear();
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "presets.json");
             Headless.Frames(3);
             Assert.Single(view.presetList.ItemTable);
-            Assert.Equal(json, view.Serialize());
+            Assert.Equal(saved, view.Serialize());
+            Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
         }
 
         /// <summary>
