@@ -256,7 +256,9 @@ namespace Game.Tests
             try
             {
                 LevelEditor view = CreateView<LevelEditor>("Level");
-                CreateEditor(view);
+                RuntimeEditor editor = CreateEditor(view);
+                editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+                FlowTests.CreateManagers();
                 Headless.Frames(3);
                 WriteRoom("Data/rooms/a.json", 3, 3);
                 WriteRoom("Data/rooms/b.json", 3, 3);
@@ -275,9 +277,16 @@ namespace Game.Tests
                 FindButton("Connect").onClick.Invoke();
                 Headless.Frame();
 
-                Level level = new Utility.JSON.JSONReader().Deserialize<Level>(view.Serialize());
+                ClickMenu("File", "Save As...");
+                ConfirmDialog(tempFolder, "level.json");
+                string saved = File.ReadAllText(Path.Combine(tempFolder, "level.json"));
+                ClickMenu("File", "Open");
+                ConfirmDialog(tempFolder, "level.json");
+                Assert.Equal(saved, view.Serialize());
+                Level level = new Utility.JSON.JSONReader().Deserialize<Level>(saved);
                 Assert.Equal(2, level.RoomTable.Count);
                 Assert.Equal("Data/rooms/b.json", level.RoomTable[0].ConnectedRoomTable[CoreTaf.Location.RIGHT].Path);
+                PlayTest(editor, () => editor.Level.FirstRoom);
             }
             finally
             {
@@ -444,7 +453,7 @@ namespace Game.Tests
         /// The set piece editor with its floor editor and the world selector, on the ranch
         /// tileset.
         /// </summary>
-        private SetPieceEditor CreateSetPieceEditor(out RuntimeEditor editor, EditorView level_view = null)
+        private SetPieceEditor CreateSetPieceEditor(out RuntimeEditor editor)
         {
             SetPieceFloorEditor floor_editor = CreateView<SetPieceFloorEditor>("Floor", view =>
             {
@@ -456,7 +465,7 @@ namespace Game.Tests
             });
             SetPieceEditor set_piece_editor = CreateView<SetPieceEditor>("SetPiece", view => view.floorEditor = floor_editor);
             floor_editor.gameObject.SetActive(false);
-            editor = level_view == null ? CreateEditor(set_piece_editor) : CreateEditor(set_piece_editor, level_view);
+            editor = CreateEditor(set_piece_editor);
             editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
 
             Transform canvas = editor.transform.parent;
@@ -504,7 +513,11 @@ namespace Game.Tests
             PaintTiles(tile, tile, view.comboBoxTileType, "DESTRUCTIBLE");
             Assert.Equal(TileType.DESTRUCTIBLE, view.GetRoomInstance().GetTileType(tile.x, tile.y));
 
-            view.Deserialize(view.Serialize());
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "room.json");
+            PaintTiles(tile, tile, view.comboBoxTileType, "FLOOR");
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "room.json");
             Assert.Equal(TileType.DESTRUCTIBLE, view.GetRoomInstance().GetTileType(tile.x, tile.y));
             Assert.Equal("3", view.inputWidth.text);
         }
@@ -540,6 +553,14 @@ namespace Game.Tests
 
             view.floorEditor.buttonBack.onClick.Invoke();
             Assert.Same(view, view.Container.ActiveView);
+
+            // The room is saved with its floor and opens with it.
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "room.json");
+            PaintTiles(tile, tile, view.comboBoxTileType, "BRIDGE");
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "room.json");
+            Assert.Equal(TileType.FLOOR_TILE_1, view.GetRoomInstance().FloorGrid.GetTileType(tile.x, tile.y));
         }
 
         private static void Tap(KeyCode key)
@@ -551,7 +572,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// F5 plays the view's room in the Game scene, where the player walks; Escape returns to the editor.
+        /// F5 plays the view's room, or its level's first room, in the Game scene, where the player walks;
+        /// Escape returns to the editor.
         /// </summary>
         private void PlayTest(RuntimeEditor editor, Func<Room> room)
         {
@@ -578,21 +600,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F5PlaysTheViewsRoomOrLevelInTheGameSceneAndEscapeReturnsToTheEditor()
+        public void F5PlaysTheViewsRoomInTheGameSceneAndEscapeReturnsToTheEditor()
         {
             RuntimeEditor editor;
-            ProceduralLevelEditor level_view = CreateView<ProceduralLevelEditor>("Procedural", ShippedRoomData);
-            CreateSetPieceEditor(out editor, level_view);
+            CreateSetPieceEditor(out editor);
             FlowTests.CreateManagers();
             PlayTest(editor, () => editor.Room);
-
-            // From a level view, the play-test enters the level's first room.
-            ClickMenu("View", "Procedural");
-            Headless.Frames(2);
-            level_view.keepSeed.isOn = true;
-            level_view.inputSeed.text = "1";
-            level_view.generate.onClick.Invoke();
-            PlayTest(editor, () => editor.Level.FirstRoom);
         }
 
         [Fact]
