@@ -19,8 +19,18 @@ namespace Game.Tests
         private FileDialog fileDialogPrefab;
         private UnityEngine.Events.UnityAction<Scene, LoadSceneMode> editorSceneBuilder;
 
+        private readonly System.Collections.Generic.List<string> exceptions = new System.Collections.Generic.List<string>();
+        private readonly Application.LogCallback onLog;
+
+        public EditorTests()
+        {
+            onLog = (message, stack_trace, type) => { if (type == LogType.Exception) exceptions.Add(message + "\n" + stack_trace); };
+            Application.logMessageReceived += onLog;
+        }
+
         public override void Dispose()
         {
+            Application.logMessageReceived -= onLog;
             SceneManager.sceneLoaded -= editorSceneBuilder;
             base.Dispose();
         }
@@ -65,7 +75,7 @@ namespace Game.Tests
                 else if (type == typeof(Text)) widget = factory.InstantiateText(field.Name, component.transform);
                 else if (type == typeof(RectTransform) || type == typeof(Transform)) widget = factory.InstantiatePanel(component.transform);
                 else if (type == typeof(Slider)) widget = new GameObject(field.Name).AddComponent<Slider>();
-                else if (type == typeof(UIList)) widget = new GameObject(field.Name).AddComponent<UIList>();
+                else if (type == typeof(UIList)) widget = factory.InstantiatePanel(component.transform).gameObject.AddComponent<UIList>();
                 else if (type == typeof(UIFileSelector))
                 {
                     GameObject selector_object = new GameObject(field.Name);
@@ -86,10 +96,26 @@ namespace Game.Tests
 
         /// <summary>
         /// The editor scene: canvas, event system, the file dialog prefab, the view container and
-        /// the editor itself. Start runs on the next frame.
+        /// the editor itself. Start runs on the next frame. The Editor scene holds the grid and a
+        /// camera looking down on the room; the Game scene its scene manager.
         /// </summary>
         private RuntimeEditor CreateEditor(params EditorView[] views)
         {
+            editorSceneBuilder = (scene, mode) =>
+            {
+                if (scene.name == "Editor")
+                {
+                    new GameObject("Grid").AddComponent<Grid>();
+                    Camera camera = new GameObject("Camera").AddComponent<Camera>();
+                    camera.tag = "MainCamera";
+                    camera.transform.rotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
+                }
+                else if (scene.name == "Game")
+                {
+                    FlowTests.CreateGameScene();
+                }
+            };
+            SceneManager.sceneLoaded += editorSceneBuilder;
             Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             // The prefab is an asset and the views sit under the canvas, so the Editor scene load
@@ -98,6 +124,8 @@ namespace Game.Tests
             UnityEngine.Object.DontDestroyOnLoad(fileDialogPrefab.gameObject);
             foreach (EditorView view in views)
             {
+                // The editor shows the view that it activates; the view starts then.
+                view.gameObject.SetActive(false);
                 view.transform.SetParent(canvas.transform, false);
             }
 
@@ -161,10 +189,19 @@ namespace Game.Tests
             Headless.Frame();
         }
 
+        /// <summary>
+        /// The procedural view's room kinds, as its inspector holds them: those of the shipped level-1 preset.
+        /// </summary>
+        private static void ShippedRoomData(ProceduralLevelEditor view)
+        {
+            string preset = Resources.Load<TextAsset>("Levels/level1/presets/level1").text;
+            view.roomData = ((LevelSetPiece)new Utility.JSON.JSONReader().Deserialize<Utility.JSON.JSONSerializableBase<LevelTechnique>>(preset).Instance).roomData;
+        }
+
         [Fact]
         public void ProceduralLevelEditorSavesItsRangesThroughTheFileDialogAndOpensThemAgain()
         {
-            ProceduralLevelEditor view = CreateView<ProceduralLevelEditor>("Procedural");
+            ProceduralLevelEditor view = CreateView<ProceduralLevelEditor>("Procedural", ShippedRoomData);
             RuntimeEditor editor = CreateEditor(view);
             Headless.Frames(3);
             Assert.Same(view, editor.ActiveView);
@@ -181,6 +218,10 @@ namespace Game.Tests
             ClickMenu("File", "Open");
             ConfirmDialog(tempFolder, "level.json");
             Assert.Equal(new Point(12, 14), view.totalRange.GetRangeAsPoint());
+
+            // Generate reads the rooms of the level the view selects.
+            view.generate.onClick.Invoke();
+            Assert.True(view.GetLevelInstance().RoomTable.Exists(room => room.Path == "Levels/level1/rooms/start/Lvl1_start_000"));
 
             // The view's folders and the active view go to their settings files on destroy and
             // come back in the next editor.
@@ -215,7 +256,9 @@ namespace Game.Tests
             try
             {
                 LevelEditor view = CreateView<LevelEditor>("Level");
-                CreateEditor(view);
+                RuntimeEditor editor = CreateEditor(view);
+                editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+                FlowTests.CreateManagers();
                 Headless.Frames(3);
                 WriteRoom("Data/rooms/a.json", 3, 3);
                 WriteRoom("Data/rooms/b.json", 3, 3);
@@ -234,9 +277,16 @@ namespace Game.Tests
                 FindButton("Connect").onClick.Invoke();
                 Headless.Frame();
 
-                Level level = new Utility.JSON.JSONReader().Deserialize<Level>(view.Serialize());
+                ClickMenu("File", "Save As...");
+                ConfirmDialog(tempFolder, "level.json");
+                string saved = File.ReadAllText(Path.Combine(tempFolder, "level.json"));
+                ClickMenu("File", "Open");
+                ConfirmDialog(tempFolder, "level.json");
+                Assert.Equal(saved, view.Serialize());
+                Level level = new Utility.JSON.JSONReader().Deserialize<Level>(saved);
                 Assert.Equal(2, level.RoomTable.Count);
                 Assert.Equal("Data/rooms/b.json", level.RoomTable[0].ConnectedRoomTable[CoreTaf.Location.RIGHT].Path);
+                PlayTest(editor, () => editor.Level.FirstRoom);
             }
             finally
             {
@@ -246,11 +296,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BuildingEditorAddsAStoreyThroughTheFieldDialog()
+        public void BuildingEditorAddsAShopStoreySavesAndOpensIt()
         {
             BuildingEditor view = CreateView<BuildingEditor>("Building");
-            view.transform.SetParent(new GameObject("Canvas").AddComponent<Canvas>().transform, false);
-            Headless.Frame();
+            CreateEditor(view);
+            FlowTests.CreateManagers();
+            Headless.Frames(3);
 
             FindButton("Add storey").onClick.Invoke();
             UIField[] fields = UnityEngine.Object.FindObjectOfType<FieldDialog>().GetComponentsInChildren<UIField>();
@@ -261,68 +312,118 @@ namespace Game.Tests
             FindButton("Add").onClick.Invoke();
             Headless.Frame();
 
-            string json = view.Serialize();
-            view.Deserialize(json);
-            Assert.Equal(json, view.Serialize());
-            Assert.Contains("ShopStorey", json);
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "building.json");
+            string saved = File.ReadAllText(Path.Combine(tempFolder, "building.json"));
+            Assert.Contains("ShopStorey", saved);
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "building.json");
+            Assert.Equal(saved, view.Serialize());
+            Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
         }
 
         [Fact]
-        public void EnemySpawnEditorSavesItsPresetListAndLoadsItBack()
+        public void EnemySpawnEditorGeneratesOnTheShippedRoomSavesItsPresetsAndOpensThem()
         {
             GameObject template = new GameObject("Preset");
             template.SetActive(false);
             UIEnemyPreset preset_prefab = template.AddComponent<UIEnemyPreset>();
             FillWidgets(preset_prefab);
-            preset_prefab.enemyTable = new SpawnableType[] { SpawnableType.BANDIT, SpawnableType.COYOTE };
-            GameObject view_object = new GameObject("EnemySpawn");
-            view_object.SetActive(false);
-            EnemySpawnEditor view = view_object.AddComponent<EnemySpawnEditor>();
-            view.presetPrefab = preset_prefab;
-            FillWidgets(view);
-            view_object.SetActive(true);
-            Headless.Frame();
+            preset_prefab.enemyTable = new SpawnableType[] { SpawnableType.BANDIT, SpawnableType.WOLF };
+            UnityEngine.Object.DontDestroyOnLoad(template);
+            EnemySpawnEditor view = CreateView<EnemySpawnEditor>("EnemySpawn", spawn_view => spawn_view.presetPrefab = preset_prefab);
+            RuntimeEditor editor = CreateEditor(view);
+            editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+            FlowTests.CreateManagers();
+            Headless.Frames(3);
 
             view.btnAddPreset.onClick.Invoke();
             Headless.Frames(2);
             UIEnemyPreset preset = view.presetList.GetComponentInChildren<UIEnemyPreset>();
-            preset.cbxSpawnableType.Select("COYOTE");
+            preset.cbxSpawnableType.Select("WOLF");
             preset.fldSpawnChance.text = "40";
             preset.fldSpawnMax.text = "3";
             Headless.Frame();
-            string json = view.Serialize();
-            Assert.Contains("COYOTE", json);
+            view.btnOpenRoom.onClick.Invoke();
+            ConfirmDialog(Path.Combine(Application.dataPath, "Resources", "Levels", "level1", "rooms", "standard", "small"), "Lvl1_standard_small_000.json");
+            view.btnGenerateEnemies.onClick.Invoke();
+            Assert.True(view.GetRoomInstance().SpawnerTable.Exists(spawner => spawner is SpawnSingle && ((SpawnSingle)spawner).Type == SpawnableType.WOLF));
 
-            view.Deserialize(json);
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "presets.json");
+            string saved = File.ReadAllText(Path.Combine(tempFolder, "presets.json"));
+            Assert.Contains("WOLF", saved);
+            view.presetList.Clear();
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "presets.json");
             Headless.Frames(3);
             Assert.Single(view.presetList.ItemTable);
-            Assert.Equal(json, view.Serialize());
+            Assert.Equal(saved, view.Serialize());
+            Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
+        }
+
+        /// <summary>
+        /// The value field of a reflection UI's row for the named field.
+        /// </summary>
+        private static UIField Row(BaseSerializableUI form, string field_name)
+        {
+            return form.FieldTable.Find(field => field.fieldInfo != null && field.fieldInfo.Name == field_name).uiField;
         }
 
         [Fact]
-        public void SaveFileUIWritesTheRoomGeneratorFromTheReflectionUI()
+        public void RoomGeneratorEditorEditsGeneratesSavesAndOpensAGenerator()
         {
             GameObject save_object = new GameObject("SaveFile");
             UIComponentFactory.Instance.InstantiateInputField(save_object.transform);
             UIComponentFactory.Instance.InstantiateButton("Save file", save_object.transform);
             SaveFileUI save_file = save_object.AddComponent<SaveFileUI>();
+            RoomGeneratorEditor view = CreateView<RoomGeneratorEditor>("RoomGenerator", generator_view =>
+            {
+                SerializableObjectUI form = generator_view.GetComponent<SerializableObjectUI>();
+                typeof(SerializableObjectUI).GetField("typeName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, "RoomGenerator");
+                typeof(SerializableObjectUI).GetField("saveFileUI", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, save_file);
+            });
+            RuntimeEditor editor = CreateEditor(view);
+            editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+            save_object.transform.SetParent(editor.transform.parent, false);
+            FlowTests.CreateManagers();
+            Headless.Frames(3);
 
-            RoomGeneratorEditor view = CreateView<RoomGeneratorEditor>("RoomGenerator");
+            // The form lists the generator's serialized fields; one area of 4 by 3 is added.
             SerializableObjectUI root = view.GetComponent<SerializableObjectUI>();
-            typeof(SerializableObjectUI).GetField("typeName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(root, "RoomGenerator");
-            typeof(SerializableObjectUI).GetField("saveFileUI", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(root, save_file);
-            Headless.Frame();
+            Row(root, "roomPadding").SetValue(1);
+            SerializableArrayUI areas = root.FieldTable.Find(field => field.fieldInfo.Name == "areaGenerator").field.GetComponent<SerializableArrayUI>();
+            areas.GetComponentInChildren<Button>().onClick.Invoke();
+            SerializableObjectUI area = areas.FieldTable[0].field.GetComponent<SerializableObjectUI>();
+            Row(area, "amountToGenerate").SetValue(1);
+            Row(area, "minimumWidth").SetValue(4);
+            Row(area, "maximumWidth").SetValue(4);
+            Row(area, "minimumHeight").SetValue(3);
+            Row(area, "maximumHeight").SetValue(3);
+            SerializableObjectUI connector = root.FieldTable.Find(field => field.fieldInfo.Name == "areaConnector").field.GetComponent<SerializableObjectUI>();
+            Row(connector, "minimumIntersection").SetValue(2);
+            Row(connector, "maximumIntersection").SetValue(6);
+            SerializableObjectUI chance = root.FieldTable.Find(field => field.fieldInfo.Name == "gridGenerator").field.GetComponent<SerializableObjectUI>().FieldTable[2].field.GetComponent<SerializableObjectUI>();
+            Row(chance, "x").SetValue(0.0f);
+            Row(chance, "y").SetValue(0.0f);
+            FindButton("Generate").onClick.Invoke();
+            Assert.True(UnityEngine.Object.FindObjectOfType<Grid>().Room.Width > 4);
 
-            // The view's JSON opens again as a room generator.
-            view.Deserialize(view.Serialize());
-            Assert.IsType<RoomGenerator>(view.GetComponent<SerializableObjectUI>().CreateInstance());
-
-            FindButton("Save").onClick.Invoke();
-            Assert.True(save_object.activeSelf);
-            save_object.GetComponentInChildren<InputField>().text = Path.GetRelativePath(Application.dataPath, Path.Combine(tempFolder, "generator.json"));
-            FindButton("Save file").onClick.Invoke();
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "generator.json");
             string saved = File.ReadAllText(Path.Combine(tempFolder, "generator.json"));
-            Assert.Contains("\"roomPadding\":5", saved);
+            Assert.Contains("\"minimumWidth\": 4", saved);
+            Row(root, "roomPadding").SetValue(3);
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "generator.json");
+            Assert.Equal(saved, view.Serialize());
+            PlayTest(editor, () => editor.Room);
+
+            // The form's own Save writes through the SaveFileUI, under the data folder.
+            FindButton("Save").onClick.Invoke();
+            save_object.GetComponentInChildren<InputField>().text = Path.GetRelativePath(Application.dataPath, Path.Combine(tempFolder, "form.json"));
+            FindButton("Save file").onClick.Invoke();
+            Assert.Contains("\"roomPadding\":1", File.ReadAllText(Path.Combine(tempFolder, "form.json")));
             Assert.False(save_object.activeSelf);
         }
 
@@ -350,22 +451,10 @@ namespace Game.Tests
 
         /// <summary>
         /// The set piece editor with its floor editor and the world selector, on the ranch
-        /// tileset. The Editor scene holds the grid and a camera looking down on the room.
+        /// tileset.
         /// </summary>
         private SetPieceEditor CreateSetPieceEditor(out RuntimeEditor editor)
         {
-            editorSceneBuilder = (scene, mode) =>
-            {
-                if (scene.name == "Editor")
-                {
-                    new GameObject("Grid").AddComponent<Grid>();
-                    Camera camera = new GameObject("Camera").AddComponent<Camera>();
-                    camera.tag = "MainCamera";
-                    camera.transform.rotation = Quaternion.Euler(90.0f, 0.0f, 0.0f);
-                }
-            };
-            SceneManager.sceneLoaded += editorSceneBuilder;
-
             SetPieceFloorEditor floor_editor = CreateView<SetPieceFloorEditor>("Floor", view =>
             {
                 GameObject brush_object = new GameObject("Brush");
@@ -424,7 +513,11 @@ namespace Game.Tests
             PaintTiles(tile, tile, view.comboBoxTileType, "DESTRUCTIBLE");
             Assert.Equal(TileType.DESTRUCTIBLE, view.GetRoomInstance().GetTileType(tile.x, tile.y));
 
-            view.Deserialize(view.Serialize());
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "room.json");
+            PaintTiles(tile, tile, view.comboBoxTileType, "FLOOR");
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "room.json");
             Assert.Equal(TileType.DESTRUCTIBLE, view.GetRoomInstance().GetTileType(tile.x, tile.y));
             Assert.Equal("3", view.inputWidth.text);
         }
@@ -460,6 +553,50 @@ namespace Game.Tests
 
             view.floorEditor.buttonBack.onClick.Invoke();
             Assert.Same(view, view.Container.ActiveView);
+
+            // The room is saved with its floor and opens with it.
+            ClickMenu("File", "Save As...");
+            ConfirmDialog(tempFolder, "room.json");
+            PaintTiles(tile, tile, view.comboBoxTileType, "BRIDGE");
+            ClickMenu("File", "Open");
+            ConfirmDialog(tempFolder, "room.json");
+            Assert.Equal(TileType.FLOOR_TILE_1, view.GetRoomInstance().FloorGrid.GetTileType(tile.x, tile.y));
+        }
+
+        private static void Tap(KeyCode key)
+        {
+            Headless.Press(key);
+            Headless.Frame();
+            Headless.Release(key);
+            Headless.Frame();
+        }
+
+        /// <summary>
+        /// F5 plays the view's room, or its level's first room, in the Game scene, where the player walks;
+        /// Escape returns to the editor.
+        /// </summary>
+        private void PlayTest(RuntimeEditor editor, Func<Room> room)
+        {
+            Tap(KeyCode.F5);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.True(LevelManager.Instance.IsRuntime);
+            Assert.True(room() == LevelManager.Instance.CurrentRoom, "not the view's room");
+            Assert.False(editor.viewPort.gameObject.activeSelf);
+            Headless.Frames(3);
+            Player player = LevelManager.Instance.Player;
+            Point tile = player.Tile;
+            Headless.Press(KeyCode.RightArrow);
+            Headless.Frames(30);
+            Headless.Release(KeyCode.RightArrow);
+            Headless.Frames(30);
+            Assert.NotEqual(tile, player.Tile);
+
+            Tap(KeyCode.Escape);
+            Headless.Frame();
+            Assert.Equal("Editor", SceneManager.GetActiveScene().name);
+            Assert.False(LevelManager.Instance.IsRuntime);
+            Assert.True(editor.viewPort.gameObject.activeSelf);
+            Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
         }
 
         [Fact]
@@ -467,23 +604,8 @@ namespace Game.Tests
         {
             RuntimeEditor editor;
             CreateSetPieceEditor(out editor);
-
-            Headless.Press(KeyCode.F5);
-            Headless.Frame();
-            Headless.Release(KeyCode.F5);
-            Headless.Frame();
-            Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            Assert.True(LevelManager.Instance.IsRuntime);
-            Assert.NotNull(editor.Room);
-            Assert.False(editor.viewPort.gameObject.activeSelf);
-
-            Headless.Press(KeyCode.Escape);
-            Headless.Frame();
-            Headless.Release(KeyCode.Escape);
-            Headless.Frames(2);
-            Assert.Equal("Editor", SceneManager.GetActiveScene().name);
-            Assert.False(LevelManager.Instance.IsRuntime);
-            Assert.True(editor.viewPort.gameObject.activeSelf);
+            FlowTests.CreateManagers();
+            PlayTest(editor, () => editor.Room);
         }
 
         [Fact]

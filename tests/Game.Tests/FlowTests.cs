@@ -81,7 +81,7 @@ namespace Game.Tests
         /// <summary>
         /// The managers scene: the shipped AudioManager and ItemManager.
         /// </summary>
-        private static void CreateManagers()
+        internal static void CreateManagers()
         {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
@@ -164,7 +164,7 @@ namespace Game.Tests
         /// The Game scene: the tracking camera, the PickupManager, AdventureSceneManager with its LevelAudioManager, the player prefab
         /// table and the boss intro animator.
         /// </summary>
-        private static void CreateGameScene()
+        internal static void CreateGameScene()
         {
             GameObject camera_object = new GameObject("Main Camera");
             Camera camera = camera_object.AddComponent<Camera>();
