@@ -72,14 +72,14 @@ public class BattleSettingsPage : DialogPage
             new TimePagerItem(600)
         }, GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_TIMER, 0));
 
-        roomPager.Initialize(1, levelInfoTable.Length, 0);
+        roomPager.Initialize(1, levelInfoTable.Length, 1);
         // Index 0 becomes RANDOM, so pager index i maps to levelInfoTable[i - 1].
         roomPager.InsertValue(new I2LocalizationTerm("RANDOM").Localize(), 0);
         roomPager.SelectedIndex = GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_ROOM, 0);
         SetRoomPicture(GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_ROOM, 0));
         roomPager.OnValueChanged.AddListener(SetRoomPicture);
 
-        healthPager.Initialize(1, 5, GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_HEALTH, 1));
+        healthPager.Initialize(1, 5, 1 + GALNOTIA.Session.Settings.GetVariable<int>(GALNOTIA.Session.Settings.VariableKey.BATTLE_HEALTH, 0));
 
 
 

@@ -1093,6 +1093,7 @@ public abstract class Enemy : RoomBehaviour {
 		case TileType.FLOOR_BRIDGE:
 		case TileType.HAZARD:
 		case TileType.PLAYER_SPAWN:
+		case TileType.ENEMY:
 			return true;
 		case TileType.BLOCKED:
 			return traverse_water;

@@ -81,7 +81,7 @@ namespace Game.Tests
         /// <summary>
         /// The managers scene: the shipped AudioManager and ItemManager.
         /// </summary>
-        private static void CreateManagers()
+        internal static void CreateManagers()
         {
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/AudioManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
@@ -161,10 +161,10 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: the tracking camera, AdventureSceneManager with its LevelAudioManager, the player prefab
-        /// table and the boss intro animator, and the PickupManager.
+        /// The Game scene: the tracking camera, the PickupManager, AdventureSceneManager with its LevelAudioManager, the player prefab
+        /// table and the boss intro animator.
         /// </summary>
-        private static void CreateGameScene()
+        internal static void CreateGameScene()
         {
             GameObject camera_object = new GameObject("Main Camera");
             Camera camera = camera_object.AddComponent<Camera>();
@@ -172,6 +172,7 @@ namespace Game.Tests
             camera.fieldOfView = 30f;
             camera_object.AddComponent<CameraShake>();
             camera_object.AddComponent<CameraTracking>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
             manager_object.AddComponent<LevelAudioManager>();
@@ -180,7 +181,6 @@ namespace Game.Tests
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
             scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
             manager_object.SetActive(true);
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
         }
 
         /// <summary>
@@ -422,7 +422,7 @@ namespace Game.Tests
                 Assert.Equal("Game", loadedScenes[3]);
                 Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
             }
-            Assert.Empty(exceptions);
+            Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
         }
 
         /// <summary>
