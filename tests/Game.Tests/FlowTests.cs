@@ -750,6 +750,50 @@ namespace Game.Tests
             Tap(KeyCode.Space);
         }
 
+        private static readonly Dictionary<Point, KeyCode> STEP = new Dictionary<Point, KeyCode>
+        {
+            { Point.DIRECTION_LEFT, KeyCode.LeftArrow }, { Point.DIRECTION_RIGHT, KeyCode.RightArrow }, { Point.DIRECTION_UP, KeyCode.UpArrow }, { Point.DIRECTION_DOWN, KeyCode.DownArrow }
+        };
+
+        /// <summary>
+        /// Walks the player to target by a shortest way over open tiles and BLOCKED ones, each of which it breaks with a
+        /// bomb dropped before it, waiting a step back.
+        /// </summary>
+        private void WalkTo(Room room, Point target)
+        {
+            Player player = LevelManager.Instance.Player;
+            Func<Point, bool> open = tile => room.GetTileType(tile) == TileType.FLOOR || room.GetTileType(tile) == TileType.PATH || room.GetTileType(tile) == TileType.ROOM_CONNECTION;
+            var came_from = new Dictionary<Point, Point> { { target, target } };
+            var frontier = new List<Point> { target };
+            for (int i = 0; i < frontier.Count && !came_from.ContainsKey(player.Tile); i++)
+            {
+                foreach (Point step in STEP.Keys)
+                {
+                    Point next = frontier[i] + step;
+                    if (!came_from.ContainsKey(next) && (open(next) || room.GetTileType(next) == TileType.BLOCKED || next == player.Tile))
+                    {
+                        came_from[next] = frontier[i];
+                        frontier.Add(next);
+                    }
+                }
+            }
+            Point previous = player.Tile;
+            while (player.Tile != target)
+            {
+                Point here = player.Tile;
+                Point next = came_from[here];
+                if (room.GetTileType(next) == TileType.BLOCKED)
+                {
+                    Tap(KeyCode.Space);
+                    Walk(STEP[previous - here], () => player.Tile == previous);
+                    Until(() => open(next) && Bomb.BombTable.Count == 0 && UnityEngine.Object.FindObjectsOfType<Flame>().Length == 0, 600);
+                    Walk(STEP[here - previous], () => player.Tile == here);
+                }
+                Walk(STEP[next - here], () => player.Tile == next);
+                previous = here;
+            }
+        }
+
         /// <summary>
         /// Leaves the current room for room, as its exit does, and waits until room is loaded.
         /// </summary>
@@ -875,6 +919,28 @@ namespace Game.Tests
                 enemy.GetDamage(player, 1000);
             }
             Until(() => room_before.MainGrid.GetTileType(door.Tile.x, door.Tile.y) == TileType.DOOR_OPEN, 600);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheItemRoom_ShowsAnItem_ThatThePlayerPicksUpByWalkingOnIt()
+        {
+            PlayToTheFirstRoom();
+            Room item_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Item);
+            Room neighbour = item_room.ConnectedRoomTable.Values.First(room => room != null);
+            if (neighbour != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(neighbour);
+            }
+            EnterRoom(item_room);
+            Pickup pickup = UnityEngine.Object.FindObjectsOfType<Pickup>().Single(candidate => candidate.Room == item_room && !candidate.ItIsDisposed);
+            Assert.Equal(ItemType.BOMB_KICK, pickup.item.itemType.Value);
+
+            // The player walks to it, bombing a BLOCKED tile of the entry ring where it stands in the way.
+            Player player = LevelManager.Instance.Player;
+            WalkTo(item_room, pickup.Tile);
+            Until(() => pickup.ItIsDisposed, 60);
+            Assert.Contains(pickup.item, player.Data.PickupList);
             Assert.Empty(exceptions);
         }
 
