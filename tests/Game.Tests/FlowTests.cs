@@ -756,42 +756,76 @@ namespace Game.Tests
         };
 
         /// <summary>
-        /// Walks the player to target by a shortest way over open tiles and BLOCKED ones, each of which it breaks with a
-        /// bomb dropped before it, waiting a step back.
+        /// The shortest way over passable tiles from a tile to the nearest goal, without the tile itself.
         /// </summary>
-        private void WalkTo(Room room, Point target)
+        private static List<Point> Way(Point from, Func<Point, bool> is_goal, Func<Point, bool> passable)
         {
-            Player player = LevelManager.Instance.Player;
-            Func<Point, bool> open = tile => room.GetTileType(tile) == TileType.FLOOR || room.GetTileType(tile) == TileType.PATH || room.GetTileType(tile) == TileType.ROOM_CONNECTION;
-            var came_from = new Dictionary<Point, Point> { { target, target } };
-            var frontier = new List<Point> { target };
-            for (int i = 0; i < frontier.Count && !came_from.ContainsKey(player.Tile); i++)
+            var came_from = new Dictionary<Point, Point> { { from, from } };
+            var frontier = new List<Point> { from };
+            for (int i = 0; i < frontier.Count; i++)
             {
+                if (is_goal(frontier[i]))
+                {
+                    var way = new List<Point>();
+                    for (Point tile = frontier[i]; tile != from; tile = came_from[tile])
+                    {
+                        way.Insert(0, tile);
+                    }
+                    return way;
+                }
                 foreach (Point step in STEP.Keys)
                 {
                     Point next = frontier[i] + step;
-                    if (!came_from.ContainsKey(next) && (open(next) || room.GetTileType(next) == TileType.BLOCKED || next == player.Tile))
+                    if (!came_from.ContainsKey(next) && passable(next))
                     {
                         came_from[next] = frontier[i];
                         frontier.Add(next);
                     }
                 }
             }
+            throw new InvalidOperationException("no way from " + from);
+        }
+
+        /// <summary>
+        /// Walks the player tile by tile along way.
+        /// </summary>
+        private void Follow(IEnumerable<Point> way)
+        {
+            Player player = LevelManager.Instance.Player;
+            foreach (Point next in way)
+            {
+                Walk(STEP[next - player.Tile], () => player.Tile == next);
+            }
+        }
+
+        /// <summary>
+        /// Walks the player to target by a shortest way over open tiles and BLOCKED ones, each of which it breaks with a
+        /// bomb dropped before it, waiting out of the flame's reach, and around pickups. Gives the tile it came to target from.
+        /// </summary>
+        private Point WalkTo(Room room, Point target)
+        {
+            Player player = LevelManager.Instance.Player;
+            TileType[] open_types = { TileType.FLOOR, TileType.PATH, TileType.ENEMY, TileType.PLAYER_SPAWN };
+            Func<Point, bool> open = tile => open_types.Contains(room.GetTileType(tile));
             Point previous = player.Tile;
-            while (player.Tile != target)
+            // Off what the fallen enemies dropped.
+            var drops = new HashSet<Point>(UnityEngine.Object.FindObjectsOfType<PickupBase>().Where(drop => !drop.ItIsDisposed && drop.Tile != target).Select(drop => drop.Tile));
+            foreach (Point next in Way(player.Tile, tile => tile == target, tile => (open(tile) || room.GetTileType(tile) == TileType.BLOCKED) && !drops.Contains(tile)))
             {
                 Point here = player.Tile;
-                Point next = came_from[here];
                 if (room.GetTileType(next) == TileType.BLOCKED)
                 {
                     Tap(KeyCode.Space);
-                    Walk(STEP[previous - here], () => player.Tile == previous);
+                    List<Point> shelter = Way(here, tile => tile.VectorDistance(here) > 1, tile => open(tile) && !drops.Contains(tile));
+                    Follow(shelter);
                     Until(() => open(next) && Bomb.BombTable.Count == 0 && UnityEngine.Object.FindObjectsOfType<Flame>().Length == 0, 600);
-                    Walk(STEP[here - previous], () => player.Tile == here);
+                    shelter.Reverse();
+                    Follow(shelter.Skip(1).Append(here));
                 }
-                Walk(STEP[next - here], () => player.Tile == next);
+                Follow(new[] { next });
                 previous = here;
             }
+            return previous;
         }
 
         /// <summary>
@@ -936,11 +970,43 @@ namespace Game.Tests
             Pickup pickup = UnityEngine.Object.FindObjectsOfType<Pickup>().Single(candidate => candidate.Room == item_room && !candidate.ItIsDisposed);
             Assert.Equal(ItemType.BOMB_KICK, pickup.item.itemType.Value);
 
-            // The player walks to it, bombing a BLOCKED tile of the entry ring where it stands in the way.
+            // Its evil goat falls; the player walks to the item, bombing a BLOCKED tile of the entry ring in the way.
             Player player = LevelManager.Instance.Player;
+            Enemy goat = null;
+            Until(() => (goat = UnityEngine.Object.FindObjectOfType<EvilGoat>()) != null, 60);
+            goat.GetDamage(player, 1000);
+            Until(() => LevelManager.Instance.RegisteredEnemyTable.Count == 0, 600);
             WalkTo(item_room, pickup.Tile);
             Until(() => pickup.ItIsDisposed, 60);
             Assert.Contains(pickup.item, player.Data.PickupList);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheShedInTheStartRoom_OpensItsLockedDoorWithAKey()
+        {
+            PlayToTheFirstRoom();
+            Room start_room = LevelManager.Instance.CurrentRoom;
+            Point door = new Point(5, 7);
+            Assert.Equal(TileType.DOOR_CLOSED, start_room.GetTileType(door));
+
+            // Without a key the door's prompt tells so. A key dropped on the way in (as an enemy drops one) is taken by
+            // stepping back over it; back at the door the prompt takes the ability key.
+            Player player = LevelManager.Instance.Player;
+            Point way_in = WalkTo(start_room, door + Point.DIRECTION_DOWN);
+            LockedDoor prompt = null;
+            Until(() => (prompt = UnityEngine.Object.FindObjectOfType<LockedDoor>()) != null && prompt.hasNoKey.activeSelf, 60);
+            PickupSpawner key = new PickupSpawner(ItemType.KEY, way_in);
+            key.Initialize(start_room);
+            key.Spawn(start_room, null);
+            start_room.AddSpawner(key);
+            Walk(STEP[way_in - player.Tile], () => player.Tile == way_in);
+            Walk(STEP[door + Point.DIRECTION_DOWN - way_in], () => player.Tile == door + Point.DIRECTION_DOWN);
+            Assert.Equal(1, AdventureData.Instance.Keys.Value);
+            Until(() => prompt.hasKey.activeSelf, 60);
+            Tap(KeyCode.D);
+            Assert.Equal(TileType.DOOR_OPEN, start_room.GetTileType(door));
+            Assert.Equal(0, AdventureData.Instance.Keys.Value);
             Assert.Empty(exceptions);
         }
 
