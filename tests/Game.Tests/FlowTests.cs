@@ -957,6 +957,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBossRoom_ShowsItsPathOpenOnTheSideItConnects_AndThePathDoorOpensAsTheBossFalls()
+        {
+            PlayToTheFirstRoom();
+            sceneBuilders["Game"] = CreateBossGameScene;
+            Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
+            events.Clear();
+            UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
+            Until(() => events.Contains(GameEventType.ROOM_START), 600);
+            RoomBossPath[] paths = UnityEngine.Object.FindObjectsOfType<RoomBossPath>();
+            Assert.Equal(4, paths.Length);
+            Assert.All(paths, path => Assert.Equal(boss_room.ConnectedRoomTable.ContainsKey(path.location), path.openState.activeSelf));
+            Assert.All(paths, path => Assert.NotEqual(path.openState.activeSelf, path.closedState.activeSelf));
+
+            SimpleAnimatorController door = UnityEngine.Object.FindObjectOfType<RoomBossPathDoor>().GetComponent<SimpleAnimatorController>();
+            UnityEngine.Object.FindObjectOfType<BossEvilGoat>().GetDamage(LevelManager.Instance.Player, 1000);
+            Until(() => door.CurrentAnimationClip != null && door.CurrentAnimationClip.name == "open", 300);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void TheItemRoom_ShowsAnItem_ThatThePlayerPicksUpByWalkingOnIt()
         {
             PlayToTheFirstRoom();
