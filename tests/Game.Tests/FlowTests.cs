@@ -173,6 +173,7 @@ namespace Game.Tests
             camera_object.AddComponent<CameraShake>();
             camera_object.AddComponent<CameraTracking>();
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
+            CreateMinimap();
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
             manager_object.AddComponent<LevelAudioManager>();
@@ -181,6 +182,27 @@ namespace Game.Tests
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
             scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
             manager_object.SetActive(true);
+        }
+
+        /// <summary>
+        /// The Game scene's minimap, its sprites blank.
+        /// </summary>
+        private static void CreateMinimap()
+        {
+            GameObject minimap_object = new GameObject("Minimap", typeof(RectTransform));
+            minimap_object.SetActive(false);
+            Minimap minimap = minimap_object.AddComponent<Minimap>();
+            minimap.roomMap = Child<Image>(minimap, "RoomMap");
+            minimap.levelMap = Child<Image>(minimap, "LevelMap");
+            minimap.roomContainer = Part("Rooms", minimap_object.transform).transform;
+            minimap.connectionContainer = Part("Connections", minimap_object.transform).transform;
+            minimap.iconContainer = Part("Icons", minimap_object.transform).transform;
+            Sprite blank = Sprite.Create(new Texture2D(32, 32), new Rect(0, 0, 32, 32), Vector2.zero);
+            minimap.roomSprites = new[] { blank };
+            minimap.connectionHorizontalSprites = new[] { blank };
+            minimap.connectionVerticalSprites = new[] { blank };
+            minimap.iconCross = minimap.iconQuestionMark = minimap.iconBoss = minimap.iconBuilding = minimap.iconGoldenChest = blank;
+            minimap_object.SetActive(true);
         }
 
         /// <summary>
@@ -687,6 +709,9 @@ namespace Game.Tests
             Until(() => loadedScenes.Count == 3 && events.Contains(GameEventType.ROOM_LOADED), 300);
             Assert.Equal(RoomState.Explored, first_room.State);
             Assert.All(next_room.ConnectedRoomTable.Values.Where(room => room != null), room => Assert.NotEqual(RoomState.Undiscovered, room.State));
+            // The minimap draws each room seen: the explored one, this one and its neighbours.
+            int seen = LevelManager.Instance.CurrentLevel.RoomTable.Count(room => room.State != RoomState.Undiscovered && !room.ItIsSecretRoom);
+            Assert.Equal(seen, UnityEngine.Object.FindObjectOfType<Minimap>().roomContainer.childCount);
 
             // The player stands by the door it came in through; walking on out of it goes back.
             KeyValuePair<Point, Room.Connection> door = next_room.ConnectionTable.First(pair => pair.Value.room == first_room);
