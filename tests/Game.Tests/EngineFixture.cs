@@ -58,6 +58,21 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// Makes a room built in a test the current room, initialized on the shipped ranch tileset, as the level's
+        /// loading makes its rooms.
+        /// </summary>
+        protected static void MakeCurrentOnRanchTileset(Room room)
+        {
+            Tileset tileset = UnityEngine.Object.Instantiate(Resources.Load<Tileset>("Tilesets/RanchTileset"));
+            tileset.Initialize();
+            LevelManager.Instance.Tileset = tileset;
+            Utility.Memory.TilesetResource tileset_resource = new Utility.Memory.TilesetResource();
+            tileset_resource.SetResource(tileset);
+            typeof(LevelManager).GetMethod("SetCurrentRoom", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(LevelManager.Instance, new object[] { room });
+            room.Initialize(tileset_resource);
+        }
+
+        /// <summary>
         /// Puts every static field of the game and the replacements back to its value before the
         /// first test; a readonly table, which keeps its object, is emptied instead.
         /// </summary>
