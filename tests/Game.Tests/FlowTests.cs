@@ -824,21 +824,23 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Walks the player to target by a shortest way over open tiles and BLOCKED ones, each of which it breaks with a
-        /// bomb dropped before it, waiting out of the flame's reach, and around pickups. Gives the tile it came to target from.
+        /// Walks the player to the nearest target tile by a shortest way over open tiles and BLOCKED or DESTRUCTIBLE ones, each of
+        /// which it breaks with a bomb dropped before it, waiting out of the flame's reach, and around pickups. Gives the tile it came
+        /// to the target from.
         /// </summary>
-        private Point WalkTo(Room room, Point target)
+        private Point WalkTo(Room room, Func<Point, bool> is_target)
         {
             Player player = LevelManager.Instance.Player;
             TileType[] open_types = { TileType.FLOOR, TileType.PATH, TileType.ENEMY, TileType.PLAYER_SPAWN };
             Func<Point, bool> open = tile => open_types.Contains(room.GetTileType(tile));
+            Func<Point, bool> breakable = tile => room.GetTileType(tile) == TileType.BLOCKED || room.GetTileType(tile) == TileType.DESTRUCTIBLE;
             Point previous = player.Tile;
             // Off what the fallen enemies dropped.
-            var drops = new HashSet<Point>(UnityEngine.Object.FindObjectsOfType<PickupBase>().Where(drop => !drop.ItIsDisposed && drop.Tile != target).Select(drop => drop.Tile));
-            foreach (Point next in Way(player.Tile, tile => tile == target, tile => (open(tile) || room.GetTileType(tile) == TileType.BLOCKED) && !drops.Contains(tile)))
+            var drops = new HashSet<Point>(UnityEngine.Object.FindObjectsOfType<PickupBase>().Where(drop => !drop.ItIsDisposed && !is_target(drop.Tile)).Select(drop => drop.Tile));
+            foreach (Point next in Way(player.Tile, is_target, tile => (open(tile) || breakable(tile)) && !drops.Contains(tile)))
             {
                 Point here = player.Tile;
-                if (room.GetTileType(next) == TileType.BLOCKED)
+                if (breakable(next))
                 {
                     Tap(KeyCode.Space);
                     List<Point> shelter = Way(here, tile => tile.VectorDistance(here) > 1, tile => open(tile) && !drops.Contains(tile));
@@ -1021,9 +1023,46 @@ namespace Game.Tests
             Until(() => (goat = UnityEngine.Object.FindObjectOfType<EvilGoat>()) != null, 60);
             goat.GetDamage(player, 1000);
             Until(() => LevelManager.Instance.RegisteredEnemyTable.Count == 0, 600);
-            WalkTo(item_room, pickup.Tile);
+            WalkTo(item_room, tile => tile == pickup.Tile);
             Until(() => pickup.ItIsDisposed, 60);
             Assert.Contains(pickup.item, player.Data.PickupList);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void AKeyOpensTheChestOfAStandardRoom_OnTheBombKey_WithoutDroppingABomb()
+        {
+            PlayToTheFirstRoom();
+            Room chest_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.MainGrid.TileTable.Contains(TileType.CHEST_INDESTRUCTIBLE));
+            Assert.Equal(RoomType.Standard, chest_room.Type);
+            Room neighbour = chest_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom && !room.ItIsBossRoom);
+            if (neighbour != LevelManager.Instance.CurrentRoom)
+            {
+                EnterRoom(neighbour);
+            }
+            EnterRoom(chest_room);
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
+            Until(() => LevelManager.Instance.RegisteredEnemyTable.Count == 0, 600);
+
+            // With a key (as an enemy drops one) the player walks to the nearest floor beside the chest; its prompt takes the bomb key.
+            AdventureData.Instance.Keys.Value = 1;
+            GoldChestIndestructible chest = UnityEngine.Object.FindObjectOfType<GoldChestIndestructible>();
+            WalkTo(chest_room, tile => tile.VectorDistance(chest.Tile) < 2 && chest_room.GetTileType(tile) == TileType.FLOOR);
+            // The prompt shows over the chest once the step has ended.
+            PickupPopup popup = UnityEngine.Object.FindObjectOfType<PickupPopup>();
+            Until(() => popup.transform.position == new Vector3(chest.Tile.x, 0, chest.Tile.y) && popup.nameText.text == "Open", 60);
+            int keys = AdventureData.Instance.Keys.Value;
+            int health = player.Data.HealthProperties.Health.Value;
+            Tap(KeyCode.Space);
+            Headless.Frames(200);
+            Assert.True(chest.spawner.itIsOpened);
+            Assert.Equal(keys - 1, AdventureData.Instance.Keys.Value);
+            Assert.Empty(Bomb.BombTable);
+            Assert.Equal(health, player.Data.HealthProperties.Health.Value);
             Assert.Empty(exceptions);
         }
 
@@ -1038,7 +1077,7 @@ namespace Game.Tests
             // Without a key the door's prompt tells so. A key dropped on the way in (as an enemy drops one) is taken by
             // stepping back over it; back at the door the prompt takes the ability key.
             Player player = LevelManager.Instance.Player;
-            Point way_in = WalkTo(start_room, door + Point.DIRECTION_DOWN);
+            Point way_in = WalkTo(start_room, tile => tile == door + Point.DIRECTION_DOWN);
             LockedDoor prompt = null;
             Until(() => (prompt = UnityEngine.Object.FindObjectOfType<LockedDoor>()) != null && prompt.hasNoKey.activeSelf, 60);
             PickupSpawner key = new PickupSpawner(ItemType.KEY, way_in);
