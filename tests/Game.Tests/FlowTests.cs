@@ -592,7 +592,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The boss room's BossDialogue, holding a two-line evil goat conversation.
+        /// The boss room's BossDialogue, holding the evil goat's conversation on the shipped line terms.
         /// </summary>
         private static void CreateBossDialogue()
         {
@@ -606,12 +606,7 @@ namespace Game.Tests
             dialogue.textField2 = Child<Text>(dialogue, "Text2");
             dialogue.continueButton1 = Prompt("Continue1", dialogue_object.transform);
             dialogue.continueButton2 = Prompt("Continue2", dialogue_object.transform);
-            var line_table = new[] { "Baa baa", "Go home" }.Select(line =>
-            {
-                var term = ScriptableObject.CreateInstance<Utility.Localization.I2ScriptableLocalizationTerm>();
-                SetField(term, "term", line);
-                return term;
-            }).ToArray();
+            var line_table = Resources.LoadAll<Utility.Localization.I2ScriptableLocalizationTerm>("Dialogue/EvilGoat");
             var conversation = new BossDialogueData.Conversation { startCharacter = BossDialogue.CHARACTER.EVILGOAT, lineTable = line_table };
             dialogue.dialogueData = new[] { new BossDialogueData { boss = BossDialogue.CHARACTER.EVILGOAT, conversationTable = new[] { conversation } } };
             dialogue_object.SetActive(true);
@@ -642,10 +637,13 @@ namespace Game.Tests
             Assert.False(scene_manager.UIManager.playerDataUI.gameObject.activeSelf);
             Tap(KeyCode.Return);
             Headless.Frames(6);
-            Assert.Equal("Baa baa", dialogue.textField2.text);
+            Assert.Equal("Baaah! Nobody crosses my ranch.", dialogue.textField2.text);
             Assert.False(LevelManager.Instance.Player.enabled);
             Tap(KeyCode.Return);
-            Until(() => dialogue.textField1.text == "Go home", 300);
+            Until(() => dialogue.textField1.text == "Step aside or get blown aside.", 300);
+            Headless.Frames(10);
+            Tap(KeyCode.Return);
+            Until(() => dialogue.textField2.text == "Then come and try me!", 300);
             Headless.Frames(10);
             Assert.Equal(boss_position, boss.transform.position);
             Tap(KeyCode.Return);
