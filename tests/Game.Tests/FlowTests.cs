@@ -361,7 +361,10 @@ namespace Game.Tests
             }
             else
             {
-                // The clip's events show the cuts one after the other, then start the game.
+                // The clip's events stand Gibson up, show the cuts one after the other, then start the game.
+                SimpleAnimatorController gibson = intro.gibsonCharacter.GetComponent<SimpleAnimatorController>();
+                Assert.NotEqual("GibsonStanding", gibson.CurrentAnimationClip.name);
+                Until(() => gibson.CurrentAnimationClip.name == "GibsonStanding", 900);
                 Until(() => intro.fullScreenCuts[1].activeSelf, 2400);
                 Assert.False(intro.fullScreenCuts[0].activeSelf);
             }
