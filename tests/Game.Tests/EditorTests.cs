@@ -466,7 +466,7 @@ namespace Game.Tests
             SetPieceEditor set_piece_editor = CreateView<SetPieceEditor>("SetPiece", view => view.floorEditor = floor_editor);
             floor_editor.gameObject.SetActive(false);
             editor = CreateEditor(set_piece_editor);
-            editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset") } };
+            editor.tilesetTable = new RuntimeEditor.EnvironmentTileset[] { new RuntimeEditor.EnvironmentTileset { defaultTileset = new Utility.Memory.TilesetResource("Tilesets/RanchTileset"), bossRoomTileset = new Utility.Memory.TilesetResource("Tilesets/RanchBossTileset") } };
 
             Transform canvas = editor.transform.parent;
             floor_editor.transform.SetParent(canvas, false);
@@ -520,6 +520,26 @@ namespace Game.Tests
             ConfirmDialog(tempFolder, "room.json");
             Assert.Equal(TileType.DESTRUCTIBLE, view.GetRoomInstance().GetTileType(tile.x, tile.y));
             Assert.Equal("3", view.inputWidth.text);
+        }
+
+        [Fact]
+        public void SetPieceEditorOpensAndSavesEveryShippedRoom()
+        {
+            RuntimeEditor editor;
+            SetPieceEditor view = CreateSetPieceEditor(out editor);
+            // As the main menu leaves it: buildings are read from Resources.
+            FileHelper.ItReadsFromResources = true;
+            foreach (string file in Directory.GetFiles(Path.Combine(Headless.ResourcesPath, "Levels"), "*.json", SearchOption.AllDirectories))
+            {
+                if (file.Contains(Path.DirectorySeparatorChar + "rooms" + Path.DirectorySeparatorChar))
+                {
+                    ClickMenu("File", "Open");
+                    ConfirmDialog(Path.GetDirectoryName(file), Path.GetFileName(file));
+                    ClickMenu("File", "Save As...");
+                    ConfirmDialog(tempFolder, Path.GetFileName(file));
+                    Assert.True(File.Exists(Path.Combine(tempFolder, Path.GetFileName(file))), file);
+                }
+            }
         }
 
         [Fact]
