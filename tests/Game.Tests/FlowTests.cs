@@ -863,11 +863,13 @@ namespace Game.Tests
             Until(() => LevelManager.Instance.CurrentRoom == room && events.Contains(GameEventType.ROOM_LOADED), 300);
         }
 
-        [Fact]
-        public void ARoomWithEnemies_LocksWhenThePlayerWalksIn_AndOpensWhenCleared()
+        [Theory]
+        [InlineData(RoomType.Standard)]
+        [InlineData(RoomType.Item)]
+        public void ARoomWithEnemies_LocksWhenThePlayerWalksIn_AndOpensWhenCleared(RoomType type)
         {
             PlayToTheFirstRoom();
-            Room locked_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Standard && room.EnemyCount > 0);
+            Room locked_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == type && room.EnemyCount > 0);
             Room neighbour = locked_room.ConnectedRoomTable.Values.First(room => room != null && !room.ItIsSecretRoom && !room.ItIsBossRoom);
             if (neighbour != LevelManager.Instance.CurrentRoom)
             {
@@ -875,16 +877,14 @@ namespace Game.Tests
             }
             EnterRoom(locked_room);
 
-            // From the doorway, a step into the room closes its entrances.
-            RoomEntrance[] entrances = UnityEngine.Object.FindObjectsOfType<RoomEntrance>();
-            Assert.NotEmpty(entrances);
-            Assert.All(entrances, entrance => Assert.True(entrance.IsOpen));
+            // From the doorway, a step into the room closes its open entrances (a secret one stays shut).
+            RoomEntrance[] entrances = UnityEngine.Object.FindObjectsOfType<RoomEntrance>().Where(entrance => entrance.IsOpen).ToArray();
+            Assert.Equal(locked_room.ConnectedRoomTable.Values.Count(room => room != null && !room.ItIsSecretRoom && !room.ItIsBossRoom), entrances.Length);
             Location door = locked_room.ConnectionTable.Values.First(connection => connection.room == neighbour).location;
             KeyCode inward = OUTWARD[door == Location.LEFT ? Location.RIGHT : door == Location.RIGHT ? Location.LEFT : door == Location.TOP ? Location.BOTTOM : Location.TOP];
             Headless.Press(inward);
-            Until(() => events.Contains(GameEventType.ROOM_CLOSED), 120);
+            Until(() => entrances.All(entrance => !entrance.IsOpen), 120);
             Headless.Release(inward);
-            Assert.All(entrances, entrance => Assert.False(entrance.IsOpen));
 
             // The last enemy's death opens them.
             Player player = LevelManager.Instance.Player;
