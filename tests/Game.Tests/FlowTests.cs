@@ -404,7 +404,7 @@ namespace Game.Tests
             Assert.InRange(LevelManager.Instance.Player.Tile.VectorDistance(entry), 0, next_room.Padding + 1);
 
             // The horse, ridden after the boss falls, asks for the next level: the intermission loads the shipped second
-            // level (its rooms named Lvl2_), and after the last level none is left.
+            // level (its rooms named Lvl2_).
             RideTheHorse();
             ContinueFromTheIntermission();
             Assert.Equal(new[] { "IntermissionScreen", "Game" }, loadedScenes.Skip(loadedScenes.Count - 2));
@@ -412,7 +412,6 @@ namespace Game.Tests
             Assert.Same(LevelManager.Instance.LevelInfoTable[1], LevelManager.Instance.LevelInfo);
             Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
             Assert.NotNull(LevelManager.Instance.Player);
-            Assert.False(PersistentUI.Instance.LoadNextLevel());
             Assert.Empty(exceptions);
         }
 
@@ -663,6 +662,26 @@ namespace Game.Tests
             PlayToTheFirstRoom();
             RideTheHorse();
             ContinueFromTheIntermission();
+            // Levels 3 and 4 take the level-2 rooms with their own enemies: tomahawk natives and thunder shamans. In a room
+            // holding a shaman (and natives, where one does) they appear, and the shaman calls its thunder.
+            for (int level = 2; level < 4; level++)
+            {
+                RideTheHorse();
+                ContinueFromTheIntermission();
+                Assert.Equal(level, LevelManager.Instance.PlayerLevel);
+                Func<Room, SpawnableType, int> count = (room, kind) => room.SpawnerTable == null ? 0 : room.SpawnerTable.OfType<SpawnSingle>().Count(spawner => spawner.Type == kind);
+                List<Room> rooms = LevelManager.Instance.CurrentLevel.RoomTable;
+                Assert.Contains(rooms, room => count(room, SpawnableType.TOMAHAWKNATIVE) > 0);
+                Room shaman_room = rooms.Where(room => count(room, SpawnableType.SHAMANTHUNDER) > 0).OrderBy(room => count(room, SpawnableType.TOMAHAWKNATIVE) == 0).First();
+                EnterRoom(shaman_room);
+                Assert.Equal(count(shaman_room, SpawnableType.TOMAHAWKNATIVE), UnityEngine.Object.FindObjectsOfType<TomahawkNative>().Length);
+                Assert.Equal(count(shaman_room, SpawnableType.SHAMANTHUNDER), UnityEngine.Object.FindObjectsOfType<ShamanThunder>().Length);
+                Until(() => UnityEngine.Object.FindObjectOfType<Thunder>() != null, 900);
+                foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+                {
+                    enemy.GetDamage(LevelManager.Instance.Player, 1000);
+                }
+            }
             DemoEndScreen screen = null;
             sceneBuilders["DemoEndScreen"] = () =>
             {
@@ -687,7 +706,7 @@ namespace Game.Tests
             Tap(KeyCode.Return);
             Until(() => loadedScenes.Contains("MainMenu"), 300);
             Assert.Equal(new[] { "Game", "DemoEndScreen", "MainMenu" }, loadedScenes.Skip(loadedScenes.Count - 3));
-            Assert.Equal(2, loadedScenes.Count(scene => scene == "IntermissionScreen"));
+            Assert.Equal(4, loadedScenes.Count(scene => scene == "IntermissionScreen"));
             Assert.Contains(GameEventType.GAME_END, events);
             GameManager.Profile.BeginRun();
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
