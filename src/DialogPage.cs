@@ -150,7 +150,7 @@ public abstract class DialogPage : UIBehaviour , IFocusTarget {
 
 	protected void SetButtonText( Button button , ILocalizationTerm term )
 	{
-		var text = button.GetComponentInChildren<Text>();
+		var text = button.GetComponentInChildren<Text>( true );
 		if ( text == null )
 		{
 			return;
