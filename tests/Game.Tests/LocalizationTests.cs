@@ -58,6 +58,10 @@ namespace Game.Tests
                     var term = (ILocalizationTerm)field.GetValue(null);
                     Assert.True(term.TryLocalize(out _), term.Term + " in " + language);
                 }
+                foreach (ScriptableLocalizationTermBase term in Resources.LoadAll<ScriptableLocalizationTermBase>("UI/Terms"))
+                {
+                    Assert.True(term.TryLocalize(out _), term.Term + " in " + language);
+                }
             }
         }
     }

@@ -5,6 +5,7 @@ using GALNOTIA.Session;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utility.Audio;
 using Utility.Localization;
@@ -26,8 +27,14 @@ namespace Game.Tests
             Session.OnStart();
             InControlDeviceManager.Initialize();
             new GameObject("EventSystem").AddComponent<EventSystem>();
+            confirmDialog = CreateConfirmDialog();
             Headless.Frames(10);
         }
+
+        /// <summary>
+        /// The scene's ConfirmDialog, which the ConfirmDialogButtons open.
+        /// </summary>
+        private readonly ConfirmDialog confirmDialog;
 
         private static Dialog CreateDialog(string name)
         {
@@ -57,14 +64,100 @@ namespace Game.Tests
             return child.AddComponent<T>();
         }
 
-        private static SettingsPage CreateSettingsPage(Dialog dialog)
+        private SettingsPage CreateSettingsPage(Dialog dialog)
         {
             SettingsPage page = CreatePage<SettingsPage>(dialog);
             page.music = CreateChild<Scrollbar>(page, "Music");
             page.ambience = CreateChild<Scrollbar>(page, "Ambience");
             page.sfx = CreateChild<Scrollbar>(page, "SFX");
             page.back = CreateChild<Button>(page, "Back");
+            page.clearProfile = CreateConfirmButton(page, "ClearProfile", "ConfirmClearProfile", "ClearProfile");
             return page;
+        }
+
+        /// <summary>
+        /// A ConfirmDialog whose initial page is its ConfirmPage: the message and the labelled submit and cancel buttons.
+        /// </summary>
+        private static ConfirmDialog CreateConfirmDialog()
+        {
+            GameObject dialog_object = new GameObject("ConfirmDialog");
+            dialog_object.SetActive(false);
+            dialog_object.AddComponent<RectTransform>();
+            ConfirmDialog dialog = dialog_object.AddComponent<ConfirmDialog>();
+            ConfirmPage page = CreatePage<ConfirmPage>(dialog);
+            page.message = CreateChild<Text>(page, "Message");
+            page.btnSubmit = CreateChild<Button>(page, "Submit");
+            CreateChild<Text>(page.btnSubmit, "Label");
+            page.btnCancel = CreateChild<Button>(page, "Cancel");
+            CreateChild<Text>(page.btnCancel, "Label");
+            dialog.initialPage = page;
+            dialog_object.SetActive(true);
+            return dialog;
+        }
+
+        /// <summary>
+        /// A ConfirmDialogButton naming the scene's ConfirmDialog and the shipped term assets (cancel: UI/Terms/Cancel).
+        /// </summary>
+        private ConfirmDialogButton CreateConfirmButton(Component page, string name, string message_term, string submit_term)
+        {
+            ConfirmDialogButton button = CreateChild<Button>(page, name).gameObject.AddComponent<ConfirmDialogButton>();
+            button.confirmDialog = confirmDialog;
+            button.messageTerm = Resources.Load<ScriptableLocalizationTermBase>("UI/Terms/" + message_term);
+            button.submitTerm = Resources.Load<ScriptableLocalizationTermBase>("UI/Terms/" + submit_term);
+            button.cancelTerm = Resources.Load<ScriptableLocalizationTermBase>("UI/Terms/Cancel");
+            return button;
+        }
+
+        /// <summary>
+        /// Clicks the selected button; its ConfirmPage shows the message and labels and takes the selection; the answer closes it.
+        /// </summary>
+        private void Confirm(ConfirmDialogButton button, string message, string submit, bool it_submits)
+        {
+            ConfirmPage page = (ConfirmPage)confirmDialog.initialPage;
+            Click(button.GetComponent<Button>());
+            Assert.True(Headless.FramesUntil(() => Selected != null && Selected.transform.parent == page.transform, 200));
+            Assert.Equal(message, page.message.text);
+            Assert.Equal(submit, page.btnSubmit.GetComponentInChildren<Text>().text);
+            Assert.Equal("Cancel", page.btnCancel.GetComponentInChildren<Text>().text);
+            (it_submits ? page.btnSubmit : page.btnCancel).onClick.Invoke();
+            Assert.True(Headless.FramesUntil(() => !confirmDialog.gameObject.activeSelf, 200));
+        }
+
+        /// <summary>
+        /// The menu dialog's MainMenuPage, with the settings and collection pages it opens; the menu is shown.
+        /// </summary>
+        private MainMenuPage OpenMainMenu()
+        {
+            Dialog dialog = CreateDialog("MenuDialog");
+            MainMenuPage main_page = CreatePage<MainMenuPage>(dialog);
+            main_page.btnAdventure = CreateChild<Button>(main_page, "Adventure");
+            main_page.btnFinalBoss = CreateChild<Button>(main_page, "FinalBoss");
+            main_page.btnBattle = CreateChild<Button>(main_page, "Battle");
+            main_page.btnSettings = CreateChild<Button>(main_page, "Settings");
+            main_page.btnAchievements = CreateChild<Button>(main_page, "Achievements");
+            main_page.btnCollection = CreateChild<Button>(main_page, "Collection");
+            main_page.btnQuit = CreateConfirmButton(main_page, "Quit", "ConfirmQuit", "Quit");
+            main_page.settingsStandalonePage = CreateSettingsPage(dialog);
+            CollectionPage collection_page = CreatePage<CollectionPage>(dialog);
+            ScrollRect scroll_rect = collection_page.gameObject.AddComponent<ScrollRect>();
+            scroll_rect.content = CreateChild<RectTransform>(collection_page, "Content");
+            scroll_rect.verticalScrollbar = CreateChild<Scrollbar>(collection_page, "Scrollbar");
+            collection_page.collectionItemPrefab = Resources.Load<GameObject>("UI/CollectionItem");
+            main_page.collectionPage = collection_page;
+            dialog.initialPage = main_page;
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => Selected == main_page.btnAdventure.gameObject, 200));
+            return main_page;
+        }
+
+        /// <summary>
+        /// Selects a button of the focused page and clicks it.
+        /// </summary>
+        private static void Click(Button button)
+        {
+            EventSystem.current.SetSelectedGameObject(button.gameObject);
+            Headless.Frame();
+            button.onClick.Invoke();
         }
 
         /// <summary>
@@ -96,26 +189,11 @@ namespace Game.Tests
         [Fact]
         public void MainMenuButtonsOpenTheirPagesAndBackReturnsWithTheFocus()
         {
-            Dialog dialog = CreateDialog("MenuDialog");
-            MainMenuPage main_page = CreatePage<MainMenuPage>(dialog);
-            main_page.btnAdventure = CreateChild<Button>(main_page, "Adventure");
-            main_page.btnFinalBoss = CreateChild<Button>(main_page, "FinalBoss");
-            main_page.btnBattle = CreateChild<Button>(main_page, "Battle");
-            main_page.btnSettings = CreateChild<Button>(main_page, "Settings");
-            main_page.btnAchievements = CreateChild<Button>(main_page, "Achievements");
-            main_page.btnCollection = CreateChild<Button>(main_page, "Collection");
-            main_page.btnQuit = CreateChild<Button>(main_page, "Quit").gameObject.AddComponent<ConfirmDialogButton>();
-            SettingsPage settings_page = CreateSettingsPage(dialog);
-            main_page.settingsStandalonePage = settings_page;
-            dialog.initialPage = main_page;
-
-            dialog.gameObject.SetActive(true);
-            Assert.True(Headless.FramesUntil(() => Selected == main_page.btnAdventure.gameObject, 200));
+            MainMenuPage main_page = OpenMainMenu();
+            SettingsPage settings_page = (SettingsPage)main_page.settingsStandalonePage;
             Assert.True(PersistentUI.Instance.buttonBack.GetComponentInChildren<Image>(true).gameObject.activeSelf);
 
-            EventSystem.current.SetSelectedGameObject(main_page.btnSettings.gameObject);
-            Headless.Frame();
-            main_page.btnSettings.onClick.Invoke();
+            Click(main_page.btnSettings);
             Assert.True(Headless.FramesUntil(() => Selected == settings_page.music.gameObject, 200));
             Assert.False(main_page.gameObject.activeSelf);
 
@@ -205,10 +283,11 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void PauseStopsTheGameAndResumeRestartsIt()
+        /// <summary>
+        /// The Game scene's AdventureUI with its pause dialog, whose PausePage asks before Restart and Main Menu.
+        /// </summary>
+        private AdventureUI CreateAdventureUI()
         {
-            GameManager.Instance.Initialize(GameType.Adventure, null);
             GameObject ui_object = new GameObject("AdventureUI");
             ui_object.SetActive(false);
             AdventureUI ui = ui_object.AddComponent<AdventureUI>();
@@ -218,8 +297,78 @@ namespace Game.Tests
             ui.pauseDialog.isPauseDialog = true;
             PausePage pause_page = CreatePage<PausePage>(ui.pauseDialog);
             pause_page.btnResume = CreateChild<Button>(pause_page, "Resume");
+            pause_page.btnRestart = CreateConfirmButton(pause_page, "Restart", "ConfirmRestart", "Restart");
+            pause_page.btnMainMenu = CreateConfirmButton(pause_page, "MainMenu", "ConfirmMainMenu", "MainMenu");
             ui.pauseDialog.initialPage = pause_page;
             ui_object.SetActive(true);
+            return ui;
+        }
+
+        [Fact]
+        public void QuitAsksInTheConfirmDialogAndQuitsOnlyOnSubmit()
+        {
+            MainMenuPage main_page = OpenMainMenu();
+
+            Confirm(main_page.btnQuit, "Quit the game?", "Quit", false);
+            Assert.True(Headless.FramesUntil(() => Selected == main_page.btnQuit.gameObject, 200));
+            Assert.False(Headless.QuitRequested);
+
+            Confirm(main_page.btnQuit, "Quit the game?", "Quit", true);
+            Assert.True(Headless.QuitRequested);
+        }
+
+        [Fact]
+        public void ClearProfileOnTheSettingsPageAsksThenClearsTheProfile()
+        {
+            CreateItemManager();
+            PlayerProfile profile = null;
+            Session.RequestPlayerProfile(requested => profile = requested);
+            GameManager.Profile = profile;
+            profile.BeginRun();
+            new EnemyEvent(EnemyType.Bandit, WeaponType.Colt).Dispatch();
+            profile.EndRun();
+            MainMenuPage main_page = OpenMainMenu();
+            SettingsPage settings_page = (SettingsPage)main_page.settingsStandalonePage;
+            Click(main_page.btnSettings);
+            Assert.True(Headless.FramesUntil(() => Selected == settings_page.music.gameObject, 200));
+
+            Confirm(settings_page.clearProfile, "Clear the profile? All progress will be lost.", "Clear profile", false);
+            Assert.Equal(1, profile.Statistics.Enemies.GetTotalDefeatedCount());
+            Confirm(settings_page.clearProfile, "Clear the profile? All progress will be lost.", "Clear profile", true);
+            Assert.Equal(0, profile.Statistics.Enemies.GetTotalDefeatedCount());
+            Assert.True(Headless.FramesUntil(() => Selected == settings_page.clearProfile.gameObject, 200));
+        }
+
+        [Theory]
+        [InlineData(true, "Restart the run? Its progress will be lost.", "Restart", "Loadout")]
+        [InlineData(false, "Return to the main menu? The run will be lost.", "Main menu", "MainMenu")]
+        public void PausesRestartAndMainMenuAskThenEndTheRunAndLoadTheirScene(bool it_restarts, string message, string submit, string scene)
+        {
+            List<GameEventType> events = new List<GameEventType>();
+            GameManager.Instance.Initialize(GameType.Adventure, null);
+            GameManager.Instance.GameEvent.AddListener((type, game_event) => events.Add(type));
+            AdventureUI ui = CreateAdventureUI();
+            PausePage pause_page = (PausePage)ui.pauseDialog.initialPage;
+            ConfirmDialogButton button = it_restarts ? pause_page.btnRestart : pause_page.btnMainMenu;
+            ui.Pause();
+            Assert.True(Headless.FramesUntil(() => Selected == pause_page.btnResume.gameObject, 200));
+
+            Confirm(button, message, submit, false);
+            Assert.True(Headless.FramesUntil(() => Selected == button.gameObject, 200));
+            Assert.True(PauseManager.IsPaused);
+
+            Confirm(button, message, submit, true);
+            Assert.False(PauseManager.IsPaused);
+            Assert.Contains(GameEventType.GAME_END, events);
+            Assert.True(Headless.FramesUntil(() => SceneManager.GetActiveScene().name == scene, 300));
+        }
+
+        [Fact]
+        public void PauseStopsTheGameAndResumeRestartsIt()
+        {
+            GameManager.Instance.Initialize(GameType.Adventure, null);
+            AdventureUI ui = CreateAdventureUI();
+            PausePage pause_page = (PausePage)ui.pauseDialog.initialPage;
 
             Text countdown_text = ui.countdown.GetComponent<Text>();
             ui.countdown.StartCountdown(3);
@@ -326,22 +475,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CollectionPageListsTheItems()
+        public void CollectionFromTheMainMenuListsTheItemsInTheShippedCell()
         {
             Item[] item_table = CreateItemManager();
-
-            Dialog dialog = CreateDialog("MenuDialog");
-            CollectionPage page = CreatePage<CollectionPage>(dialog);
-            ScrollRect scroll_rect = page.gameObject.AddComponent<ScrollRect>();
-            scroll_rect.content = CreateChild<RectTransform>(page, "Content");
-            scroll_rect.verticalScrollbar = CreateChild<Scrollbar>(page, "Scrollbar");
-            GameObject item_prefab = new GameObject("CollectionItem");
-            item_prefab.AddComponent<Image>();
-            item_prefab.AddComponent<UIScrollableGridLayoutItem>();
-            page.collectionItemPrefab = item_prefab;
-            dialog.initialPage = page;
-            dialog.gameObject.SetActive(true);
-            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+            MainMenuPage main_page = OpenMainMenu();
+            Click(main_page.btnCollection);
+            ScrollRect scroll_rect = main_page.collectionPage.GetComponent<ScrollRect>();
+            Assert.True(Headless.FramesUntil(() => main_page.collectionPage.gameObject.activeSelf, 200));
 
             Assert.Equal(item_table.Length, scroll_rect.content.childCount);
             for (int i = 0; i < item_table.Length; i++)
