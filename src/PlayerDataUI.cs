@@ -67,7 +67,8 @@ public class PlayerDataUI : MonoBehaviour
                 this.healthBar.HealthSlotCount = current_value;
                 break;
             case PropertyType.BOMB_MAXIMUM:
-                this.bombBar.SlotCount = current_value;
+                // A decrease past 1 is raised below 1 before the bomb properties set the maximum back to 1.
+                this.bombBar.SlotCount = Mathf.Max(current_value, 0);
                 this.bombBar.BombSlotCount = this.playerData.Bomb.BombAvailable.Value;
                 break;
             case PropertyType.BOMB_AVAILABLE:

@@ -55,7 +55,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The room scene: audio, a shaking camera and a room of rows read top down ('#' wall, '.' floor), set as
+        /// The room scene: audio, a shaking camera, the Game scene's shipped FeedbackManager and a room of rows read top down ('#' wall, '.' floor), set as
         /// the current room, initialized and generated; 'x' is floor that enemies do not walk on.
         /// </summary>
         private static Room CreateRoom(params string[] rows)
@@ -64,6 +64,7 @@ namespace Game.Tests
             new GameObject("Camera").AddComponent<CameraShake>();
             Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
             Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
+            Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/FeedbackManager"));
             AdventureData.Instance.Reset();
             LevelManager.Instance.Reset();
             LevelManager.Instance.IsRuntime = true;
@@ -221,13 +222,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EvilGoat_ChargesThePlayer_TakesDamage_AndItsDefeatReachesTheStatistics()
+        public void EvilGoat_SpotsThePlayerUnderItsMark_ChargesThem_TakesDamage_AndItsDefeatReachesTheStatistics()
         {
             Room room = OpenRoom(10, 5);
             Player player = SpawnPlayer(room, 5, 2);
             int health = Health(player);
             EvilGoat goat = SpawnEnemy<EvilGoat>(room, 2, 2);
 
+            Until(() => GameObject.Find("ExclamationMark(Clone)") != null, 300);
             Until(() => Health(player) < health, 300);
             int xp = player.Data.XP.Value;
             Assert.True(goat.GetDamage(player, 1));

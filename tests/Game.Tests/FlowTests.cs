@@ -161,8 +161,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: the tracking camera, the PickupManager, AdventureSceneManager with its LevelAudioManager, the player prefab
-        /// table and the boss intro animator.
+        /// The Game scene: the tracking camera, the shipped FeedbackManager and PickupManager, the AdventureUI with the
+        /// player's HUD, the tagged combo popup and the boss's health bar, AdventureSceneManager with its
+        /// LevelAudioManager and player prefab table, and the boss intro with its encounter clip and portrait table.
         /// </summary>
         internal static void CreateGameScene()
         {
@@ -172,7 +173,9 @@ namespace Game.Tests
             camera.fieldOfView = 30f;
             camera_object.AddComponent<CameraShake>();
             camera_object.AddComponent<CameraTracking>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/FeedbackManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
+            CreateAdventureUI();
             CreateMinimap();
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
@@ -180,8 +183,64 @@ namespace Game.Tests
             AdventureSceneManager scene_manager = manager_object.AddComponent<AdventureSceneManager>();
             scene_manager.playerPrefabTable = new[] { new Utility.Memory.PlayerResource("Prefab/Player/Player") };
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
-            scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
+            BossIntro intro = scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
+            Clip(scene_manager.introAnimationController, "BossEncounter", 1f);
+            intro.spriteLoader = intro.gameObject.AddComponent<SpriteLoader>();
+            intro.portraitPath = "UI/BossPortraits/";
+            Type portrait_type = typeof(BossIntro).GetNestedType("BossPortrait", BindingFlags.NonPublic);
+            object portrait = Activator.CreateInstance(portrait_type);
+            SetField(portrait, "bossType", SpawnableType.BOSS_EVILGOAT);
+            SetField(portrait, "filename", "BossPortraitEvilGoat");
+            Array portrait_table = Array.CreateInstance(portrait_type, 1);
+            portrait_table.SetValue(portrait, 0);
+            SetField(intro, "portraitFilenames", portrait_table);
             manager_object.SetActive(true);
+        }
+
+        /// <summary>
+        /// The Game scene's AdventureUI: the pause dialog with its page, the player's HUD, the combo popup tagged for
+        /// the FeedbackManager to find, and the boss's health bar.
+        /// </summary>
+        private static void CreateAdventureUI()
+        {
+            GameObject ui_object = new GameObject("AdventureUI", typeof(RectTransform));
+            ui_object.SetActive(false);
+            AdventureUI ui = ui_object.AddComponent<AdventureUI>();
+            ui.pauseDialog = Child<Dialog>(ui, "PauseDialog");
+            ui.pauseDialog.gameObject.SetActive(false);
+            ui.pauseDialog.isPauseDialog = true;
+            GameObject page_object = Part("PausePage", ui.pauseDialog.transform);
+            page_object.SetActive(false);
+            PausePage pause_page = page_object.AddComponent<PausePage>();
+            pause_page.btnResume = Child<Button>(pause_page, "Resume");
+            ui.pauseDialog.initialPage = pause_page;
+            ui.playerUIContainer = Part("PlayerUI", ui_object.transform);
+            PlayerDataUI hud = ui.playerDataUI = Child<PlayerDataUI>(ui.playerUIContainer.transform, "PlayerDataUI");
+            hud.healthBar = Child<HealthBar>(hud, "Health");
+            hud.healthBar.slotPrefab = Child<HealthBarSlot>(ui, "Heart");
+            hud.healthBar.slotPrefab.filled_icon = Part("Filled", hud.healthBar.slotPrefab.transform);
+            hud.bombBar = Child<BombBar>(hud, "Bombs");
+            hud.bombBar.slotPrefab = Child<BombBarSlot>(ui, "Bomb");
+            hud.bombBar.slotPrefab.slot = hud.bombBar.slotPrefab.gameObject.AddComponent<Image>();
+            hud.bombBar.slotPrefab.fill = Child<Image>(hud.bombBar.slotPrefab, "Fill");
+            hud.xpBar = Child<ProgressBar>(hud, "Xp");
+            hud.xpBar.fill = Child<RectTransform>(hud.xpBar, "Fill");
+            hud.xpBar.fillImage = hud.xpBar.fill.gameObject.AddComponent<Image>();
+            hud.xpBar.borderImage = hud.xpBar.gameObject.AddComponent<Image>();
+            ComboPopup combo_popup = Child<ComboPopup>(ui, "ComboPopup");
+            combo_popup.tag = "ComboPopup";
+            combo_popup.panel = Part("Panel", combo_popup.transform);
+            combo_popup.panel.SetActive(false);
+            combo_popup.hitCountText = Child<Text>(combo_popup.panel.GetComponent<RectTransform>(), "HitCount");
+            combo_popup.xpText = Child<Text>(combo_popup.panel.GetComponent<RectTransform>(), "Xp");
+            UIBossHealthBar boss_bar = Child<UIBossHealthBar>(ui, "BossHealthBar");
+            boss_bar.fill = Child<RectTransform>(boss_bar, "Fill");
+            boss_bar.fillImage = boss_bar.fill.gameObject.AddComponent<Image>();
+            boss_bar.borderImage = Child<Image>(boss_bar, "Border");
+            boss_bar.backgroundImage = Child<Image>(boss_bar, "Background");
+            boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
+            boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
+            ui_object.SetActive(true);
         }
 
         /// <summary>
@@ -546,52 +605,6 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene of a boss room: the AdventureUI with the player's HUD and the boss's health bar, the shaking
-        /// camera, and the boss intro with its encounter clip and portrait table.
-        /// </summary>
-        internal static void CreateBossGameScene()
-        {
-            GameObject ui_object = new GameObject("AdventureUI", typeof(RectTransform));
-            ui_object.SetActive(false);
-            AdventureUI ui = ui_object.AddComponent<AdventureUI>();
-            ui.pauseDialog = Child<Dialog>(ui, "PauseDialog");
-            PlayerDataUI hud = ui.playerDataUI = Child<PlayerDataUI>(ui, "PlayerDataUI");
-            hud.healthBar = Child<HealthBar>(hud, "Health");
-            hud.healthBar.slotPrefab = Child<HealthBarSlot>(ui, "Heart");
-            hud.healthBar.slotPrefab.filled_icon = Part("Filled", hud.healthBar.slotPrefab.transform);
-            hud.bombBar = Child<BombBar>(hud, "Bombs");
-            hud.bombBar.slotPrefab = Child<BombBarSlot>(ui, "Bomb");
-            hud.bombBar.slotPrefab.slot = hud.bombBar.slotPrefab.gameObject.AddComponent<Image>();
-            hud.bombBar.slotPrefab.fill = Child<Image>(hud.bombBar.slotPrefab, "Fill");
-            hud.xpBar = Child<ProgressBar>(hud, "Xp");
-            hud.xpBar.fill = Child<RectTransform>(hud.xpBar, "Fill");
-            hud.xpBar.fillImage = hud.xpBar.fill.gameObject.AddComponent<Image>();
-            hud.xpBar.borderImage = hud.xpBar.gameObject.AddComponent<Image>();
-            UIBossHealthBar boss_bar = Child<UIBossHealthBar>(ui, "BossHealthBar");
-            boss_bar.fill = Child<RectTransform>(boss_bar, "Fill");
-            boss_bar.fillImage = boss_bar.fill.gameObject.AddComponent<Image>();
-            boss_bar.borderImage = Child<Image>(boss_bar, "Border");
-            boss_bar.backgroundImage = Child<Image>(boss_bar, "Background");
-            boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
-            boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
-            ui_object.SetActive(true);
-
-            CreateGameScene();
-            new GameObject("Camera").AddComponent<CameraShake>();
-            BossIntro intro = UnityEngine.Object.FindObjectOfType<BossIntro>();
-            Clip(intro.GetComponent<SimpleAnimatorController>(), "BossEncounter", 1f);
-            intro.spriteLoader = intro.gameObject.AddComponent<SpriteLoader>();
-            intro.portraitPath = "UI/BossPortraits/";
-            Type portrait_type = typeof(BossIntro).GetNestedType("BossPortrait", BindingFlags.NonPublic);
-            object portrait = Activator.CreateInstance(portrait_type);
-            SetField(portrait, "bossType", SpawnableType.BOSS_EVILGOAT);
-            SetField(portrait, "filename", "BossPortraitEvilGoat");
-            Array portrait_table = Array.CreateInstance(portrait_type, 1);
-            portrait_table.SetValue(portrait, 0);
-            SetField(intro, "portraitFilenames", portrait_table);
-        }
-
-        /// <summary>
         /// The boss room's BossDialogue, holding a two-line evil goat conversation.
         /// </summary>
         private static void CreateBossDialogue()
@@ -621,7 +634,7 @@ namespace Game.Tests
         public void BossRoom_PlaysTheIntroAndTheDialogue_ThenTheFightStarts()
         {
             PlayToTheFirstRoom();
-            sceneBuilders["Game"] = () => { CreateBossGameScene(); CreateBossDialogue(); };
+            sceneBuilders["Game"] = () => { CreateGameScene(); CreateBossDialogue(); };
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
             BossEvilGoat boss = null;
@@ -749,7 +762,6 @@ namespace Game.Tests
         /// </summary>
         private void RideTheHorse()
         {
-            sceneBuilders["Game"] = CreateBossGameScene;
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             Room room_before = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ConnectedRoomTable.ContainsValue(boss_room));
             if (room_before != LevelManager.Instance.CurrentRoom)
@@ -985,7 +997,6 @@ namespace Game.Tests
         public void TheBossRoom_ShowsItsPathOpenOnTheSideItConnects_AndThePathDoorOpensAsTheBossFalls()
         {
             PlayToTheFirstRoom();
-            sceneBuilders["Game"] = CreateBossGameScene;
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             events.Clear();
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);

@@ -1,7 +1,9 @@
 // Engine stand-in: UnityEngine.SceneManagement. There are no scene files: a scene loaded by name holds what the code
 // that loads it creates. A Single load destroys the objects not kept by DontDestroyOnLoad; loads run at the start of the
 // next frame, and LoadSceneAsync's operation is done then.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -246,7 +248,14 @@ namespace UnityEngine.SceneManagement
                 }
                 if (sceneLoaded != null)
                 {
-                    sceneLoaded(scene, load.mode);
+                    UnityAction<Scene, LoadSceneMode> before = sceneLoaded;
+                    before(scene, load.mode);
+                    // The scene's objects, made by its loading code here, subscribe in their Awake, which Unity runs
+                    // before this event: they hear this load too.
+                    foreach (Delegate added in (sceneLoaded == null ? new Delegate[0] : sceneLoaded.GetInvocationList()).Except(before.GetInvocationList()))
+                    {
+                        ((UnityAction<Scene, LoadSceneMode>)added)(scene, load.mode);
+                    }
                 }
                 load.operation.Complete();
             }
