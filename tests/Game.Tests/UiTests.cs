@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using CoreTaf.Game;
 using GALNOTIA.Session;
 using UnityEngine;
@@ -84,6 +87,11 @@ namespace Game.Tests
         private static float Decibels(float linear_volume)
         {
             return Mathf.Log10(linear_volume) * 20f;
+        }
+
+        private static string[] PlayingClips()
+        {
+            return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(source => source.isPlaying).Select(source => source.clip.name).ToArray();
         }
 
         private static float MixerVolume(AudioChannelID channel_id)
@@ -363,6 +371,47 @@ namespace Game.Tests
             Assert.Equal("MusicMenu", source.clip.name);
             Assert.Same(Resources.Load<ChannelMusic>("Audio/ChannelMusic").MasterAudioMixerGroup, source.outputAudioMixerGroup);
             Assert.Equal(Decibels(0.3f), MixerVolume(AudioChannelID.Music), 3);
+        }
+
+        [Fact]
+        public void MovingTheSfxSliderPlaysItsSampleOnTheSfxChannel()
+        {
+            Dialog dialog = CreateDialog("SettingsDialog");
+            SettingsPage page = CreateSettingsPage(dialog);
+            dialog.initialPage = page;
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+            AudioManager.Instance.Play(AudioTrigger.MUSIC_MENU);
+
+            page.sfx.value = 0.4f;
+            Assert.True(Headless.FramesUntil(() => PlayingClips().Contains("SettingsSfx"), 10));
+            AudioManager.Instance.Stop(AudioChannelID.SFX);
+            Assert.Equal(new[] { "MusicMenu" }, PlayingClips());
+        }
+
+        /// <summary>
+        /// The triggers that src/ names, and those that the shipped prefabs and tilesets name in their trigger
+        /// fields or through an enemy's name (its death sound), each play a clip through the shipped AudioManager.
+        /// </summary>
+        [Fact]
+        public void EveryTriggerTheCodeAndTheShippedDataPlayHasACue()
+        {
+            var triggers = new SortedSet<string>();
+            foreach (string file in Directory.GetFiles(Path.Combine(Headless.ResourcesPath, "..", "..", "src"), "*.cs", SearchOption.AllDirectories))
+                foreach (Match match in Regex.Matches(File.ReadAllText(file), @"AudioTrigger\.([A-Z_0-9]+)"))
+                    triggers.Add(match.Groups[1].Value);
+            foreach (string file in Directory.GetFiles(Headless.ResourcesPath, "*.json", SearchOption.AllDirectories))
+                foreach (Match match in Regex.Matches(File.ReadAllText(file), "\"(?:\\w+AudioTrigger\": \"(\\w+)|enemyName\": \"(\\w+))\""))
+                    triggers.Add(match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value.ToUpper() + "_DEATH");
+            triggers.Remove("NONE");
+
+            Assert.True(triggers.Count > 90);
+            foreach (string trigger in triggers)
+            {
+                string[] before = PlayingClips();
+                AudioManager.Instance.Play(Enum.Parse<AudioTrigger>(trigger));
+                Assert.True(Headless.FramesUntil(() => PlayingClips().Except(before).Any(), 2), trigger + " plays no clip");
+            }
         }
     }
 }
