@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using GALNOTIA.Session;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void EveryTermTheCodeNamesHasATextInEveryLanguage()
         {
-            string[] terms = { "AT MAX VALUE", "BACK", "BACK TO MENU", "CANCEL", "CONNECT", "CONTINUE", "EQUIP", "FEEDBACK_FULL",
+            string[] terms = { "AT MAX VALUE", "BACK", "BACK TO MENU", "BATTLE_DRAW", "BATTLE_SPAWN_DESTRUCTIBLES", "CANCEL", "CONNECT", "CONTINUE", "EQUIP", "FEEDBACK_FULL",
                 "FRAGS", "FREE", "Fullscreen", "ITEM IN POSSESSION", "JOIN", "MAIN MENU", "PONG", "RANDOM", "ROUNDS", "SELECT",
                 "SHAMAN STRENGHT", "UNEQUIP", "Windowed", "∞" };
             foreach (string language in LocalizationManager.GetAllLanguages())
@@ -59,6 +61,39 @@ namespace Game.Tests
                     Assert.True(term.TryLocalize(out _), term.Term + " in " + language);
                 }
             }
+        }
+
+        [Fact]
+        public void EveryTermOfTheShippedItemsChestExitAndAchievementsHasATextInEveryLanguage()
+        {
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Managers/ItemManager"));
+            Session.OnStart();
+            PlayerProfile profile = null;
+            Session.RequestPlayerProfile(requested => profile = requested);
+            var chest = Resources.Load<GameObject>("Prefab/Chests/KeyChest").GetComponent<IndestructibleItemContainer>();
+            var terms = new List<ILocalizationTerm> { chest.openTerm, chest.conditionTerm, Resources.Load<GameObject>("Prefab/LevelExit/LevelExit").GetComponent<LevelExit>().rideTerm };
+            foreach (Item item in ItemManager.Instance.items)
+            {
+                terms.AddRange(item is Potion potion ? new[] { item.Name, item.Description, potion.noEffectTerm } : new[] { item.Name, item.Description });
+            }
+            foreach (AchievementBase achievement in profile.Achievements.Achievements)
+            {
+                terms.AddRange(new[] { achievement.Name, achievement.Description });
+            }
+            foreach (string language in LocalizationManager.GetAllLanguages())
+            {
+                LocalizationManager.CurrentLanguage = language;
+                foreach (ILocalizationTerm term in terms)
+                {
+                    Assert.True(term != null && term.TryLocalize(out _), term?.Term + " in " + language);
+                }
+            }
+
+            ILocalizationTerm kick = ItemManager.Instance.GetItem(ItemType.BOMB_KICK).Name;
+            LocalizationManager.CurrentLanguage = "Portuguese (Brazil)";
+            Assert.Equal("Chute de Bomba", kick.Localize());
+            LocalizationManager.CurrentLanguage = "English";
+            Assert.Equal("Bomb Kick", kick.Localize());
         }
     }
 }
