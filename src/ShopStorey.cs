@@ -113,6 +113,9 @@ public class ShopStorey : Storey
             if (item.pickupPrefab != null)
             {
                 Pickup pickup = Object.Instantiate(item.pickupPrefab, root.transform);
+                // Given its room and tile here, so that its Start doesn't place it again at its
+                // room tile taken as a position local to the storey.
+                pickup.Initialize(LevelManager.Instance.CurrentRoom, origin + slotTable[slot]);
                 pickup.transform.localPosition = new Vector3(slotTable[slot].x, 0.0f, slotTable[slot].y);
                 pickup.itIsInShop = true;
                 // Collision stays off, so the item is bought, not picked up by walking into it.
