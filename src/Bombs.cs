@@ -18,6 +18,7 @@ public class Bombs : ActiveItem
 			case TileType.DOOR_OPEN:
 			case TileType.BLOCKS_ENEMY:
 			case TileType.FLOOR_BRIDGE:
+			case TileType.ENEMY:
 				return spawnBomb(player);
 
 			default:
