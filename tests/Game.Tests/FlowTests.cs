@@ -413,6 +413,8 @@ namespace Game.Tests
             Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
             Assert.NotNull(LevelManager.Instance.Player);
             Assert.False(PersistentUI.Instance.LoadNextLevel());
+            // The rooms left behind, gone with their scene, no longer answer the exits.
+            Assert.DoesNotContain(log, line => line.StartsWith("Error"));
             Assert.Empty(exceptions);
         }
 
@@ -422,8 +424,18 @@ namespace Game.Tests
         public void PlayerDeath_LoadsTheGameOverScreen_OrTheResurrectionScreenWithAResurrectionItem(bool it_holds_a_resurrection_item, string expected_scene)
         {
             sceneBuilders["ResurrectionScreen"] = CreateResurrectionScene;
+            GameOverScreen screen = null;
+            sceneBuilders["GameOverScreen"] = () =>
+            {
+                GameObject screen_object = new GameObject("GameOverScreen", typeof(RectTransform));
+                screen_object.SetActive(false);
+                screen = screen_object.AddComponent<GameOverScreen>();
+                screen.button = Prompt("Continue", screen_object.transform);
+                screen_object.SetActive(true);
+            };
             PlayToTheFirstRoom();
             Player player = LevelManager.Instance.Player;
+            AdventureData.Instance.Gold.Value = 7;
             if (it_holds_a_resurrection_item)
             {
                 EquipableItem previous;
@@ -443,6 +455,15 @@ namespace Game.Tests
                 Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
                 Assert.Equal("Game", loadedScenes[3]);
                 Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
+            }
+            else
+            {
+                // The game over screen ends the run with the gold it holds; submit ends the game.
+                Until(() => screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
+                Assert.Equal(7, GameManager.Profile.Statistics.LastRun.RetainedGold);
+                Tap(KeyCode.Return);
+                Until(() => loadedScenes.Contains("MainMenu"), 300);
+                Assert.Contains(GameEventType.GAME_END, events);
             }
             Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
         }

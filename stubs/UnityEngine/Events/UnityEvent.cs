@@ -1,4 +1,4 @@
-// Engine stand-in: UnityEngine.Events: UnityAction delegates and UnityEvents that call their listeners.
+// Engine stand-in: UnityEngine.Events: UnityAction delegates and UnityEvents that call their listeners, skipping those of destroyed Objects.
 using System;
 using System.Collections.Generic;
 
@@ -29,9 +29,17 @@ namespace UnityEngine.Events
             }
         }
 
-        protected Delegate[] Snapshot()
+        // The listeners as the call began, less those whose target is a destroyed Object when their turn comes, as in Unity.
+        protected IEnumerable<Delegate> Snapshot()
         {
-            return listeners.ToArray();
+            foreach (Delegate listener in listeners.ToArray())
+            {
+                UnityEngine.Object target = listener.Target as UnityEngine.Object;
+                if (ReferenceEquals(target, null) || target != null)
+                {
+                    yield return listener;
+                }
+            }
         }
 
         public void RemoveAllListeners()
