@@ -137,6 +137,9 @@ public class RuntimeEditor : MonoBehaviour {
             // falls back to the default tileset.
             EnvironmentTileset r = RuntimeEditorManager.Instance.EnvironmentTileset;
             Tileset            t = RuntimeEditorManager.Instance.Tileset;
+            // Taken first, so a view that plays nothing (it throws) leaves no run begun.
+            Level                           = activeView.GetLevelInstance();
+            Room                            = activeView.GetRoomInstance();
 
             // A fresh editor has no profile nor input devices; the play-test gets a profile and
             // begins a run, as the loadout page does, and sets up the devices, as the menu does.
@@ -148,8 +151,6 @@ public class RuntimeEditor : MonoBehaviour {
             InControlDeviceManager.Initialize();
             LevelManager.Instance.IsRuntime = true;
             LevelManager.Instance.Reset();
-            Level                           = activeView.GetLevelInstance();
-            Room                            = activeView.GetRoomInstance();
             if(Level != null) {
                 // A level's rooms are built on the environment's tilesets, and it plays from its
                 // first room.

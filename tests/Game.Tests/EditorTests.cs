@@ -320,6 +320,14 @@ namespace Game.Tests
             ConfirmDialog(tempFolder, "building.json");
             Assert.Equal(saved, view.Serialize());
             Assert.True(exceptions.Count == 0, "Exception " + string.Join("\n", exceptions));
+
+            // The view plays nothing: F5 is refused and leaves the editor as it was, so the shipped shop's three slots hold no stock.
+            Tap(KeyCode.F5);
+            Assert.Contains("NotSupportedException", Assert.Single(exceptions));
+            ClickMenu("File", "Open");
+            ConfirmDialog(Path.Combine(Headless.ResourcesPath, "Levels", "buildings"), "shop.json");
+            Item[] stock = ((ShopStorey)typeof(BuildingEditor).GetField("currentStorey", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).StockTable;
+            Assert.Equal(new Item[3], stock);
         }
 
         [Fact]
