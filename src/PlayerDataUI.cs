@@ -1,14 +1,19 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// One player's part of the HUD: hearts for health, slots for bombs and the bar of XP towards the
-/// next level, kept up to date as the player's data changes.
+/// One player's part of the HUD: hearts for health, slots for bombs, the bar of XP towards the
+/// next level, the run's gold and keys and the player's mana, kept up to date as the data changes;
+/// the containers of XP, gold, keys and mana are animated as their values rise and fall.
 /// </summary>
 public class PlayerDataUI : MonoBehaviour
 {
     public HealthBar healthBar;
     public BombBar bombBar;
     public ProgressBar xpBar;
+    public Text goldText;
+    public Text keysText;
+    public ProgressBar manaBar;
     public HudFeedback hudFeedback;
 
     private PlayerData playerData;
@@ -35,8 +40,14 @@ public class PlayerDataUI : MonoBehaviour
         XpProperty xp = this.playerData.XP;
         this.xpBar.SetInstantProgress(xp.Value - xp.LevelLowerThreshold, xp.LevelUpperThreshold - xp.LevelLowerThreshold);
 
+        this.goldText.text = AdventureData.Instance.Gold.Value.ToString();
+        this.keysText.text = AdventureData.Instance.Keys.Value.ToString();
+        SpecialProperties special = this.playerData.Special;
+        this.manaBar.SetInstantProgress(special.SpecialMana.Value, special.SpecialManaMaximum.Value);
+
         this.playerData.PropertyChanged.AddListener(OnPropertyChanged);
         this.playerData.ItemChanged.AddListener(OnItemChanged);
+        AdventureData.Instance.PropertyChanged.AddListener(OnAdventurePropertyChanged);
     }
 
     private void OnDestroy()
@@ -50,6 +61,7 @@ public class PlayerDataUI : MonoBehaviour
         {
             this.playerData.PropertyChanged.RemoveListener(OnPropertyChanged);
             this.playerData.ItemChanged.RemoveListener(OnItemChanged);
+            AdventureData.Instance.PropertyChanged.RemoveListener(OnAdventurePropertyChanged);
             this.playerData = null;
         }
     }
@@ -79,7 +91,40 @@ public class PlayerDataUI : MonoBehaviour
                 // The level's thresholds have moved on by the time LEVEL is raised.
                 XpProperty xp = this.playerData.XP;
                 this.xpBar.SetProgress(xp.Value - xp.LevelLowerThreshold, xp.LevelUpperThreshold - xp.LevelLowerThreshold);
+                Animate(PropertyType.XP, original_value, current_value);
                 break;
+            case PropertyType.SPECIAL_MANA:
+            case PropertyType.SPECIAL_MANA_MAXIMUM:
+                SpecialProperties special = this.playerData.Special;
+                this.manaBar.SetProgress(special.SpecialMana.Value, special.SpecialManaMaximum.Value);
+                Animate(PropertyType.SPECIAL_MANA, original_value, current_value);
+                break;
+        }
+    }
+
+    private void OnAdventurePropertyChanged(PropertyType property_type, int original_value, int current_value)
+    {
+        switch (property_type)
+        {
+            case PropertyType.GOLD:
+                this.goldText.text = current_value.ToString();
+                Animate(property_type, original_value, current_value);
+                break;
+            case PropertyType.KEYS:
+                this.keysText.text = current_value.ToString();
+                Animate(property_type, original_value, current_value);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// The FeedbackManager animates the property's container on the HUD as its value rises or falls.
+    /// </summary>
+    private static void Animate(PropertyType property_type, int original_value, int current_value)
+    {
+        if (FeedbackManager.Instance != null)
+        {
+            FeedbackManager.Instance.HudFeedback(property_type, current_value > original_value);
         }
     }
 

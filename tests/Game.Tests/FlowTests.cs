@@ -223,10 +223,19 @@ namespace Game.Tests
             hud.bombBar.slotPrefab = Child<BombBarSlot>(ui, "Bomb");
             hud.bombBar.slotPrefab.slot = hud.bombBar.slotPrefab.gameObject.AddComponent<Image>();
             hud.bombBar.slotPrefab.fill = Child<Image>(hud.bombBar.slotPrefab, "Fill");
-            hud.xpBar = Child<ProgressBar>(hud, "Xp");
-            hud.xpBar.fill = Child<RectTransform>(hud.xpBar, "Fill");
-            hud.xpBar.fillImage = hud.xpBar.fill.gameObject.AddComponent<Image>();
-            hud.xpBar.borderImage = hud.xpBar.gameObject.AddComponent<Image>();
+            hud.xpBar = Bar(hud, "Xp");
+            hud.goldText = Child<Text>(hud, "Gold");
+            hud.keysText = Child<Text>(hud, "Keys");
+            hud.manaBar = Bar(hud, "Mana");
+            HudFeedback feedback = hud.hudFeedback = hud.gameObject.AddComponent<HudFeedback>();
+            feedback.xpAnimator = hud.xpBar.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.goldAnimator = hud.goldText.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.keysAnimator = hud.keysText.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.manaAnimator = hud.manaBar.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.goldIconAnimator = Child<SimpleAnimatorController>(hud.goldText, "Icon");
+            feedback.keysIconAnimator = Child<SimpleAnimatorController>(hud.keysText, "Icon");
+            Clip(feedback.goldIconAnimator, "Icons_Shiny_Effect_White_Shine", 0.5f);
+            Clip(feedback.keysIconAnimator, "Icons_Shiny_Effect_White_Shine", 0.5f);
             ComboPopup combo_popup = Child<ComboPopup>(ui, "ComboPopup");
             combo_popup.tag = "ComboPopup";
             combo_popup.panel = Part("Panel", combo_popup.transform);
@@ -241,6 +250,17 @@ namespace Game.Tests
             boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
             boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
             ui_object.SetActive(true);
+        }
+
+        private static ProgressBar Bar(Component parent, string name)
+        {
+            ProgressBar bar = Child<ProgressBar>(parent, name);
+            bar.fill = Child<RectTransform>(bar, "Fill");
+            bar.fillImage = bar.fill.gameObject.AddComponent<Image>();
+            bar.borderImage = bar.gameObject.AddComponent<Image>();
+            bar.axis = Axis.HORIZONTAL;
+            bar.lerpSpeed = 10f;
+            return bar;
         }
 
         /// <summary>
@@ -1056,6 +1076,59 @@ namespace Game.Tests
             WalkTo(item_room, pickup.Tile);
             Until(() => pickup.ItIsDisposed, 60);
             Assert.Contains(pickup.item, player.Data.PickupList);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheHud_FollowsHealthBombsXpGoldKeysAndMana_AndAnimatesTheirContainers()
+        {
+            PlayToTheFirstRoom();
+            Room room = LevelManager.Instance.CurrentRoom;
+            Player player = LevelManager.Instance.Player;
+            PlayerData data = player.Data;
+            PlayerDataUI hud = UnityEngine.Object.FindObjectOfType<PlayerDataUI>();
+            Assert.Equal(data.HealthProperties.HealthMaximum.Value, hud.healthBar.SlotCount);
+            Assert.Equal(data.HealthProperties.Health.Value, hud.healthBar.FilledSlotCount);
+            Assert.Equal(data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
+            Assert.Equal(0f, hud.xpBar.fill.localScale.x);
+            Assert.Equal("0", hud.goldText.text);
+            Assert.Equal(1f, hud.manaBar.fill.localScale.x);
+
+            data.DecreaseValue(PropertyType.HEALTH, 1);
+            data.IncreaseValue(PropertyType.HEALTH_MAXIMUM, 1);
+            data.IncreaseValue(PropertyType.BOMB_MAXIMUM, 2);
+            data.Bomb.BombAvailable.Value = 1;
+            data.XP.SetValue(PropertyType.XP, 3);
+            Until(() => Math.Abs(hud.xpBar.fill.localScale.x - 3f / 9f) < 0.01f, 120);
+            Assert.Equal("Increase", hud.hudFeedback.xpAnimator.animator.CurrentState);
+            Assert.Equal(data.HealthProperties.HealthMaximum.Value, hud.healthBar.SlotCount);
+            Assert.Equal(data.HealthProperties.Health.Value, hud.healthBar.FilledSlotCount);
+            Assert.Equal(data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
+            Assert.Equal(1, hud.bombBar.FilledSlotCount);
+
+            // Mana spent (by a special) shows its fall; gold, a key and mana, each dropped beside the player (as enemies and
+            // chests drop them), are taken by stepping onto it and back.
+            data.Special.SpecialMana.Value = 50;
+            Assert.Equal("Decrease", hud.hudFeedback.manaAnimator.animator.CurrentState);
+            Until(() => hud.manaBar.fill.localScale.x < 0.51f, 120);
+            Point here = player.Tile;
+            Point beside = STEP.Keys.Select(step => here + step).First(tile => room.GetTileType(tile) == TileType.FLOOR);
+            foreach (ItemType item_type in new[] { ItemType.GOLD_COIN, ItemType.KEY, ItemType.MANA_SMALL })
+            {
+                PickupSpawner drop = new PickupSpawner(item_type, beside);
+                drop.Initialize(room);
+                drop.Spawn(room, null);
+                room.AddSpawner(drop);
+                Walk(STEP[beside - here], () => player.Tile == beside);
+                Walk(STEP[here - beside], () => player.Tile == here);
+            }
+            Assert.Equal(AdventureData.Instance.Gold.Value.ToString(), hud.goldText.text);
+            Assert.NotEqual("0", hud.goldText.text);
+            Assert.Equal("Increase", hud.hudFeedback.goldAnimator.animator.CurrentState);
+            Assert.Equal("1", hud.keysText.text);
+            Assert.Equal("Increase", hud.hudFeedback.keysAnimator.animator.CurrentState);
+            Assert.Equal("Increase", hud.hudFeedback.manaAnimator.animator.CurrentState);
+            Until(() => hud.manaBar.fill.localScale.x > 0.5f, 120);
             Assert.Empty(exceptions);
         }
 
