@@ -161,8 +161,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene: the tracking camera, the PickupManager, AdventureSceneManager with its LevelAudioManager, the player prefab
-        /// table and the boss intro animator.
+        /// The Game scene: the tracking camera, the shipped FeedbackManager and PickupManager, the AdventureUI with the
+        /// player's HUD, the tagged combo popup and the boss's health bar, AdventureSceneManager with its
+        /// LevelAudioManager and player prefab table, and the boss intro with its encounter clip and portrait table.
         /// </summary>
         internal static void CreateGameScene()
         {
@@ -172,7 +173,9 @@ namespace Game.Tests
             camera.fieldOfView = 30f;
             camera_object.AddComponent<CameraShake>();
             camera_object.AddComponent<CameraTracking>();
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/UI/FeedbackManager"));
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Pickups/PickupManager"));
+            CreateAdventureUI();
             CreateMinimap();
             GameObject manager_object = new GameObject("SceneManager");
             manager_object.SetActive(false);
@@ -180,8 +183,84 @@ namespace Game.Tests
             AdventureSceneManager scene_manager = manager_object.AddComponent<AdventureSceneManager>();
             scene_manager.playerPrefabTable = new[] { new Utility.Memory.PlayerResource("Prefab/Player/Player") };
             scene_manager.introAnimationController = new GameObject("BossIntro").AddComponent<SimpleAnimatorController>();
-            scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
+            BossIntro intro = scene_manager.introAnimationController.gameObject.AddComponent<BossIntro>();
+            Clip(scene_manager.introAnimationController, "BossEncounter", 1f);
+            intro.spriteLoader = intro.gameObject.AddComponent<SpriteLoader>();
+            intro.portraitPath = "UI/BossPortraits/";
+            Type portrait_type = typeof(BossIntro).GetNestedType("BossPortrait", BindingFlags.NonPublic);
+            object portrait = Activator.CreateInstance(portrait_type);
+            SetField(portrait, "bossType", SpawnableType.BOSS_EVILGOAT);
+            SetField(portrait, "filename", "BossPortraitEvilGoat");
+            Array portrait_table = Array.CreateInstance(portrait_type, 1);
+            portrait_table.SetValue(portrait, 0);
+            SetField(intro, "portraitFilenames", portrait_table);
             manager_object.SetActive(true);
+        }
+
+        /// <summary>
+        /// The Game scene's AdventureUI: the pause dialog with its page, the player's HUD, the combo popup tagged for
+        /// the FeedbackManager to find, and the boss's health bar.
+        /// </summary>
+        private static void CreateAdventureUI()
+        {
+            GameObject ui_object = new GameObject("AdventureUI", typeof(RectTransform));
+            ui_object.SetActive(false);
+            AdventureUI ui = ui_object.AddComponent<AdventureUI>();
+            ui.pauseDialog = Child<Dialog>(ui, "PauseDialog");
+            ui.pauseDialog.gameObject.SetActive(false);
+            ui.pauseDialog.isPauseDialog = true;
+            GameObject page_object = Part("PausePage", ui.pauseDialog.transform);
+            page_object.SetActive(false);
+            PausePage pause_page = page_object.AddComponent<PausePage>();
+            pause_page.btnResume = Child<Button>(pause_page, "Resume");
+            ui.pauseDialog.initialPage = pause_page;
+            ui.playerUIContainer = Part("PlayerUI", ui_object.transform);
+            PlayerDataUI hud = ui.playerDataUI = Child<PlayerDataUI>(ui.playerUIContainer.transform, "PlayerDataUI");
+            hud.healthBar = Child<HealthBar>(hud, "Health");
+            hud.healthBar.slotPrefab = Child<HealthBarSlot>(ui, "Heart");
+            hud.healthBar.slotPrefab.filled_icon = Part("Filled", hud.healthBar.slotPrefab.transform);
+            hud.bombBar = Child<BombBar>(hud, "Bombs");
+            hud.bombBar.slotPrefab = Child<BombBarSlot>(ui, "Bomb");
+            hud.bombBar.slotPrefab.slot = hud.bombBar.slotPrefab.gameObject.AddComponent<Image>();
+            hud.bombBar.slotPrefab.fill = Child<Image>(hud.bombBar.slotPrefab, "Fill");
+            hud.xpBar = Bar(hud, "Xp");
+            hud.goldText = Child<Text>(hud, "Gold");
+            hud.keysText = Child<Text>(hud, "Keys");
+            hud.manaBar = Bar(hud, "Mana");
+            HudFeedback feedback = hud.hudFeedback = hud.gameObject.AddComponent<HudFeedback>();
+            feedback.xpAnimator = hud.xpBar.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.goldAnimator = hud.goldText.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.keysAnimator = hud.keysText.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.manaAnimator = hud.manaBar.gameObject.AddComponent<SimpleAnimatorController>();
+            feedback.goldIconAnimator = Child<SimpleAnimatorController>(hud.goldText, "Icon");
+            feedback.keysIconAnimator = Child<SimpleAnimatorController>(hud.keysText, "Icon");
+            Clip(feedback.goldIconAnimator, "Icons_Shiny_Effect_White_Shine", 0.5f);
+            Clip(feedback.keysIconAnimator, "Icons_Shiny_Effect_White_Shine", 0.5f);
+            ComboPopup combo_popup = Child<ComboPopup>(ui, "ComboPopup");
+            combo_popup.tag = "ComboPopup";
+            combo_popup.panel = Part("Panel", combo_popup.transform);
+            combo_popup.panel.SetActive(false);
+            combo_popup.hitCountText = Child<Text>(combo_popup.panel.GetComponent<RectTransform>(), "HitCount");
+            combo_popup.xpText = Child<Text>(combo_popup.panel.GetComponent<RectTransform>(), "Xp");
+            UIBossHealthBar boss_bar = Child<UIBossHealthBar>(ui, "BossHealthBar");
+            boss_bar.fill = Child<RectTransform>(boss_bar, "Fill");
+            boss_bar.fillImage = boss_bar.fill.gameObject.AddComponent<Image>();
+            boss_bar.borderImage = Child<Image>(boss_bar, "Border");
+            boss_bar.backgroundImage = Child<Image>(boss_bar, "Background");
+            boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
+            boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
+            ui_object.SetActive(true);
+        }
+
+        private static ProgressBar Bar(Component parent, string name)
+        {
+            ProgressBar bar = Child<ProgressBar>(parent, name);
+            bar.fill = Child<RectTransform>(bar, "Fill");
+            bar.fillImage = bar.fill.gameObject.AddComponent<Image>();
+            bar.borderImage = bar.gameObject.AddComponent<Image>();
+            bar.axis = Axis.HORIZONTAL;
+            bar.lerpSpeed = 10f;
+            return bar;
         }
 
         /// <summary>
@@ -412,6 +491,8 @@ namespace Game.Tests
             Assert.Same(LevelManager.Instance.LevelInfoTable[1], LevelManager.Instance.LevelInfo);
             Assert.Equal("Levels/level2", LevelManager.Instance.LevelInfo.path);
             Assert.NotNull(LevelManager.Instance.Player);
+            // The rooms left behind, gone with their scene, no longer answer the exits.
+            Assert.DoesNotContain(log, line => line.StartsWith("Error"));
             Assert.Empty(exceptions);
         }
 
@@ -421,8 +502,18 @@ namespace Game.Tests
         public void PlayerDeath_LoadsTheGameOverScreen_OrTheResurrectionScreenWithAResurrectionItem(bool it_holds_a_resurrection_item, string expected_scene)
         {
             sceneBuilders["ResurrectionScreen"] = CreateResurrectionScene;
+            GameOverScreen screen = null;
+            sceneBuilders["GameOverScreen"] = () =>
+            {
+                GameObject screen_object = new GameObject("GameOverScreen", typeof(RectTransform));
+                screen_object.SetActive(false);
+                screen = screen_object.AddComponent<GameOverScreen>();
+                screen.button = Prompt("Continue", screen_object.transform);
+                screen_object.SetActive(true);
+            };
             PlayToTheFirstRoom();
             Player player = LevelManager.Instance.Player;
+            AdventureData.Instance.Gold.Value = 7;
             if (it_holds_a_resurrection_item)
             {
                 EquipableItem previous;
@@ -442,6 +533,15 @@ namespace Game.Tests
                 Until(() => loadedScenes.Count == 4 && events.Contains(GameEventType.ROOM_LOADED), 600);
                 Assert.Equal("Game", loadedScenes[3]);
                 Assert.True(LevelManager.Instance.Player.Data.HealthProperties.Health.Value > 0);
+            }
+            else
+            {
+                // The game over screen ends the run with the gold it holds; submit ends the game.
+                Until(() => screen.button.GetComponentInChildren<Image>() != null && !PersistentUI.Instance.IsChangingScene, 300);
+                Assert.Equal(7, GameManager.Profile.Statistics.LastRun.RetainedGold);
+                Tap(KeyCode.Return);
+                Until(() => loadedScenes.Contains("MainMenu"), 300);
+                Assert.Contains(GameEventType.GAME_END, events);
             }
             Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
         }
@@ -545,52 +645,6 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The Game scene of a boss room: the AdventureUI with the player's HUD and the boss's health bar, the shaking
-        /// camera, and the boss intro with its encounter clip and portrait table.
-        /// </summary>
-        internal static void CreateBossGameScene()
-        {
-            GameObject ui_object = new GameObject("AdventureUI", typeof(RectTransform));
-            ui_object.SetActive(false);
-            AdventureUI ui = ui_object.AddComponent<AdventureUI>();
-            ui.pauseDialog = Child<Dialog>(ui, "PauseDialog");
-            PlayerDataUI hud = ui.playerDataUI = Child<PlayerDataUI>(ui, "PlayerDataUI");
-            hud.healthBar = Child<HealthBar>(hud, "Health");
-            hud.healthBar.slotPrefab = Child<HealthBarSlot>(ui, "Heart");
-            hud.healthBar.slotPrefab.filled_icon = Part("Filled", hud.healthBar.slotPrefab.transform);
-            hud.bombBar = Child<BombBar>(hud, "Bombs");
-            hud.bombBar.slotPrefab = Child<BombBarSlot>(ui, "Bomb");
-            hud.bombBar.slotPrefab.slot = hud.bombBar.slotPrefab.gameObject.AddComponent<Image>();
-            hud.bombBar.slotPrefab.fill = Child<Image>(hud.bombBar.slotPrefab, "Fill");
-            hud.xpBar = Child<ProgressBar>(hud, "Xp");
-            hud.xpBar.fill = Child<RectTransform>(hud.xpBar, "Fill");
-            hud.xpBar.fillImage = hud.xpBar.fill.gameObject.AddComponent<Image>();
-            hud.xpBar.borderImage = hud.xpBar.gameObject.AddComponent<Image>();
-            UIBossHealthBar boss_bar = Child<UIBossHealthBar>(ui, "BossHealthBar");
-            boss_bar.fill = Child<RectTransform>(boss_bar, "Fill");
-            boss_bar.fillImage = boss_bar.fill.gameObject.AddComponent<Image>();
-            boss_bar.borderImage = Child<Image>(boss_bar, "Border");
-            boss_bar.backgroundImage = Child<Image>(boss_bar, "Background");
-            boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
-            boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
-            ui_object.SetActive(true);
-
-            CreateGameScene();
-            new GameObject("Camera").AddComponent<CameraShake>();
-            BossIntro intro = UnityEngine.Object.FindObjectOfType<BossIntro>();
-            Clip(intro.GetComponent<SimpleAnimatorController>(), "BossEncounter", 1f);
-            intro.spriteLoader = intro.gameObject.AddComponent<SpriteLoader>();
-            intro.portraitPath = "UI/BossPortraits/";
-            Type portrait_type = typeof(BossIntro).GetNestedType("BossPortrait", BindingFlags.NonPublic);
-            object portrait = Activator.CreateInstance(portrait_type);
-            SetField(portrait, "bossType", SpawnableType.BOSS_EVILGOAT);
-            SetField(portrait, "filename", "BossPortraitEvilGoat");
-            Array portrait_table = Array.CreateInstance(portrait_type, 1);
-            portrait_table.SetValue(portrait, 0);
-            SetField(intro, "portraitFilenames", portrait_table);
-        }
-
-        /// <summary>
         /// The boss room's BossDialogue, holding a two-line evil goat conversation.
         /// </summary>
         private static void CreateBossDialogue()
@@ -620,7 +674,7 @@ namespace Game.Tests
         public void BossRoom_PlaysTheIntroAndTheDialogue_ThenTheFightStarts()
         {
             PlayToTheFirstRoom();
-            sceneBuilders["Game"] = () => { CreateBossGameScene(); CreateBossDialogue(); };
+            sceneBuilders["Game"] = () => { CreateGameScene(); CreateBossDialogue(); };
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
             BossEvilGoat boss = null;
@@ -768,7 +822,6 @@ namespace Game.Tests
         /// </summary>
         private void RideTheHorse()
         {
-            sceneBuilders["Game"] = CreateBossGameScene;
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             Room room_before = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ConnectedRoomTable.ContainsValue(boss_room));
             if (room_before != LevelManager.Instance.CurrentRoom)
@@ -1004,7 +1057,6 @@ namespace Game.Tests
         public void TheBossRoom_ShowsItsPathOpenOnTheSideItConnects_AndThePathDoorOpensAsTheBossFalls()
         {
             PlayToTheFirstRoom();
-            sceneBuilders["Game"] = CreateBossGameScene;
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             events.Clear();
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
@@ -1043,6 +1095,59 @@ namespace Game.Tests
             WalkTo(item_room, pickup.Tile);
             Until(() => pickup.ItIsDisposed, 60);
             Assert.Contains(pickup.item, player.Data.PickupList);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
+        public void TheHud_FollowsHealthBombsXpGoldKeysAndMana_AndAnimatesTheirContainers()
+        {
+            PlayToTheFirstRoom();
+            Room room = LevelManager.Instance.CurrentRoom;
+            Player player = LevelManager.Instance.Player;
+            PlayerData data = player.Data;
+            PlayerDataUI hud = UnityEngine.Object.FindObjectOfType<PlayerDataUI>();
+            Assert.Equal(data.HealthProperties.HealthMaximum.Value, hud.healthBar.SlotCount);
+            Assert.Equal(data.HealthProperties.Health.Value, hud.healthBar.FilledSlotCount);
+            Assert.Equal(data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
+            Assert.Equal(0f, hud.xpBar.fill.localScale.x);
+            Assert.Equal("0", hud.goldText.text);
+            Assert.Equal(1f, hud.manaBar.fill.localScale.x);
+
+            data.DecreaseValue(PropertyType.HEALTH, 1);
+            data.IncreaseValue(PropertyType.HEALTH_MAXIMUM, 1);
+            data.IncreaseValue(PropertyType.BOMB_MAXIMUM, 2);
+            data.Bomb.BombAvailable.Value = 1;
+            data.XP.SetValue(PropertyType.XP, 3);
+            Until(() => Math.Abs(hud.xpBar.fill.localScale.x - 3f / 9f) < 0.01f, 120);
+            Assert.Equal("Increase", hud.hudFeedback.xpAnimator.animator.CurrentState);
+            Assert.Equal(data.HealthProperties.HealthMaximum.Value, hud.healthBar.SlotCount);
+            Assert.Equal(data.HealthProperties.Health.Value, hud.healthBar.FilledSlotCount);
+            Assert.Equal(data.Bomb.BombMaximum.Value, hud.bombBar.SlotCount);
+            Assert.Equal(1, hud.bombBar.FilledSlotCount);
+
+            // Mana spent (by a special) shows its fall; gold, a key and mana, each dropped beside the player (as enemies and
+            // chests drop them), are taken by stepping onto it and back.
+            data.Special.SpecialMana.Value = 50;
+            Assert.Equal("Decrease", hud.hudFeedback.manaAnimator.animator.CurrentState);
+            Until(() => hud.manaBar.fill.localScale.x < 0.51f, 120);
+            Point here = player.Tile;
+            Point beside = STEP.Keys.Select(step => here + step).First(tile => room.GetTileType(tile) == TileType.FLOOR);
+            foreach (ItemType item_type in new[] { ItemType.GOLD_COIN, ItemType.KEY, ItemType.MANA_SMALL })
+            {
+                PickupSpawner drop = new PickupSpawner(item_type, beside);
+                drop.Initialize(room);
+                drop.Spawn(room, null);
+                room.AddSpawner(drop);
+                Walk(STEP[beside - here], () => player.Tile == beside);
+                Walk(STEP[here - beside], () => player.Tile == here);
+            }
+            Assert.Equal(AdventureData.Instance.Gold.Value.ToString(), hud.goldText.text);
+            Assert.NotEqual("0", hud.goldText.text);
+            Assert.Equal("Increase", hud.hudFeedback.goldAnimator.animator.CurrentState);
+            Assert.Equal("1", hud.keysText.text);
+            Assert.Equal("Increase", hud.hudFeedback.keysAnimator.animator.CurrentState);
+            Assert.Equal("Increase", hud.hudFeedback.manaAnimator.animator.CurrentState);
+            Until(() => hud.manaBar.fill.localScale.x > 0.5f, 120);
             Assert.Empty(exceptions);
         }
 
