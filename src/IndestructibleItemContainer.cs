@@ -66,13 +66,6 @@ public class IndestructibleItemContainer : TileGridBehaviour
         OverrideTileType(TileType.INDESTRUCTIBLE);
     }
 
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-        // The LevelManager outlives the room's scene: a chest left unopened stops offering its popup.
-        LevelManager.Instance.PlayerEvent.RemoveListener(OnPlayerEvent);
-    }
-
     public override TileType GetTileType()
     {
         return TileType.INDESTRUCTIBLE;
