@@ -23,7 +23,11 @@ public class ChestSpawner : TileSpawner
         {
             container.spawner = this;
 
-            if (container.OnOpened != null)
+            if (itIsOpened)
+            {
+                container.ToggleOpen();
+            }
+            else if (container.OnOpened != null)
             {
                 container.OnOpened.AddListener(OnOpened);
             }

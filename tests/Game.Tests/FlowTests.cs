@@ -1135,6 +1135,15 @@ namespace Game.Tests
             Assert.Equal(keys - 1, AdventureData.Instance.Keys.Value);
             Assert.Empty(Bomb.BombTable);
             Assert.Equal(health, player.Data.HealthProperties.Health.Value);
+
+            // Entered again, the room places its chest opened: beside it with a key, no prompt offers it.
+            EnterRoom(neighbour);
+            EnterRoom(chest_room);
+            chest = UnityEngine.Object.FindObjectOfType<GoldChestIndestructible>();
+            WalkTo(chest_room, tile => tile.VectorDistance(chest.Tile) < 2 && chest_room.GetTileType(tile) == TileType.FLOOR);
+            Headless.Frames(60);
+            popup = UnityEngine.Object.FindObjectOfType<PickupPopup>();
+            Assert.NotEqual(new Vector3(chest.Tile.x, 0, chest.Tile.y), popup.transform.position);
             Assert.Empty(exceptions);
         }
 
