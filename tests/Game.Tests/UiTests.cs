@@ -67,6 +67,19 @@ namespace Game.Tests
             return child.AddComponent<T>();
         }
 
+        /// <summary>
+        /// A settings dialog whose first page, the SettingsPage, is shown.
+        /// </summary>
+        private SettingsPage OpenSettingsPage()
+        {
+            Dialog dialog = CreateDialog("SettingsDialog");
+            SettingsPage page = CreateSettingsPage(dialog);
+            dialog.initialPage = page;
+            dialog.gameObject.SetActive(true);
+            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+            return page;
+        }
+
         private SettingsPage CreateSettingsPage(Dialog dialog)
         {
             SettingsPage page = CreatePage<SettingsPage>(dialog);
@@ -218,11 +231,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsPageSetsTheVolumesThroughAudioManagerAndSavesThem()
         {
-            Dialog dialog = CreateDialog("SettingsDialog");
-            SettingsPage page = CreateSettingsPage(dialog);
-            dialog.initialPage = page;
-            dialog.gameObject.SetActive(true);
-            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+            SettingsPage page = OpenSettingsPage();
             Assert.Equal(Settings.MusicVolume, page.music.value);
 
             page.music.value = 0.25f;
@@ -234,7 +243,7 @@ namespace Game.Tests
             Assert.Equal(Decibels(0.1f), MixerVolume(AudioChannelID.SFX), 3);
 
             page.back.onClick.Invoke();
-            Assert.True(Headless.FramesUntil(() => !dialog.gameObject.activeSelf, 200));
+            Assert.True(Headless.FramesUntil(() => !page.transform.parent.gameObject.activeSelf, 200));
 
             Session.OnStart();
             Assert.Equal(0.25f, Settings.MusicVolume);
@@ -439,11 +448,7 @@ namespace Game.Tests
         [Fact]
         public void MovingTheSfxSliderPlaysItsSampleOnTheSfxChannel()
         {
-            Dialog dialog = CreateDialog("SettingsDialog");
-            SettingsPage page = CreateSettingsPage(dialog);
-            dialog.initialPage = page;
-            dialog.gameObject.SetActive(true);
-            Assert.True(Headless.FramesUntil(() => page.gameObject.activeSelf, 200));
+            SettingsPage page = OpenSettingsPage();
             AudioManager.Instance.Play(AudioTrigger.MUSIC_MENU);
 
             page.sfx.value = 0.4f;
