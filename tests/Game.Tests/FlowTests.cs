@@ -297,9 +297,21 @@ namespace Game.Tests
             GameManager.Profile.BeginRun();
             GameManager.Instance.Initialize(GameType.Adventure, new AdventureManager());
             LevelInformation level_information = Resources.Load<GameObject>("Levels/LevelInformation").GetComponent<LevelInformation>();
+            FixSeeds(level_information);
             FileHelper.ItReadsFromResources = level_information.loadFromResources;
             LevelManager.Instance.Initialize(level_information.adventureLevelTable);
             GameManager.Instance.Start();
+        }
+
+        /// <summary>
+        /// The shipped levels take their seed from the clock; a fixed seed for each makes every run generate the same rooms.
+        /// </summary>
+        private static void FixSeeds(LevelInformation level_information)
+        {
+            for (int index = 0; index < level_information.adventureLevelTable.Length; index++)
+            {
+                level_information.adventureLevelTable[index].seed = index + 1;
+            }
         }
 
         /// <summary>
@@ -346,6 +358,7 @@ namespace Game.Tests
 
             GameObject menu_object = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Levels/LevelInformation"));
             menu_object.SetActive(false);
+            FixSeeds(menu_object.GetComponent<LevelInformation>());
             GameMenu menu = menu_object.AddComponent<GameMenu>();
             menu.gameTitle = new GameObject("Title");
             menu.pressStart = new GameObject("PressStart");
