@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UI.Dialog;
 using UnityEngine;
@@ -537,15 +538,21 @@ namespace Game.Tests
             SetPieceEditor view = CreateSetPieceEditor(out editor);
             // As the main menu leaves it: buildings are read from Resources.
             FileHelper.ItReadsFromResources = true;
+            // Every room but the secret ones shows its pillars, plays them (F5) and saves them.
+            Func<int> pillars = () => view.GetRoomInstance().MainGrid.TileTable.Count(tile => tile == TileType.INDESTRUCTIBLE);
             foreach (string file in Directory.GetFiles(Path.Combine(Headless.ResourcesPath, "Levels"), "*.json", SearchOption.AllDirectories))
             {
                 if (file.Contains(Path.DirectorySeparatorChar + "rooms" + Path.DirectorySeparatorChar))
                 {
                     ClickMenu("File", "Open");
                     ConfirmDialog(Path.GetDirectoryName(file), Path.GetFileName(file));
+                    int shown = pillars();
+                    Assert.True(shown > 0 || file.Contains("secret"), file);
                     ClickMenu("File", "Save As...");
                     ConfirmDialog(tempFolder, Path.GetFileName(file));
-                    Assert.True(File.Exists(Path.Combine(tempFolder, Path.GetFileName(file))), file);
+                    ClickMenu("File", "Open");
+                    ConfirmDialog(tempFolder, Path.GetFileName(file));
+                    Assert.Equal(shown, pillars());
                 }
             }
         }
