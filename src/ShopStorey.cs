@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -39,6 +40,9 @@ public class ShopStorey : Storey
 
     [NonSerialized]
     private Player customer;
+
+    [NonSerialized]
+    private bool itBlocksTheBomb;
 
     public ShopStorey()
     {
@@ -145,6 +149,13 @@ public class ShopStorey : Storey
             slot = -1;
         }
 
+        // The prompt takes the bomb key: the bomb is off while one stands, and back once none does.
+        if (itBlocksTheBomb != slot >= 0)
+        {
+            itBlocksTheBomb = slot >= 0;
+            player.TogglePlayerAction(Player.InputFlags.Bomb, !itBlocksTheBomb);
+        }
+
         if (slot == activeSlot)
         {
             return;
@@ -191,9 +202,11 @@ public class ShopStorey : Storey
     {
         Item item = stockTable[slot];
 
-        // The prompt destroys itself after this call.
+        // The prompt destroys itself after this call; the bomb key lays bombs again from the next frame.
         informationTable[slot] = null;
         activeSlot = -1;
+        itBlocksTheBomb = false;
+        GameManager.StartCoroutine(GiveTheBombBack(customer));
 
         // The item is handed over whole; the shown pickup is only for display.
         if (item == null || !item.Pickup(customer, null))
@@ -210,5 +223,12 @@ public class ShopStorey : Storey
             Object.Destroy(displayTable[slot].gameObject);
             displayTable[slot] = null;
         }
+    }
+
+    private static IEnumerator GiveTheBombBack(Player player)
+    {
+        yield return null;
+
+        player.TogglePlayerAction(Player.InputFlags.Bomb, true);
     }
 }
