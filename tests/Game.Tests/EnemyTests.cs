@@ -299,24 +299,16 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The boss room's health bar, as the AdventureUI holds it.
+        /// The Game scene around the room, as a boss plays in it: its AdventureUI (the HUD, the boss's health bar) and
+        /// the AdventureSceneManager, which starts the room and spawns the player, here put on the tile.
         /// </summary>
-        private static UIBossHealthBar CreateBossHealthBar()
+        private static Player StartGameScene(Room room, int x, int y)
         {
-            GameObject bar_object = new GameObject("BossHealthBar", typeof(RectTransform));
-            bar_object.SetActive(false);
-            UIBossHealthBar bar = bar_object.AddComponent<UIBossHealthBar>();
-            bar.fill = new GameObject("Fill", typeof(RectTransform)).GetComponent<RectTransform>();
-            bar.fillImage = bar.fill.gameObject.AddComponent<UnityEngine.UI.Image>();
-            bar.borderImage = new GameObject("Border").AddComponent<UnityEngine.UI.Image>();
-            bar.backgroundImage = new GameObject("Background").AddComponent<UnityEngine.UI.Image>();
-            bar.bossImage = new GameObject("Boss").AddComponent<UnityEngine.UI.Image>();
-            bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new SpriteResource()).ToArray();
-            bar.fillMode = ProgressBar.FillMode.SCALE;
-            bar.axis = Axis.HORIZONTAL;
-            bar.lerpSpeed = 10;
-            bar_object.SetActive(true);
-            return bar;
+            FlowTests.CreateGameScene();
+            Headless.Frame();
+            Player player = LevelManager.Instance.Player;
+            ((TileBehaviour)player).Initialize(room, new Point(x, y));
+            return player;
         }
 
         /// <summary>
@@ -327,11 +319,11 @@ namespace Game.Tests
         public void BossEvilGoat_WaitsForTheRoomStart_AndTheBossHealthBarFollowsItsHealth()
         {
             Room room = OpenRoom(10, 5);
-            UIBossHealthBar bar = CreateBossHealthBar();
+            Player player = StartGameScene(room, 7, 2);
+            UIBossHealthBar bar = Object.FindObjectOfType<UIBossHealthBar>();
             List<GameEventType> events = new List<GameEventType>();
             GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
 
-            Player player = SpawnPlayer(room, 7, 2);
             int health = Health(player);
             BossEvilGoat boss = SpawnEnemy<BossEvilGoat>(room, 2, 2);
             Headless.Frames(120);
@@ -339,6 +331,7 @@ namespace Game.Tests
             Assert.Equal(health, Health(player));
 
             GameManager.Instance.HandleGameEvent(GameEventType.ROOM_START, null);
+            FlowTests.SkipTheBossDialogue();
             Until(() => Health(player) < health, 300);
 
             Assert.True(boss.GetDamage(player, 3));
@@ -446,13 +439,14 @@ namespace Game.Tests
                 "#######x#",
                 "#.......#",
                 "#########");
-            UIBossHealthBar bar = CreateBossHealthBar();
+            Player player = StartGameScene(room, 6, 3);
+            UIBossHealthBar bar = Object.FindObjectOfType<UIBossHealthBar>();
             List<GameEventType> events = new List<GameEventType>();
             GameManager.Instance.GameEvent.AddListener((type, message) => events.Add(type));
-            Player player = SpawnPlayer(room, 6, 3);
             BossEvilGoat boss = SpawnEnemy<BossEvilGoat>(room, 1, 1);
             Headless.Frame();
             GameManager.Instance.HandleGameEvent(GameEventType.ROOM_START, null);
+            FlowTests.SkipTheBossDialogue();
 
             for (int health = boss.maxHealth - 1; health >= 0; health--)
             {

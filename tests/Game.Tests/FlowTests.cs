@@ -249,6 +249,8 @@ namespace Game.Tests
             boss_bar.backgroundImage = Child<Image>(boss_bar, "Background");
             boss_bar.bossImage = Child<Image>(boss_bar, "Boss");
             boss_bar.bossPortraits = Enumerable.Range(0, 7).Select(i => new Utility.Memory.SpriteResource()).ToArray();
+            boss_bar.axis = Axis.HORIZONTAL;
+            boss_bar.lerpSpeed = 10f;
             ui_object.SetActive(true);
         }
 
@@ -660,32 +662,14 @@ namespace Game.Tests
             animator.animationClips.Add(clip);
         }
 
-        /// <summary>
-        /// The boss room's BossDialogue, holding the evil goat's conversation on the shipped line terms.
-        /// </summary>
-        private static void CreateBossDialogue()
-        {
-            GameObject dialogue_object = new GameObject("BossDialogue", typeof(RectTransform));
-            dialogue_object.SetActive(false);
-            BossDialogue dialogue = dialogue_object.AddComponent<BossDialogue>();
-            dialogue.UIContainer = Part("Container", dialogue_object.transform);
-            dialogue.portraitContainers = new List<Image> { Child<Image>(dialogue, "Bombslinger"), Child<Image>(dialogue, "Boss") };
-            dialogue.bossFaces = new List<Sprite>(new Sprite[8]);
-            dialogue.textField1 = Child<Text>(dialogue, "Text1");
-            dialogue.textField2 = Child<Text>(dialogue, "Text2");
-            dialogue.continueButton1 = Prompt("Continue1", dialogue_object.transform);
-            dialogue.continueButton2 = Prompt("Continue2", dialogue_object.transform);
-            var line_table = Resources.LoadAll<Utility.Localization.I2ScriptableLocalizationTerm>("Dialogue/EvilGoat");
-            var conversation = new BossDialogueData.Conversation { startCharacter = BossDialogue.CHARACTER.EVILGOAT, lineTable = line_table };
-            dialogue.dialogueData = new[] { new BossDialogueData { boss = BossDialogue.CHARACTER.EVILGOAT, conversationTable = new[] { conversation } } };
-            dialogue_object.SetActive(true);
-        }
-
         [Fact]
         public void BossRoom_PlaysTheIntroAndTheDialogue_ThenTheFightStarts()
         {
             PlayToTheFirstRoom();
-            sceneBuilders["Game"] = () => { CreateGameScene(); CreateBossDialogue(); };
+            // The boss brings its dialogue: in a standard room nothing hides the HUD.
+            EnterRoom(LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Standard));
+            Headless.Frames(3);
+            Assert.True(UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().UIManager.playerDataUI.gameObject.activeSelf);
             Room boss_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.ItIsBossRoom);
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
             BossEvilGoat boss = null;
@@ -845,6 +829,7 @@ namespace Game.Tests
             events.Clear();
             UnityEngine.Object.FindObjectOfType<AdventureSceneManager>().ExitRoom(LevelManager.Instance.Player, boss_room);
             Until(() => events.Contains(GameEventType.ROOM_START), 600);
+            SkipTheBossDialogue();
             Enemy boss = UnityEngine.Object.FindObjectOfType<BossEvilGoat>();
             LevelExit horse = UnityEngine.Object.FindObjectOfType<LevelExit>();
             Point door = horse.Tile + Point.DIRECTION_LEFT;
@@ -859,6 +844,19 @@ namespace Game.Tests
             PickupPopup popup = UnityEngine.Object.FindObjectOfType<PickupPopup>();
             Until(() => popup.nameText.text == "Ride", 60);
             Tap(KeyCode.Space);
+        }
+
+        /// <summary>
+        /// Submits through the boss's conversation, line by line, until it is over and the fight begins.
+        /// </summary>
+        internal static void SkipTheBossDialogue()
+        {
+            BossDialogue dialogue = UnityEngine.Object.FindObjectOfType<BossDialogue>();
+            for (int tap = 0; dialogue != null && tap < 150; tap++)
+            {
+                Tap(KeyCode.Return);
+            }
+            Assert.True(Headless.FramesUntil(() => dialogue == null && LevelManager.Instance.Player.enabled, 10));
         }
 
         private static readonly Dictionary<Point, KeyCode> STEP = new Dictionary<Point, KeyCode>
@@ -1045,6 +1043,19 @@ namespace Game.Tests
             Assert.Equal(3, storey.StockTable.Count(item => item != null));
             Assert.Equal(TileType.DOOR_OPEN, shop_room.GetTileType(11, 8));
             Assert.Equal(TileType.PICKUP_SPAWN, shop_room.GetTileType(9, 11));
+
+            // At the counter the bomb key buys the item in front and lays no bomb; a step back, it lays one.
+            WalkTo(shop_room, tile => tile == new Point(11, 7));
+            Follow(new[] { new Point(11, 8), new Point(11, 9), new Point(11, 10) });
+            AdventureData.Instance.Gold.Value = 1000;
+            Until(() => UnityEngine.Object.FindObjectOfType<ShopItemInformation>() != null, 60);
+            Tap(KeyCode.Space);
+            Headless.Frames(3);
+            Assert.Null(storey.StockTable[1]);
+            Assert.Empty(Bomb.BombTable);
+            Follow(new[] { new Point(11, 9) });
+            Tap(KeyCode.Space);
+            Assert.Single(Bomb.BombTable);
             Assert.Empty(exceptions);
         }
 
