@@ -24,8 +24,9 @@ public class HealthRestore : Item
             if (pickup != null)
             {
                 pickup.Dispose();
-                return true;
             }
+
+            return true;
         }
 
         return false;

@@ -1036,7 +1036,14 @@ namespace Game.Tests
         {
             PlayToTheFirstRoom();
             Room shop_room = LevelManager.Instance.CurrentLevel.RoomTable.First(room => room.Type == RoomType.Building);
+            // The stock is drawn at random: from this seed the bronze slot draws the heart.
+            UnityEngine.Random.InitState(18);
             EnterRoom(shop_room);
+            Player player = LevelManager.Instance.Player;
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(player, 1000);
+            }
 
             Shop shop = Assert.IsType<Shop>(Assert.Single(shop_room.buildingTable));
             ShopStorey storey = Assert.IsType<ShopStorey>(Assert.Single(shop.StoreyTable));
@@ -1048,12 +1055,35 @@ namespace Game.Tests
             WalkTo(shop_room, tile => tile == new Point(11, 7));
             Follow(new[] { new Point(11, 8), new Point(11, 9), new Point(11, 10) });
             AdventureData.Instance.Gold.Value = 1000;
-            Until(() => UnityEngine.Object.FindObjectOfType<ShopItemInformation>() != null, 60);
-            Tap(KeyCode.Space);
-            Headless.Frames(3);
+            void BuyInFront()
+            {
+                Until(() => UnityEngine.Object.FindObjectOfType<ShopItemInformation>() != null, 60);
+                Tap(KeyCode.Space);
+                Headless.Frames(3);
+                Assert.Null(UnityEngine.Object.FindObjectOfType<ShopItemInformation>());
+            }
+            BuyInFront();
             Assert.Null(storey.StockTable[1]);
             Assert.Empty(Bomb.BombTable);
-            Follow(new[] { new Point(11, 9) });
+
+            // The heart is refused at full health, for nothing; hurt, the player pays its price for a health point and it leaves.
+            Item heart = storey.StockTable[0];
+            Assert.Equal(ItemType.HEALTH_RESTORE, heart.Type);
+            HealthProperty health = player.Data.HealthProperties;
+            health.Health.Value = health.HealthMaximum.Value;
+            int gold = AdventureData.Instance.Gold.Value;
+            Follow(new[] { new Point(10, 10), new Point(9, 10) });
+            BuyInFront();
+            Assert.Same(heart, storey.StockTable[0]);
+            Assert.Equal(gold, AdventureData.Instance.Gold.Value);
+            health.Health.Value--;
+            Follow(new[] { new Point(9, 9), new Point(9, 10) });
+            BuyInFront();
+            Assert.True(health.HasFullHealth);
+            Assert.Equal(gold - heart.GetPrice(null), AdventureData.Instance.Gold.Value);
+            Assert.Null(storey.StockTable[0]);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Pickup>(), pickup => pickup.item == heart);
+            Follow(new[] { new Point(9, 9) });
             Tap(KeyCode.Space);
             Assert.Single(Bomb.BombTable);
             Assert.Empty(exceptions);
