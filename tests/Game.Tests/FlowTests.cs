@@ -687,6 +687,7 @@ namespace Game.Tests
             Until(() => dialogue.textField2.text == "B", 300);
             Assert.Equal(new[] { GameEventType.ROOM_START }, events);
             Assert.True(dialogue.UIContainer.activeSelf);
+            Assert.NotNull(dialogue.UIContainer.GetComponentInParent<Canvas>());
             Assert.False(scene_manager.UIManager.playerDataUI.gameObject.activeSelf);
             Tap(KeyCode.Return);
             Headless.Frames(6);
