@@ -730,10 +730,7 @@ namespace Game.Tests
                 Assert.Equal(count(shaman_room, SpawnableType.TOMAHAWKNATIVE), UnityEngine.Object.FindObjectsOfType<TomahawkNative>().Length);
                 Assert.Equal(count(shaman_room, SpawnableType.SHAMANTHUNDER), UnityEngine.Object.FindObjectsOfType<ShamanThunder>().Length);
                 Until(() => UnityEngine.Object.FindObjectOfType<Thunder>() != null, 900);
-                foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
-                {
-                    enemy.GetDamage(LevelManager.Instance.Player, 1000);
-                }
+                KillTheRoomsEnemies();
             }
             DemoEndScreen screen = null;
             sceneBuilders["DemoEndScreen"] = () =>
@@ -941,6 +938,17 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The player deals every enemy of the room a deadly hit.
+        /// </summary>
+        private static void KillTheRoomsEnemies()
+        {
+            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
+            {
+                enemy.GetDamage(LevelManager.Instance.Player, 1000);
+            }
+        }
+
+        /// <summary>
         /// Leaves the current room for room, as its exit does, and waits until room is loaded.
         /// </summary>
         private void EnterRoom(Room room)
@@ -974,11 +982,7 @@ namespace Game.Tests
             Headless.Release(inward);
 
             // The last enemy's death opens them.
-            Player player = LevelManager.Instance.Player;
-            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
-            {
-                enemy.GetDamage(player, 1000);
-            }
+            KillTheRoomsEnemies();
             Until(() => entrances.All(entrance => entrance.IsOpen), 600);
             Assert.Empty(exceptions);
         }
@@ -1040,11 +1044,7 @@ namespace Game.Tests
             // The stock is drawn at random: from this seed the bronze slot draws the heart.
             UnityEngine.Random.InitState(18);
             EnterRoom(shop_room);
-            Player player = LevelManager.Instance.Player;
-            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
-            {
-                enemy.GetDamage(player, 1000);
-            }
+            KillTheRoomsEnemies();
 
             Shop shop = Assert.IsType<Shop>(Assert.Single(shop_room.buildingTable));
             ShopStorey storey = Assert.IsType<ShopStorey>(Assert.Single(shop.StoreyTable));
@@ -1070,7 +1070,7 @@ namespace Game.Tests
             // The heart is refused at full health, for nothing; hurt, the player pays its price for a health point and it leaves.
             Item heart = storey.StockTable[0];
             Assert.Equal(ItemType.HEALTH_RESTORE, heart.Type);
-            HealthProperty health = player.Data.HealthProperties;
+            HealthProperty health = LevelManager.Instance.Player.Data.HealthProperties;
             health.Health.Value = health.HealthMaximum.Value;
             int gold = AdventureData.Instance.Gold.Value;
             Follow(new[] { new Point(10, 10), new Point(9, 10) });
@@ -1102,11 +1102,7 @@ namespace Game.Tests
             }
             RoomBossDoor door = UnityEngine.Object.FindObjectOfType<RoomBossDoor>();
             Assert.NotNull(door);
-            Player player = LevelManager.Instance.Player;
-            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
-            {
-                enemy.GetDamage(player, 1000);
-            }
+            KillTheRoomsEnemies();
             Until(() => room_before.MainGrid.GetTileType(door.Tile.x, door.Tile.y) == TileType.DOOR_OPEN, 600);
             Assert.Empty(exceptions);
         }
@@ -1169,10 +1165,7 @@ namespace Game.Tests
             }
             EnterRoom(chest_room);
             Player player = LevelManager.Instance.Player;
-            foreach (Enemy enemy in LevelManager.Instance.RegisteredEnemyTable.ToList())
-            {
-                enemy.GetDamage(player, 1000);
-            }
+            KillTheRoomsEnemies();
             Until(() => LevelManager.Instance.RegisteredEnemyTable.Count == 0, 600);
 
             // With a key (as an enemy drops one) the player walks to the nearest floor beside the chest; its prompt takes the bomb key.
