@@ -223,6 +223,7 @@ public class AdventureSceneManager : SceneManagerBase
     {
         base.OnDestroy();
         LevelManager.Instance.RoomClearedEvent.RemoveListener(OnRoomCleared);
+        GameManager.Instance.GameEvent.RemoveListener(OnGameEvent);
     }
 
     /// <summary>
@@ -425,7 +426,8 @@ public class AdventureSceneManager : SceneManagerBase
     /// <param name="player">The player that died.</param>
 	public void HandlePlayerDeath(Player player)
     {
-        Player living_player = null;
+        // In single player the player who died is handed on, as the PLAYER_DEATH event does.
+        Player living_player = GameManager.Instance.IsMultiplayer ? null : player;
 
         // In multiplayer the game is over only when at most one player is alive. With none alive,
         // living_player stays null.
