@@ -76,7 +76,7 @@ public class AreaGenerator {
 		result = new Area(width, height);
 
 		if(this.ContainsShop) {
-			if(width < 7 || width < 5) {
+			if(width < 7 || height < 5) {
 				Debug.Log("Area to small to be able to contain shop!");
 			} else {
 				// A fixed 7×5 shop offset (5,5) inside the room. It covers room-relative columns
