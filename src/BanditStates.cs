@@ -82,7 +82,7 @@ public class BanditShoot : EnemyState<Bandit>
 		// The direction is fixed on entry. Later player movement does not re-aim the shot.
 		this.shootDirection= Context.GetTileDirectionOnSameLane(Context.Player.Tile);
 
-		if (Context.GetTileType(Context.Player.Tile, false)==TileType.BUILDING) { ChangeState(new BanditRoam()); }
+		if (Context.GetTileType(Context.Player.Tile, false)==TileType.BUILDING) { ChangeState(new BanditRoam()); return; }
 
 		// Snaps to the tile centre at ground height so the shot runs along the lane.
 		if (Context.CheckIfShouldAlign(shootDirection)) { Context.transform.position= new Vector3(Context.Tile.x, 0, Context.Tile.y); }
