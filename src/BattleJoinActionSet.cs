@@ -57,7 +57,7 @@ public class BattleJoinActionSet : InControl.PlayerActionSet {
 
 		// An empty slot takes any attached device. Otherwise the device matches by GUID, or by
 		// Unity joystick id once the old device has gone.
-		if ( AttachDeviceInternal( input_device ) || ReattachDeviceInternal( input_device ))
+		if ( AttachDeviceInternal( input_device ) || ( Device != null && ReattachDeviceInternal( input_device )))
 		{
 			if ( invoke_onDeviceAttached )
 			{
