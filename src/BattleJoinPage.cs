@@ -124,7 +124,7 @@ public class BattleJoinPage : DialogPage
 
     private void OnPlayerCancel(BattleJoinPlayer player)
     {
-        UpdatePersistentButtons(false);
+        UpdatePersistentButtons(GetJoinedPlayerCount() > 0);
 
         player.onSubmit.RemoveListener(OnSubmit);
         AudioManager.Instance.Play(AudioTrigger.UI_CANCEL);
