@@ -238,7 +238,7 @@ public abstract class BattleManager : IGameManager, ILocalizationParamsManager
         int random_radius = 3;
 
         // Build item list
-        List<Item> item_list = player.Data.PickupList;
+        List<Item> item_list = new List<Item>(player.Data.PickupList);
         // Drop tiles come from a radius-3 square around the player's spawn tile.
         TileType[,] tile_array = player.Room.GetTileNeighborhood(player.spawnTile.x, player.spawnTile.y, random_radius);
         List<Point> floor_tile_table = GetFloorTiles(tile_array, random_radius, player);
@@ -433,13 +433,17 @@ public abstract class BattleManager : IGameManager, ILocalizationParamsManager
         while (true)
         {
             yield return null;
+            bool waiting = false;
             foreach (Explosive explosive in Explosive.ExplosiveTable)
             {
                 if (explosive.HasDetonated)
                 {
-                    continue;
+                    waiting = true;
+                    break;
                 }
             }
+            if (waiting)
+                continue;
             break;
         }
 
