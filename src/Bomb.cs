@@ -410,7 +410,7 @@ public class Bomb : Explosive, IBomb, IWeapon
 		switch (pushType)
 		{
 		case PushType.Bomberman:
-			fuse.Resume();
+			bombDetonationTechnique.Resume();
 
 			break;
 
