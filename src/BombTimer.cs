@@ -38,7 +38,7 @@ public class BombTimer : BombDetonationTechnique
 
 		while (ticks_till_boom > 0)
 		{
-			if (isInterrupted)
+			while (isInterrupted)
 			{
 				yield return null;
 			}
