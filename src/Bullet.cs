@@ -400,6 +400,7 @@ public class Bullet : RoomBehaviour, IWeapon
 	protected override void OnDestroy()
 	{
 		BulletTable.Remove(this);
+		GameManager.Instance.GameEvent.RemoveListener(OnGameEvent);
 
 		base.OnDestroy();
 	}
