@@ -125,7 +125,10 @@ public class Bullet360 : MonoBehaviour
 				// This bullet
 				ob.Add(gameObject);
 
-				Owner.SendMessage("OnBulletHit", ob, SendMessageOptions.DontRequireReceiver);
+				if (Owner != null)
+				{
+					Owner.SendMessage("OnBulletHit", ob, SendMessageOptions.DontRequireReceiver);
+				}
 				DestroyBullet();
 			}
 
