@@ -96,7 +96,8 @@ public class BulletPlayerCollisionOnly : MonoBehaviour {
 
 			// The owner gets [hit object, this bullet] for every non-owner, non-bullet contact,
 			// but the bullet despawns only on Enemy or Player tags.
-			Owner.SendMessage("OnBulletHit", ob, SendMessageOptions.DontRequireReceiver);
+			if (Owner != null)
+				Owner.SendMessage("OnBulletHit", ob, SendMessageOptions.DontRequireReceiver);
 			if (collider.gameObject.tag == "Enemy" || 
 			    collider.gameObject.tag == "Player")
 			{
