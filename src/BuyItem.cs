@@ -38,6 +38,11 @@ public class BuyItem : MonoBehaviour, IPausable
     /// </summary>
     private void Update()
     {
+        if (this.Item == null)
+        {
+            return;
+        }
+
         this.forceInactive = false;
 
         switch (this.Item.Type)
