@@ -381,10 +381,12 @@ public class CameraTracking : MonoBehaviour {
 		foreach (Camera c in cameraTable){
 			c.fieldOfView = field_of_view;
 		}
+		Vector3 ground_position = this.transform.position;
+		ground_position.z -= zOffset;
 		xRotation = x_rotation;
 		yOffset = y_offset;
 		zOffset = z_offset;
-		SetCameraPosition(this.transform.position);
+		SetCameraPosition(ground_position);
 		CameraBillboard.SetLookAtTarget(this.transform);
 	}
 
