@@ -263,7 +263,7 @@ public class Chain
 		}
 
 
-		if (hitTable.Count < 2 && hitWeaponTable.Count < 2)
+		if ((hitTable.Count < 2 && hitWeaponTable.Count < 2) || hitTable.Count == 0)
 		{
 			return;
 		}
@@ -362,6 +362,7 @@ public class Chain
 
 		var settings = 
 		(GameManager.Instance.GameTypeManager as BattleManager).Settings;
+		var credited_victims = new HashSet<Player>();
 		switch (settings.gameType)
 		{
 		case BattleMode.DeathMatch:
@@ -375,7 +376,7 @@ public class Chain
 			foreach (var hit in hitTable)
 			{
 				var player = hit.victim as Player;
-				if (player == null || player.IsAlive)
+				if (player == null || player.IsAlive || !credited_victims.Add(player))
 				{
 					continue;
 				}
@@ -392,7 +393,7 @@ public class Chain
 			foreach (var hit in hitTable)
 			{
 				var player = hit.victim as Player;
-				if (player == null || player.IsAlive)
+				if (player == null || player.IsAlive || !credited_victims.Add(player))
 				{
 					continue;
 				}
