@@ -16,7 +16,7 @@ public class ChanceProperty : CappedProperty
 
 		// Random.Range(0, 100) yields 0..99. Example: value 3 and luck 5 give threshold 35, so 36
 		// of 100 rolls pass.
-		int threshold= this.value*10 + data.Luck.Value;
+		int threshold= this.value*10 + (data != null ? data.Luck.Value : 0);
 		if (threshold>= UnityEngine.Random.Range(0, 100))
 		{ 
 			return true; 
