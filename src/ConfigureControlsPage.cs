@@ -140,6 +140,7 @@ public class ConfigureControlsPage : DialogPage
 		// one key.
 		GALNOTIA.Session.Settings.BombKey = bombField.SelectedKeyTable[0].Key;
 		GALNOTIA.Session.Settings.SpecialKey = specialField.SelectedKeyTable[0].Key;
+		GALNOTIA.Session.Settings.AbilityKey = abilityField.SelectedKeyTable[0].Key;
 		GALNOTIA.Session.Settings.ConsumableKey = consumableField.SelectedKeyTable[0].Key;
 		GALNOTIA.Session.Settings.TimerKeys = GetKeyTable(timerField.SelectedKeyTable);
 		GALNOTIA.Session.Settings.Save();
