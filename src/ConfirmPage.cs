@@ -19,6 +19,8 @@ public class ConfirmPage : DialogPage
 	protected override void OnDisable()
 	{
 		base.OnDisable();
+		btnCancel.onClick.RemoveListener(OnCancel);
+		btnSubmit.onClick.RemoveListener(OnSubmit);
 	}
 	public void Initialize(ILocalizationTerm message_term, ILocalizationTerm submit_term, ILocalizationTerm cancel_term)
 	{
