@@ -192,7 +192,8 @@ public class Destructible : TileGridBehaviour
         AddDebris(Tile);
 
         // Unsubscribing keeps a bomb during the destroy animation from replaying a shake.
-        LevelManager.Instance.TileEvent.RemoveListener(HandleTileEvent);
+        if (LevelManager.Instance.TileEvent != null)
+            LevelManager.Instance.TileEvent.RemoveListener(HandleTileEvent);
 
         ParticleSystem[] particle_system = GetComponentsInChildren<ParticleSystem>();
 
