@@ -7,7 +7,7 @@ public static class Easing
     public static float EaseIn(float value)
     {
         value = Mathf.Max(0, Mathf.Min(value, 1));
-        return Mathf.Sin(Mathf.PI + HALF_PI + HALF_PI * value);
+        return Mathf.Sin(Mathf.PI + HALF_PI + HALF_PI * value) + 1;
     }
     /// <summary>
     /// The input is clamped to 0..1. The curve is a quarter sine that starts fast and slows down,
