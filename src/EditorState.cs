@@ -54,10 +54,10 @@ public class EditorState : ICustomSerializer {
     // ICustomSerializer Methods
     ///////////////////////////////////////////////
     public void SerializeField(FieldInfo field_info, JSONWriter writer) {
-        StateValue[] value_array = new StateValue[stateValueTable.Count];
+        StateValue[] value_array = new StateValue[stateValueTable == null ? 0 : stateValueTable.Count];
         int          index       = 0;
 
-        foreach(var entry in stateValueTable) {
+        foreach(var entry in stateValueTable ?? new Dictionary<String, object>()) {
             value_array[index].id    = entry.Key;
             value_array[index].value = entry.Value;
             ++index;
