@@ -1244,7 +1244,9 @@ public abstract class Enemy : RoomBehaviour {
 			direction.Normalize();
 			// Visibility is tested up to the tile before the bomb, because IsPathTraversable also
 			// checks the end tile and a BOMB tile is never traversable.
-			return MovementDirection == direction && IsVisible(bomb.Tile - MovementDirection, MovementDirection, this.viewRange);
+			if (MovementDirection == direction && IsVisible(bomb.Tile - MovementDirection, MovementDirection, this.viewRange)) {
+				return true;
+			}
 		}
 		return false;
 	}
@@ -1258,8 +1260,8 @@ public abstract class Enemy : RoomBehaviour {
 			
 			direction = bomb.Tile - Tile;
 			direction.Normalize();
-			if (IsOnSameLane(bomb.Tile, this.viewRange)) {
-				return IsVisible(bomb.Tile - MovementDirection, MovementDirection, this.viewRange);
+			if (IsOnSameLane(bomb.Tile, this.viewRange) && IsVisible(bomb.Tile - direction, direction, this.viewRange)) {
+				return true;
 			}
 		}
 		return false;
