@@ -95,6 +95,9 @@ public class EnemySpawnEditor : EditorView {
         // The file must hold a RoomSetPiece; the as-cast yields null for any other RoomTechnique.
         JSONSerializableBase<RoomTechnique> serializableSetPiece = reader.Deserialize<JSONSerializableBase<RoomTechnique>>(File.ReadAllText(System.IO.Path.GetFullPath(path)));
         this.setPiece = (serializableSetPiece.Instance as RoomSetPiece);
+        if(this.setPiece == null) {
+            return;
+        }
         // There is no clear here because the room was just loaded and was never generated.
         this.VisualizeRoom(this.setPiece.Room, false);
         this.roomLoaded = true;
@@ -262,9 +265,13 @@ public class EnemySpawnEditor : EditorView {
         if(this.proxyTable == null) {
             this.proxyTable = new Dictionary<Point, GameObject>();
         }
-        // Keyed by tile, so only the first marker placed on a tile is recorded.
+        // Keyed by tile, so only the first marker placed on a tile is recorded; later ones are
+        // parented to it so they are destroyed with it.
         if(!this.proxyTable.ContainsKey(tile)) {
             this.proxyTable.Add(tile, proxy);
+        }
+        else {
+            proxy.transform.SetParent(this.proxyTable[tile].transform, true);
         }
     }
 
