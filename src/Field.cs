@@ -34,5 +34,6 @@ public class Field : MonoBehaviour
     public void Set(Sprite icon, string text)
     {
         this.Icon = icon;
+        this.Text = text;
     }
 }
