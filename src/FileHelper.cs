@@ -32,7 +32,8 @@ public class FileHelper
             return Path.GetDirectoryName(path) + Path.DirectorySeparatorChar +
                 Path.GetFileNameWithoutExtension(path);
         } else {
-            if (path.StartsWith("Data" + Path.DirectorySeparatorChar)) {
+            if (path.StartsWith("Data" + Path.DirectorySeparatorChar, System.StringComparison.OrdinalIgnoreCase) ||
+                path.StartsWith("Data" + Path.AltDirectorySeparatorChar, System.StringComparison.OrdinalIgnoreCase)) {
                 return path;
             } else {
                 return FileHelper.ConcatenatePath("Data", path);
@@ -86,9 +87,13 @@ public class FileHelper
             throw new System.NotSupportedException();
         }
 
-        var json = ReadJSON(path);
-        // Puts back the mode that was set before this call.
-        FileHelper.ItReadsFromResources = it_previously_read_from_resources;
+        string json;
+        try {
+            json = ReadJSON(path);
+        } finally {
+            // Puts back the mode that was set before this call.
+            FileHelper.ItReadsFromResources = it_previously_read_from_resources;
+        }
 
         return json;
     }
