@@ -33,6 +33,8 @@ namespace GALNOTIA.Session
 			}
 
 			IsInitialized = true;
+
+			initialize_callback?.Invoke();
 		}
 
 		/// <summary>
