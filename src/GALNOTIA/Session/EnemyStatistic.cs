@@ -32,12 +32,19 @@ namespace GALNOTIA.Session
 		private List<WeaponStatistic> weaponStatisticTable;
 
 		/// <summary>
-		/// Leaves IsInitialized false and does not create the tables. They are built on the first
+		/// Sets IsInitialized and does not create the tables. They are built on the first
 		/// recorded defeat, and every reader treats a missing table as zero.
 		/// </summary>
 		public void Initialize( IUser player, UnityAction initialize_callback )
 		{
 			this.player = player;
+
+			IsInitialized = true;
+
+			if ( initialize_callback != null )
+			{
+				initialize_callback();
+			}
 		}
 
 		public void ProcessEnemyEvent( EnemyEvent enemy_event )
