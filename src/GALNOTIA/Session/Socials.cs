@@ -455,8 +455,9 @@ namespace GALNOTIA.Session
 
         public static void RestoreDefaultKeys()
         {
-            // This does not set isDirty, so Save writes nothing unless something else changed.
+            // This sets isDirty, so Save writes the restored bindings.
             instance.i_RestoreDefaultKeys();
+            isDirty = true;
         }
 
         private static bool KeyArrayHasNewValues(Key[] current, Key[] update)
