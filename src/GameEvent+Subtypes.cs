@@ -295,6 +295,7 @@ public class PropertyEvent : GameEvent
 	public PropertyEvent(PropertyType property_type, int before_value,  int after_value) : base((before_value < after_value) ? GameEventType.PROPERTY_INCREASE : GameEventType.PROPERTY_DECREASE )
 	{
 		PropertyType = property_type;
+		SetPlatformFlags(Type);
 		
 		Before = before_value;
 		After = after_value;
