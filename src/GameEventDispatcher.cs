@@ -28,8 +28,14 @@ public class GameEventDispatcher : UnityEvent<GameEvent>
 		else
 		{
 			isDispatching = true;
-			Invoke(game_event);
-			isDispatching = false;
+			try
+			{
+				Invoke(game_event);
+			}
+			finally
+			{
+				isDispatching = false;
+			}
 
 			if ((queue != null) && (0 < queue.Count))
 			{
