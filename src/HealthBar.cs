@@ -94,7 +94,7 @@ public class HealthBar : MonoBehaviour
         int index = slotTable.Count - 1;
         HealthBarSlot slot = slotTable[index];
         slotTable.RemoveAt(index);
-        filledSlotCount--; //This is to avoid unwanted changes on heartslots.
+        filledSlotCount = Mathf.Min(filledSlotCount, slotTable.Count); //This is to avoid unwanted changes on heartslots.
         GameObject.Destroy(slot.gameObject);
     }
 
