@@ -32,6 +32,7 @@ public class HealthProperty : PropertyGroup
 
 	public override bool IncreaseValue(PropertyType property_type, int amount)
 	{
+		if (property_type==PropertyType.HEALTH && this.playerIsZombie) { return false; }
 		bool property_has_changed= base.IncreaseValue(property_type, amount);
 
 		if (property_has_changed)
@@ -39,7 +40,6 @@ public class HealthProperty : PropertyGroup
 			// Raising the maximum by any amount adds exactly one health point. Example: 3/5 with
 			// +2 maximum gives 4/7.
 			if (property_type==PropertyType.HEALTH_MAXIMUM) { this.Health.Value++; }
-			else if (property_type==PropertyType.HEALTH && this.playerIsZombie) { return false; }
 		}
 
 		return property_has_changed;
