@@ -19,6 +19,7 @@ public class InControlButton : MonoBehaviour
     [SerializeField] ScriptableLocalizationTermBase defaultLocalizationTerm;
 
     [System.NonSerialized] IEnumerator waitForClickRoutine;
+    [System.NonSerialized] IEnumerator enableRoutine;
     [System.NonSerialized] bool isEnabled;
 
     [System.NonSerialized] float buttonWidth;
@@ -87,7 +88,8 @@ public class InControlButton : MonoBehaviour
         SetButtonAndLabel(player_action, label_term);
 
         if (isAnimated) {
-            StartCoroutine(EnableRoutine(player_action, on_click_listener));
+            enableRoutine = EnableRoutine(player_action, on_click_listener);
+            StartCoroutine(enableRoutine);
         }
         else
         {
@@ -105,6 +107,12 @@ public class InControlButton : MonoBehaviour
         }
 
         StopWaitForClickRoutine ();
+        if (enableRoutine != null) {
+            StopCoroutine (enableRoutine);
+            enableRoutine = null;
+            if (buttonAnimator != null)
+                buttonAnimator.enabled = true;
+        }
         RemoveAllListeners ();
 
         // playerAction is set only for default action set actions, which are the only case where
