@@ -73,7 +73,10 @@ public abstract class IngameUI : MonoBehaviour, IPausable, IPlatformPausable
 
 	private void OnDisable()
 	{
-		IngameUI.Instance = null;
+		if (IngameUI.Instance == this)
+		{
+			IngameUI.Instance = null;
+		}
 	}
 
 	protected virtual void OnDestroy()
