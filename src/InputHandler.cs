@@ -105,7 +105,7 @@ public class InputHandler : Selectable, ISubmitHandler, IEventSystemHandler
 		if (this.itIsWaitingForInput)
 		{
 			this.itIsWaitingForInput = false;
-			EventSystem.current.sendNavigationEvents = false;
+			EventSystem.current.sendNavigationEvents = true;
 		}
 	}
 
@@ -142,6 +142,7 @@ public class InputHandler : Selectable, ISubmitHandler, IEventSystemHandler
 						// Navigation is switched back on a frame later, so this frame's key press
 						// is not also read as navigation.
 						base.StartCoroutine(this.ReactivateNavigationEvents());
+						return;
 					}
 					else
 					{
