@@ -45,16 +45,22 @@ public class IntermissionScreen : MonoBehaviour
         loadingLevel.Execute();
         // LevelInfo is read only after Execute has been called on the job.
         levelInfo = loadingLevel.LevelInfo;
-        StartCoroutine(Initialize());
+        Coroutine initialize = StartCoroutine(Initialize());
 
         if (loadingLevel == null || loadingLevel.IsCompleted)
         {
-            OnLoadLevelCompleted(null);
+            StartCoroutine(CompleteAfterInitialize(initialize));
         }
         else
         {
             loadingLevel.OnCompleted.AddListener(OnLoadLevelCompleted);
         }
+    }
+
+    private IEnumerator CompleteAfterInitialize(Coroutine initialize)
+    {
+        yield return initialize;
+        OnLoadLevelCompleted(loadingLevel);
     }
 
     private IEnumerator Initialize()
