@@ -117,7 +117,7 @@ public abstract class Item : ScriptableObject
     /// </summary>
     public virtual ItemRarity GetItemRarity(Player player)
     {
-        if (IsUnlocked == false)
+        if (IsUnlocked == false || isUnlocked == false)
         {
             return ItemRarity.NONE;
         }
