@@ -116,7 +116,13 @@ public class ItemList : ScriptableObject
 
         for (int item_index = 0; item_index < count; item_index++)
         {
-            items.Add(GetRandomItem(player_data, item_rarity_ratio, null));
+            isDirty = false;
+            Item item = GetRandomItem(player_data, item_rarity_ratio, excluded_item_table);
+            if (item == null)
+            {
+                break;
+            }
+            items.Add(item);
         }
 
         return items;
