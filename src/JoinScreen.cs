@@ -89,9 +89,13 @@ public class JoinScreen : MonoBehaviour
             if (Device == input_device)
             {
                 playerImage.color = new Color(0, 0, 0, 1);
+                bool was_submitted = isSubmitted;
                 isSubmitted = false;
                 isDetached = true;
-                onCancel.Invoke();
+                if (was_submitted)
+                {
+                    onCancel.Invoke();
+                }
             }
         }
 
@@ -101,7 +105,7 @@ public class JoinScreen : MonoBehaviour
         /// </summary>
         public bool ReattachDevice(InputDevice input_device)
         {
-            if (!Device.IsAttached)
+            if (Device != null && !Device.IsAttached)
             {
                 UnityInputDevice old_device = Device as UnityInputDevice;
                 UnityInputDevice new_device = input_device as UnityInputDevice;
@@ -125,7 +129,7 @@ public class JoinScreen : MonoBehaviour
         /// </summary>
         public bool AttachDevice(InputDevice input_device)
         {
-            if (!Device.IsAttached)
+            if (Device != null && !Device.IsAttached)
             {
                 Device = input_device;
                 playerImage.color = new Color(0, 0, 0, 1);
@@ -319,6 +323,7 @@ public class JoinScreen : MonoBehaviour
 
     private void ExitJoinScreen()
     {
+        InputManager.OnDeviceAttached -= OnDeviceAttached;
         gameObject.SetActive(false);
     }
 }
