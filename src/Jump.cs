@@ -59,14 +59,15 @@ public class Jump : ActiveItem
         float duration = Vector3.Distance(startPosition, targetPosition) / this.jumpSpeed;
         float time = 0;
 
-        // Lerp clamps its factor at 1, so the loop ends exactly on the target once time reaches
-        // the duration.
-        while (Vector3.Distance(player.transform.position, targetPosition) > 0)
+        // Lerp clamps its factor at 1; the loop ends once time reaches the duration and the
+        // position is then set to the target.
+        while (time < duration)
         {
             yield return null;
             time += Time.deltaTime;
             player.transform.position = Vector3.Lerp(startPosition, targetPosition, time / duration);
         }
+        player.transform.position = targetPosition;
 
         // Waits for the current animation's length minus half a second before handing control
         // back.
