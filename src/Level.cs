@@ -185,16 +185,15 @@ public class Level : ICustomSerializer
         {
             // An intro room takes precedence as the first room; otherwise the first entry of
             // roomTable is used.
+            FirstRoom = roomTable[0];
             foreach(Room room in roomTable)
             {
                 if(room.ItIsIntro)
                 {
                     FirstRoom = room;
-                    return;
+                    break;
                 }
             }
-
-            FirstRoom = roomTable[0];
         }
 
         itIsInitialized = true;
