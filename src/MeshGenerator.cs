@@ -29,7 +29,7 @@ public class MeshGenerator : MonoBehaviour
 	{
 		Mesh mesh = new Mesh();
 
-		InitiNewMesh(mesh_size, mesh_origin);
+		InitiNewMesh(mesh_size, Vector2.zero);
 
 		game_object.transform.position = mesh_origin;
 		game_object.AddComponent<MeshFilter>();
