@@ -20,10 +20,14 @@ public static class ParticleSystemHelper {
     /// </summary>
     public static void SetEmissionRate(ParticleSystem particle_system, float emission_rate) {
         var emission_module = particle_system.emission;
-        // rateOverTime returns a copy, which must be written back. Only the lower constant is set
-        // here.
+        // rateOverTime returns a copy, which must be written back. In single-constant mode the
+        // constant is set; otherwise only the lower constant is set here.
         var rate = emission_module.rateOverTime;
-        rate.constantMin = emission_rate;
+        if (rate.mode == ParticleSystemCurveMode.Constant) {
+            rate.constant = emission_rate;
+        } else {
+            rate.constantMin = emission_rate;
+        }
         emission_module.rateOverTime = rate;
     }
 
@@ -33,8 +37,13 @@ public static class ParticleSystemHelper {
     public static void ModifyEmissionRate(ParticleSystem particle_system, float emission_rate_modification) {
         var emission_module = particle_system.emission;
         var rate = emission_module.rateOverTime;
-        // Adds to the current lower constant; nothing stops the result going negative.
-        rate.constantMin += emission_rate_modification;
+        // Adds to the current constant (the lower one outside single-constant mode); nothing stops
+        // the result going negative.
+        if (rate.mode == ParticleSystemCurveMode.Constant) {
+            rate.constant += emission_rate_modification;
+        } else {
+            rate.constantMin += emission_rate_modification;
+        }
         emission_module.rateOverTime = rate;
     }
 }

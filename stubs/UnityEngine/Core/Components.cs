@@ -108,6 +108,14 @@ namespace UnityEngine
     {
     }
 
+    public enum ParticleSystemCurveMode
+    {
+        Constant,
+        Curve,
+        TwoCurves,
+        TwoConstants
+    }
+
     public class ParticleSystem : Component
     {
         public struct EmissionModule
@@ -131,6 +139,7 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
+            public ParticleSystemCurveMode mode;
             public float constantMin;
             public float constantMax;
             public float constant;
