@@ -131,6 +131,11 @@ public class PickupManager : MonoBehaviour
 
     public PickupPopup AcquirePopup(TileBehaviour acquirer)
     {
+        if (popup == null)
+        {
+            return null;
+        }
+
         // Only one pickup may own the popup. A new acquirer takes it over after the previous
         // owner's use is released.
         if (popupAcquirer != null)
