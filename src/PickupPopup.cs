@@ -109,6 +109,7 @@ public class PickupPopup : MonoBehaviour
 				return;
 		}
 
+		iconImage.enabled = true;
 		pickup.item.Name.ApplyToText(nameText);
 		transform.position = new Vector3(pickup.Tile.x, 0, pickup.Tile.y);
 
