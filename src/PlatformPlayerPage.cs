@@ -49,10 +49,12 @@ public class PlatformPlayerPage : DialogPage
         loadingAnimation.gameObject.SetActive(false);
 
         btnAction.gameObject.SetActive(true);
-        // Listeners are added on every Initialize and removed only on a click.
+        // Listeners are replaced on every Initialize and removed on a click.
+        btnAction.onClick.RemoveListener(OnActionClick);
         btnAction.onClick.AddListener(OnActionClick);
 
         btnContinue.gameObject.SetActive(true);
+        btnContinue.onClick.RemoveListener(OnContinueClick);
         btnContinue.onClick.AddListener(OnContinueClick);
     }
 
