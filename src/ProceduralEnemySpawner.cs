@@ -207,7 +207,7 @@ public class ProceduralEnemySpawner
         }
 
         remainder = 5 * numberOfGridsY;
-        while (remainder < numberOfTilesY)
+        while (numberOfGridsY > 0 && remainder < numberOfTilesY)
         {
             for (int i = 0; i < numberOfGridsY; i++)
             {
@@ -221,7 +221,7 @@ public class ProceduralEnemySpawner
         }
 
         remainder = 5 * numberOfGridsX;
-        while (remainder < numberOfTilesX)
+        while (numberOfGridsX > 0 && remainder < numberOfTilesX)
         {
             for (int i = 0; i < numberOfGridsX; i++)
             {
@@ -314,11 +314,17 @@ public class ProceduralEnemySpawner
                     {
                         return spawners;
                     }
-                    // Torch throwers never go next to the player spawn. The break drops this roll
-                    // and the loop rolls again.
+                    // Torch throwers never go next to the player spawn. Another free zone away from
+                    // it is used instead, and with none left the preset is retired.
                     if (enemy.enemy_name == "TORCHTHROWER" && zone.isAdjacentFromPlayerSpawn)
                     {
-                        break;
+                        zone = NextZoneAwayFromPlayerSpawn();
+                        if (zone == null)
+                        {
+                            enemy.enemy_spawned = enemy.max_occurence;
+                            max_enemies_spawn_count -= enemy.spawn_chance;
+                            break;
+                        }
                     }
 
                     // enemy_name must match a SpawnableType name exactly, or Enum.Parse throws.
@@ -348,6 +354,11 @@ public class ProceduralEnemySpawner
     /// </summary>
     private ProceduralEnemySpawnerZone NextZone()
     {
+        if (zoneTable.Count == 0)
+        {
+            return null;
+        }
+
         List<ProceduralEnemySpawnerZone> densest_zone_table = new List<ProceduralEnemySpawnerZone>();
         ProceduralEnemySpawnerZone densest_zone = zoneTable[0];
         int random_index;
@@ -402,6 +413,25 @@ public class ProceduralEnemySpawner
         random_index = UnityEngine.Random.Range(0, densest_zone_table.Count);
         densest_zone = densest_zone_table[random_index];
         return densest_zone;
+    }
+
+    private ProceduralEnemySpawnerZone NextZoneAwayFromPlayerSpawn()
+    {
+        List<ProceduralEnemySpawnerZone> candidates = new List<ProceduralEnemySpawnerZone>();
+        foreach (ProceduralEnemySpawnerZone zone in zoneTable)
+        {
+            if (zone.HasFreeTile() && !zone.isAdjacentFromPlayerSpawn)
+            {
+                candidates.Add(zone);
+            }
+        }
+
+        if (candidates.Count == 0)
+        {
+            return null;
+        }
+
+        return candidates[UnityEngine.Random.Range(0, candidates.Count)];
     }
 
     /// <summary>
