@@ -173,6 +173,7 @@ public class ProceduralLevelEditor : EditorView
 	{
 		// seedStack stays null until the first generation, but nextSeed is not interactable before
 		// then.
+		keepSeed.isOn = true;
 		if (seedStackIndex < seedStack.Count - 1)
 		{
 			seedStackIndex++;
