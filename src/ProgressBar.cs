@@ -158,6 +158,11 @@ public class ProgressBar : MonoBehaviour
 
 	public void SetInstantProgress(float value, float max_value)
 	{
+		if (progressRoutine != null)
+		{
+			StopCoroutine(progressRoutine);
+			progressRoutine = null;
+		}
 		switch (fillMode)
 		{
 			case FillMode.SCALE:
@@ -173,6 +178,11 @@ public class ProgressBar : MonoBehaviour
 
     public void SetInstantProgress(float progress)
     {
+        if (progressRoutine != null)
+        {
+            StopCoroutine(progressRoutine);
+            progressRoutine = null;
+        }
         this.SetProgress(progress + fillPadding);
     }
 
