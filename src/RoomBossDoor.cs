@@ -79,6 +79,13 @@ public class RoomBossDoor : TileGridBehaviour {
     StartCoroutine(OpenDoorRoutine());
   }
 
+  protected override void OnDestroy() {
+    base.OnDestroy();
+    if (LevelManager.Instance != null) {
+      LevelManager.Instance.RoomClearedEvent.RemoveListener(OnRoomCleared);
+    }
+  }
+
   /// <summary>
   /// Pauses or resumes every undisposed bomb fuse and every TimerChestIndestructible, so nothing
   /// goes off while the player is frozen.
