@@ -32,4 +32,8 @@ public class RoomBossPathDoor : MonoBehaviour {
       animatorController.Play(openAnimation, 0, Mathf.NegativeInfinity);
     }
   }
+
+  void OnDestroy() {
+    GameManager.Instance.GameEvent.RemoveListener(OnGameEvent);
+  }
 }
