@@ -77,14 +77,14 @@ public class RuntimeEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// LevelManager registration happens before the duplicate check, and Start repeats it on the
+    /// LevelManager registration happens only for the first editor, and Start repeats it on that
     /// surviving editor.
     /// </summary>
     private void Awake() {
         SETTINGS_PATH     = Application.persistentDataPath + "/editor_global.settings";
-        LevelManager.Instance.Editor   = this;
         if(instance == null) {
             instance = this;
+            LevelManager.Instance.Editor   = this;
         }
         else {
             Destroy(gameObject);
@@ -221,6 +221,9 @@ public class RuntimeEditor : MonoBehaviour {
     /// reach a destroyed editor.
     /// </summary>
     private void OnDestroy() {
+        if(instance != this) {
+            return;
+        }
         SaveState();
         foreach(EditorView view in viewTable) {
             view.SaveState();
@@ -305,7 +308,9 @@ public class RuntimeEditor : MonoBehaviour {
             if(i == 0) {
                 RuntimeEditorManager.Instance.SetTileset(tileset);
             }
-            menu_bar.AddMenuItem("Tileset", tileset.defaultTileset.name, () => RuntimeEditorManager.Instance.SetTileset(tileset));
+            if(tileset.defaultTileset != null) {
+                menu_bar.AddMenuItem("Tileset", tileset.defaultTileset.name, () => RuntimeEditorManager.Instance.SetTileset(tileset));
+            }
         }
 
         // Adventure is the game type on startup.
