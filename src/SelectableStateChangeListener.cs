@@ -20,12 +20,14 @@ public class SelectableStateChangeListener : UIBehaviour
 	{
 		base.Start();
 		Initialize();
-		targetDispatcher.OnSelectionStateChange.AddListener(OnSelectionStateChange);
+		if (targetDispatcher != null)
+			targetDispatcher.OnSelectionStateChange.AddListener(OnSelectionStateChange);
 	}
 	protected override void OnDisable()
 	{
 		base.OnDisable();
-		targetDispatcher.OnSelectionStateChange.RemoveListener(OnSelectionStateChange);
+		if (targetDispatcher != null)
+			targetDispatcher.OnSelectionStateChange.RemoveListener(OnSelectionStateChange);
 	}
 	private void Initialize()
 	{
