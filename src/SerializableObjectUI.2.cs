@@ -23,7 +23,7 @@ public class SerializableObjectUI : BaseSerializableUI
             // This local shadows the field of the same name; the field is only set once Populate
             // accepts the type.
             Type type = Type.GetType(typeName);
-            UIComponentFactory.Instance.InstantiateText(type.Name, transform, TextAnchor.UpperLeft);
+            UIComponentFactory.Instance.InstantiateText(type != null ? type.Name : typeName, transform, TextAnchor.UpperLeft);
             CreateButton("Generate", OnGenerate);
             CreateButton("Save", OnSave);
 
