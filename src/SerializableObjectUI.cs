@@ -340,6 +340,11 @@ public class SerializableArrayUI : BaseSerializableUI
     this.FieldTable = new List<Field>();
 
     //add a button to create a field
+    if (this.button != null)
+    {
+      this.button.transform.parent = null;
+      Destroy(this.button.gameObject);
+    }
     this.button = UIComponentFactory.Instance.InstantiateButton("Add");
     this.button.onClick.AddListener(this.OnAddField);
     UIHelper.AddVerticalLayoutElement(this.button.gameObject);
