@@ -765,11 +765,15 @@ public class SetPieceEditor : EditorView
             this.proxyTable = new Dictionary<Point, GameObject>();
         }
 
-        // Only one proxy per tile is kept in the table. A later proxy for the same tile is not
-        // recorded, so Clear does not destroy it.
+        // Only one proxy per tile is kept in the table. A later proxy for the same tile is
+        // parented to it, so it is destroyed with it.
         if (this.proxyTable.ContainsKey(tile) == false)
         {
             this.proxyTable.Add(tile, proxy);
+        }
+        else
+        {
+            proxy.transform.SetParent(this.proxyTable[tile].transform, true);
         }
     }
 
