@@ -129,6 +129,14 @@ public class SetPieceFloorEditor : EditorView
     {
         this.tileset = tileset;
 
+        // Brushes built from the previous tileset are removed before the new ones are made.
+        foreach(Transform child in brushContainer)
+        {
+            if(child.gameObject != brushPrefab.gameObject && child.GetComponent<SetPieceFloorEditorBrush>() != null)
+                GameObject.Destroy(child.gameObject);
+        }
+        brush = null;
+
         foreach(TileType tile_type in floorTileTypeTable)
         {
             var tile_model = tileset.Prefab.GetTilePrefab(tile_type);
