@@ -84,7 +84,7 @@ public class SettingsPage : DialogPage
 
 		if (back != null)
 		{
-			back.onClick.AddListener(() => NextPage(null));
+			back.onClick.AddListener(OnBack);
 		}
 	}
 
@@ -100,6 +100,40 @@ public class SettingsPage : DialogPage
 		{
 			configureControls.onClick.RemoveListener(OnConfigureControls);
 		}
+
+		music.onValueChanged.RemoveListener(OnMusicVolumeChanged);
+		ambience.onValueChanged.RemoveListener(OnAmbienceVolumeChanged);
+		sfx.onValueChanged.RemoveListener(OnSFXVolumeChanged);
+
+		if (resolution != null)
+		{
+			resolution.OnValueChanged.RemoveListener(OnResolutionChanged);
+		}
+
+		if (screenMode != null)
+		{
+			screenMode.OnValueChanged.RemoveListener(OnScreenModeChanged);
+		}
+
+		if (brightness != null)
+		{
+			brightness.onValueChanged.RemoveListener(OnBrightnessChanged);
+		}
+
+		if (chooseLanguage != null)
+		{
+			chooseLanguage.onClick.RemoveListener(OnChooseLanguage);
+		}
+
+		if (back != null)
+		{
+			back.onClick.RemoveListener(OnBack);
+		}
+	}
+
+	private void OnBack()
+	{
+		NextPage(null);
 	}
 
 	private void InitializeResolutionPager()
@@ -146,9 +180,9 @@ public class SettingsPage : DialogPage
 
 	private void OnResolutionChanged(int index)
 	{
-		var resolution = Screen.resolutions[index];
+		var resolution = ScreenHelper.GetResolutionTable()[index];
 		// Applies the chosen size while keeping the current fullscreen state.
-		Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen, resolution.refreshRate);
+		Screen.SetResolution(resolution.width, resolution.height, Screen.fullScreen);
 		// The camera recomputes its aspect after the resolution changes.
 		Object.FindObjectOfType<CameraAspectRatioManager>().UpdateAspect(true);
 	}
