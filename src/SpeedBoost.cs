@@ -58,7 +58,7 @@ public class SpeedBoost : EquipableItem
         }
 
         // Adventure Data
-        if (AdventureData.Instance.IncreaseValue(propertyToModify, amount))
+        if (AdventureData.Instance.IncreaseValue(propertyToModify, -amount))
         {
             return true;
         }
