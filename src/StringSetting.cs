@@ -66,7 +66,7 @@ public class StringSetting : SettingBehaviourBase {
     IEnumerator UpdateSetting()
     {
         modeTitle.text = modes[currentMode];
-        setting.SetValue(modes[currentMode]);
+        setting.SetValue(currentMode);
 
         // Selecting one frame later keeps focus on this selector once the current input has been
         // handled.
