@@ -261,6 +261,7 @@ public class TestProceduralLevelGenerator : MonoBehaviour
 						GenerationLoop(oldTilePool[i], i, j, base_tile, "item");
 						GenerationLoop(oldTilePool[i], i, j, base_tile, "building");
 						GenerationLoop(oldTilePool[i], i, j, base_tile, "boss");
+						GenerationLoop(oldTilePool[i], i, j, base_tile, "secret");
 					}
 				}
 			}
@@ -325,7 +326,7 @@ public class TestProceduralLevelGenerator : MonoBehaviour
 					Color.white);
 
 				//clear connector on new tile
-				new_tile.GetComponent<GeneratedLevelElement>().connectors[GetOppositeConnector(old_connector_index)] = false;
+				new_tile.GetComponent<GeneratedLevelElement>().connectors[GetOppositeConnector(new_connector_index)] = false;
 
 				AddToGrid(new_tile);
 				newTilePool.Add(new_tile);
