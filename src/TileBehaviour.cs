@@ -61,7 +61,10 @@ public abstract class TileBehaviour : MonoBehaviour
 	protected virtual void OnDestroy ()
 	{
         if(itIsLayerSwapping)
+        {
             LevelManager.Instance.TileEvent.RemoveListener(OnTileEvent);
+            GameManager.Instance.GameEvent.RemoveListener(OnGameEventInternal);
+        }
             
         
     
