@@ -439,7 +439,7 @@ public class TileGrid
             tile_type = TileType.CHEST_INDESTRUCTIBLE;
 
             // Change its type as it is really a indestructible one; this happens because we needed to decide the type once the level had been generated
-            SetTileType(x, y, (TileType)ITEM.Chest.Indestructible.Coin, true);
+            SetTileType(y * width + x, (TileType)ITEM.Chest.Indestructible.Coin);
         }
 
         // The prefab is chosen from the grid position, not from tile_type. With no prefab there is
@@ -568,6 +568,10 @@ public class TileGrid
                     SilverChestCount--;
                     break;
                 case TileType.CHEST_SPECIAL:
+                case TileType.CHEST_INDESTRUCTIBLE:
+                case TileType.CHEST_INDESTRUCTIBLE_COIN_SLOT:
+                case TileType.CHEST_INDESTRUCTIBLE_PINATA:
+                case TileType.CHEST_INDESTRUCTIBLE_TIMER:
                     IndestructibleItemChest--;
                     break;
             }
