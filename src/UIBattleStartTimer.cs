@@ -77,7 +77,10 @@ public class UIBattleStartTimer : MonoBehaviour
 		}
 		foreach (Bomb bomb in Bomb.BombTable)
 		{
-			bomb.fuse.Resume();
+			if (!bomb.ItIsDisposed)
+			{
+				bomb.fuse.Resume();
+			}
 		}
 	}
 
