@@ -37,9 +37,9 @@ public class UIComponentConstrainedLayoutSpacing : MonoBehaviour {
        
         if(parentLayoutSpacing == null)
         {
-            // Spacing is counted once per child: 5 children of 40 with spacing 10 give 250; in a
-            // 200-wide rect the spacing becomes (200 - 250) / 4 = -12.5.
-            float total_width = num_children * starWidth + layoutGroup.spacing * num_children;
+            // Spacing is counted between children: 5 children of 40 with spacing 10 give 240; in a
+            // 200-wide rect the spacing becomes 10 + (200 - 240) / 4 = 0.
+            float total_width = num_children * starWidth + layoutGroup.spacing * (num_children - 1);
 
             if (num_children > 0)
             {
@@ -47,9 +47,9 @@ public class UIComponentConstrainedLayoutSpacing : MonoBehaviour {
                 {
                     rectTransform = GetComponent<RectTransform>();
                 }
-                if (total_width > rectTransform.rect.width)
+                if (total_width > rectTransform.rect.width && num_children > 1)
                 {
-                    layoutGroup.spacing = (rectTransform.rect.width - total_width) / (num_children - 1);
+                    layoutGroup.spacing += (rectTransform.rect.width - total_width) / (num_children - 1);
                 }
             }
         }
