@@ -265,6 +265,8 @@ public class UIComponentFactory {
         rect_t.anchoredPosition = new Vector2(10, -1);
         rect_t.sizeDelta = new Vector2(-28, -3);
 
+        SetParent(toggle.transform, parent);
+
         return toggle;
     }
 
@@ -431,7 +433,7 @@ public class UIComponentFactory {
     /// its first child, so GetComponentInChildren&lt;Image&gt; finds Background, not Checkmark.
     /// </summary>
     public Toggle InstantiateToggle(string text, Transform parent = null) {
-        Toggle toggle = InstantiateBuiltinToggle(text, parent);
+        Toggle toggle = InstantiateBuiltinToggle(text);
         
         RectTransform rt = (RectTransform)toggle.GetComponentInChildren<Image>().transform;
         SetAnchor(rt, TextAnchor.UpperRight, true);
@@ -443,6 +445,7 @@ public class UIComponentFactory {
         // 3 px before the 20 px box on a 160 px toggle.
         rt.anchoredPosition = new Vector2(5, 1);
         rt.sizeDelta = new Vector2(-28, -3);
+        SetParent(toggle.transform, parent);
 
         return toggle;
     }
