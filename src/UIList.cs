@@ -10,7 +10,7 @@ public class UIList : UIComponent
 {
 	[RequireComponent(typeof(RectTransform))]
 	[RequireComponent(typeof(LayoutElement))]
-	[RequireComponent(typeof(VerticalLayoutGroup))]
+	[RequireComponent(typeof(HorizontalLayoutGroup))]
 	public class UIListItem : UIComponent
 	{
 		public class OnRemoveEvent : UnityEvent<UIListItem> { }
@@ -46,7 +46,7 @@ public class UIList : UIComponent
 			float button_size = 20f;
 			// Read before reparenting; it becomes the row's minimum height.
 			float item_height = ((RectTransform)component.transform).sizeDelta.y;
-			VerticalLayoutGroup group = GetComponent<VerticalLayoutGroup> ();
+			HorizontalLayoutGroup group = GetComponent<HorizontalLayoutGroup> ();
 			group.childForceExpandHeight = false;
 			group.childForceExpandWidth = false;
 			
