@@ -400,6 +400,14 @@ public class UILoadoutPage : DialogPage
         {
             inventorySlotTable[i].ToggleInventoryNavigation(inventory_navigation);
         }
+
+        foreach (var slot in activeLoadoutSlotTable)
+        {
+            if (slot.Achievement != null)
+            {
+                ToggleSpecialItemSlotsBlocked(slot.Achievement, true);
+            }
+        }
     }
 
     void OnMainMenu(InControlButton sender)
