@@ -65,8 +65,11 @@ public class UILoadoutSlot : MonoBehaviour
             icon.enabled = false;
             Achievement = null;
 
-            shinyAnimator.Play("Icons_Shiny_Idle", 0, float.NegativeInfinity);
-            shinyEffect.SetActive(false);
+            if (shinyEffect != null)
+            {
+                shinyAnimator.Play("Icons_Shiny_Idle", 0, float.NegativeInfinity);
+                shinyEffect.SetActive(false);
+            }
             return true;
         }
 
@@ -96,8 +99,11 @@ public class UILoadoutSlot : MonoBehaviour
             if (icon.enabled)
             {
                 icon.sprite = achievement.Icon;
-                shinyEffect.SetActive(true);
-                shinyAnimator.Play("Icons_Shiny_Effect_Looping", 0, float.NegativeInfinity);
+                if (shinyEffect != null)
+                {
+                    shinyEffect.SetActive(true);
+                    shinyAnimator.Play("Icons_Shiny_Effect_Looping", 0, float.NegativeInfinity);
+                }
             }
 
             Achievement = achievement;
