@@ -19,8 +19,10 @@ public class UIPickupinformation : MonoBehaviour {
 
     private void Start()
     {
-        isOpen = false;
-        display_time = displayTime;
+        if (!isOpen)
+        {
+            display_time = displayTime;
+        }
         animator = GetComponent<SimpleAnimatorController>();
     }
 
