@@ -27,9 +27,9 @@ namespace Utility.AI.PathFinding
 		/// </summary>
 		public List<T> FindGoals(T start, IsGoal is_goal_callback, GetNodeNeighbours neighbour_callback)
 		{
-			// Visited nodes are marked with this run's tick count, so nodes need no reset between
+			// Visited nodes are marked with this run's unique stamp, so nodes need no reset between
 			// searches. A node counts as visited only when its stamp equals this value.
-			long timestamp = System.DateTime.Now.Ticks;
+			long timestamp = System.Threading.Interlocked.Increment(ref AStarFindGoalsNode.lastSearchStamp);
 			var found_goals_table = new List<T>();
 			
 			var open_set = new List<T>();
@@ -80,7 +80,10 @@ namespace Utility.AI.PathFinding
 	/// </summary>
 	public abstract class AStarFindGoalsNode
 	{
-		// The timestamp gets compared against a DateTime.Now.Ticks
+		// The timestamp gets compared against the stamp of the running search
 		internal long timestamp;
+
+		// Last stamp handed out to a search; each search takes the next value.
+		internal static long lastSearchStamp;
 	}
 }
