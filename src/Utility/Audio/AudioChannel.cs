@@ -28,13 +28,14 @@ namespace Utility.Audio
 		public abstract AudioChannelID ID { get; }
 
 		/// <summary>
-		/// The read lands in the same field that Mute saves into and UnMute restores from.
+		/// The read uses a local value, leaving the level that Mute saves and UnMute restores untouched.
 		/// </summary>
 		internal float GetVolume()
 		{
-			if (masterAudioMixerGroup.audioMixer.GetFloat(volumeParameterName, out volume))
+			float current;
+			if (masterAudioMixerGroup.audioMixer.GetFloat(volumeParameterName, out current))
 			{
-				return volume;
+				return current;
 			}
 			// Thrown when the mixer does not expose a parameter with this name.
 			throw new System.Exception("Parameter " + volumeParameterName + " is not exposed on audio mixer '" + masterAudioMixerGroup.name + "'");
