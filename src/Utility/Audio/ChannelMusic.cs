@@ -18,6 +18,7 @@ namespace Utility.Audio
 		private AudioSource			activeSource;
 		private AudioSource			passiveSource;
 		private IEnumerator	playRoutine;
+		private IEnumerator	stopRoutine;
 
 		internal override void Play(IMixedAudioClip mixed_audio_clip)
 		{
@@ -34,6 +35,12 @@ namespace Utility.Audio
 			if (playRoutine != null)
 				Utility.Audio.AudioManager.Instance.SceneRoot.StopCoroutine(playRoutine);
 
+			if (stopRoutine != null)
+			{
+				Utility.Audio.AudioManager.Instance.SceneRoot.StopCoroutine(stopRoutine);
+				stopRoutine = null;
+			}
+
 			// CrossFadePlay returns null when no fade is needed, for a first start or the same
 			// clip at the same volume. In that case nothing is started.
 			playRoutine = mixed_audio_clip.CrossFadePlay(activeSource, passiveSource, OnCrossFadeCompleted);
@@ -46,7 +53,10 @@ namespace Utility.Audio
 			if (activeSource != null) // it's never been played if the source is null
 			{
 				if (activeSource.isPlaying)
-					Utility.Audio.AudioManager.Instance.SceneRoot.StartCoroutine(StopRoutine());
+				{
+					stopRoutine = StopRoutine();
+					Utility.Audio.AudioManager.Instance.SceneRoot.StartCoroutine(stopRoutine);
+				}
 				else
 					activeSource.clip = null;
 			}
@@ -69,7 +79,7 @@ namespace Utility.Audio
 		private void OnCrossFadeCompleted(AudioSource active_source)
 		{
 			// The callback receives the source that faded in.
-			if (active_source == activeSource) return; // Do nothing
+			if (active_source == activeSource) { playRoutine = null; return; } // Do nothing
 
 			if (active_source == passiveSource) // Then we were cross-fadeing
 			{
