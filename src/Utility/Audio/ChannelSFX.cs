@@ -118,6 +118,12 @@ namespace Utility.Audio
 				}
 			}
 
+			if (audio_source == null)
+			{
+				playing_table.Remove(audio_source);
+				yield break;
+			}
+
 			audio_source.clip = null;
 			playing_table.Remove(audio_source);
 			avaiable_table.Add(audio_source);
