@@ -20,12 +20,12 @@ public class XpBar : MonoBehaviour
         {
             if (xpBarAnimator.CurrentAnimationClip.name == "Offscreen")
             {
-                Enable();
+                xpBarAnimator.Play("In", 0, float.NegativeInfinity);
             }
         }
         else if (!isEnabled && xpBarAnimator.CurrentAnimationClip.name == "Onscreen")
         {
-            Disable();
+            xpBarAnimator.Play("Out", 0, float.NegativeInfinity);
 		}
 		
     }
