@@ -18,10 +18,13 @@ public class UIContinue : MonoBehaviour
 	{
 		if (continueEvent != null && InControlDeviceManager.DefaultActionSet.SubmitAction.WasPressed) {
 			isInvoking = true;
-			continueEvent.Invoke ();
-			continueEvent.RemoveAllListeners ();
-			gameObject.SetActive (false);
-			isInvoking = false;
+			try {
+				continueEvent.Invoke ();
+				continueEvent.RemoveAllListeners ();
+				gameObject.SetActive (false);
+			} finally {
+				isInvoking = false;
+			}
 			if (listenerQueue != null) {
 				while (listenerQueue.Count > 0) {
 					AddListener (listenerQueue.Dequeue ());
