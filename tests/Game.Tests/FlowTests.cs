@@ -1245,6 +1245,13 @@ namespace Game.Tests
             Assert.Equal("Increase", hud.hudFeedback.keysAnimator.animator.CurrentState);
             Assert.Equal("Increase", hud.hudFeedback.manaAnimator.animator.CurrentState);
             Until(() => hud.manaBar.fill.localScale.x > 0.5f, 120);
+
+            // An instant setting stops the bar's running animation: the fill stays where it was set.
+            hud.xpBar.SetProgress(1, 1);
+            Headless.Frames(3);
+            hud.xpBar.SetInstantProgress(0, 1);
+            Headless.Frame();
+            Assert.Equal(0f, hud.xpBar.fill.localScale.x);
             Assert.Empty(exceptions);
         }
 
