@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using GALNOTIA.Session;
 using InControl;
@@ -130,7 +131,22 @@ namespace Game.Tests
             Assert.False(page.abilityField.IsWaitingForInput);
             Assert.Equal("X", page.abilityField.inputField.text);
             Assert.Equal(Key.X, Settings.AbilityKey);
+            // X and Z down in one frame with one slot to fill: the field takes X, and nothing throws.
+            List<string> exception_table = new List<string>();
+            // The test's PersistentUI has no readouts, so only the field's own exceptions count.
+            Application.LogCallback on_log = (message, stack_trace, log_type) => { if (log_type == LogType.Exception && stack_trace.Contains("InputHandler")) exception_table.Add(message); };
+            Application.logMessageReceived += on_log;
+            BeginCapture(page.abilityField);
+            Headless.Press(KeyCode.Z);
+            Tap(KeyCode.X);
+            Headless.Release(KeyCode.Z);
+            Application.logMessageReceived -= on_log;
+            Assert.Empty(exception_table);
+            Assert.Equal("X", page.abilityField.inputField.text);
+            // Closed while a field waits for a key, the page gives navigation back.
+            BeginCapture(page.abilityField);
             page.gameObject.SetActive(false);
+            Assert.True(EventSystem.current.sendNavigationEvents);
 
             IPlayerActions actions = PlayerOne();
             Headless.Press(KeyCode.X);
@@ -158,6 +174,12 @@ namespace Game.Tests
             Tap(KeyCode.S);
             Assert.Equal(Key.S, Settings.BombKey);
             Assert.True(page.specialField.IsWaitingForInput);
+            // D, the ability key, taken into the special field leaves the ability unbound once the page closes.
+            BeginCapture(page.specialField);
+            Tap(KeyCode.D);
+            page.gameObject.SetActive(false);
+            Assert.Equal(Key.D, Settings.SpecialKey);
+            Assert.Equal(Key.None, Settings.AbilityKey);
         }
 
         [Fact]
