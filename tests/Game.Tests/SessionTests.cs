@@ -181,6 +181,10 @@ namespace Game.Tests
             Assert.False(defeat_goat.ItIsAchieved);
 
             profile.BeginRun();
+            // A listener that throws on one event leaves the dispatcher delivering the next ones.
+            bool thrown = false;
+            GameEvent.Dispatcher.AddListener(game_event => { if (!thrown) { thrown = true; throw new InvalidOperationException(); } });
+            Assert.Throws<InvalidOperationException>(() => new EnemyEvent(EnemyType.Bandit).Dispatch());
             new EnemyEvent(EnemyType.BossEvilGoat).Dispatch();
             Assert.True(defeat_goat.ItIsAchieved);
             Assert.False(defeat_goat.UnlockAchievement());
