@@ -61,6 +61,7 @@ public class WolfIdle : State<Wolf>
 		if (Context.IsVisible (Context.Player.Tile, Context.viewRange)) 
 		{
 			ChangeState (new WolfDash ());
+			return;
 		}
 		if(duration <= 0)
 		{
@@ -84,6 +85,7 @@ public class WolfIdle : State<Wolf>
 		{
 			// Roaming is tried before a wall jump, so a wolf with open directions prefers to walk.
 			ChangeState (new WolfRoam ());
+			return;
 		}
 
 		//if this method returns true is a jumpable wall was found

@@ -144,6 +144,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Wolf_SeeingThePlayerAsItsIdleWaitEnds_DashesAtThem()
+        {
+            Room room = OpenRoom(10, 5);
+            Player player = SpawnPlayer(room, 8, 3);
+            Wolf wolf = SpawnEnemy<Wolf>(room, 2, 2);
+            WolfStateContext states = wolf.GetComponent<WolfStateContext>();
+
+            // The player walks down onto the wolf's lane; the wolf's wait then ends in the frame it sees them.
+            Headless.Press(KeyCode.DownArrow);
+            Until(() => player.Tile == new Point(8, 2), 60);
+            Headless.Release(KeyCode.DownArrow);
+            Assert.IsType<WolfIdle>(states.CurrentState);
+            Headless.Frame(2f);
+            Assert.IsType<WolfDash>(states.CurrentState);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void Wolf_WithOpenWaysAndAWallToLeap_RoamsWhenItsIdleWaitEnds()
+        {
+            Room room = CreateRoom(
+                "##########",
+                "#...#....#",
+                "#...#....#",
+                "#...#....#",
+                "##########");
+            SpawnPlayer(room, 7, 3);
+            Wolf wolf = SpawnEnemy<Wolf>(room, 3, 2);
+            WolfStateContext states = wolf.GetComponent<WolfStateContext>();
+
+            Until(() => states.CurrentState is WolfRoam || states.CurrentState is WolfJump, 300);
+            Assert.IsType<WolfRoam>(states.CurrentState);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void Redneck_WakesAtABlast_WalksAroundTheWallToIt_AndGoesBackToSleep()
         {
             Room room = CreateRoom(
