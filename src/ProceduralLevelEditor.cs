@@ -318,6 +318,10 @@ public class ProceduralLevelEditor : EditorView
 		{
 			firstLevel.isOn = true;
 		}
+		if (set_piece.finalLevel == true)
+		{
+			finalLevel.isOn = true;
+		}
 		levelSelector.Select(set_piece.level);
 
 		// A stored chance of exactly zero is treated as unset and loaded as 0.5.

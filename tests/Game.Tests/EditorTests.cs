@@ -209,6 +209,7 @@ namespace Game.Tests
 
             view.totalRange.fromInput.text = "12";
             view.totalRange.toInput.text = "14";
+            view.finalLevel.isOn = true;
             ClickMenu("File", "Save As...");
             ConfirmDialog(tempFolder, "level.json");
             string path = Path.Combine(tempFolder, "level.json");
@@ -216,9 +217,11 @@ namespace Game.Tests
             Assert.True(view.enabled);
 
             view.totalRange.SetRange(new Point(1, 1));
+            view.finalLevel.isOn = false;
             ClickMenu("File", "Open");
             ConfirmDialog(tempFolder, "level.json");
             Assert.Equal(new Point(12, 14), view.totalRange.GetRangeAsPoint());
+            Assert.True(view.finalLevel.isOn);
 
             // Generate reads the rooms of the level the view selects.
             view.generate.onClick.Invoke();
