@@ -204,15 +204,15 @@ public class PassiveStack : ItemStack<EquipableItem>
 
 		foreach (var item in propertyModifierTable)
 		{
-			if (!item.IncreaseValue(player_data, property_type, ref amount)) { return false; }
+			if (!item.SetValue(player_data, property_type, ref amount)) { return false; }
 		}
 
 		return true;
 	}
 
 	/// <summary>
-	/// A consumed item leaves both tables and is unequipped, but is kept in consumedItems. The
-	/// dispatcher gets -1 as the count change.
+	/// A consumed item leaves the item tables and the modifiers and is unequipped, but is kept in
+	/// consumedItems. The dispatcher gets -1 as the count change.
 	/// </summary>
 	public void Consume(EquipableItem item)
 	{
@@ -221,6 +221,7 @@ public class PassiveStack : ItemStack<EquipableItem>
 			item.Unequip();
 
 			this.UITable.Remove(item);
+			if (this.propertyModifierTable!=null) { this.propertyModifierTable.Remove(item as IPassivePropertyModifier); }
 
 			if (this.consumedItems==null) { this.consumedItems= new List<EquipableItem>(); }
 			this.consumedItems.Add(item);
@@ -437,6 +438,7 @@ public class SpecialProperties : PropertyGroup, IItemProperty
 	{
 		base.Reset();
 
+		if (this.Item!=null) { this.Item.Unequip(); }
 		this.Item= null;
 
 		this.SpecialManaMaximum.Reset();
