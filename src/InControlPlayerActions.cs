@@ -83,6 +83,7 @@ public class InControlPlayerActions : PlayerActionSet, IPlayerActions
 
     public InControlPlayerActions(Player.ID player_id, InputDevice device)
     {
+        this.device = device;
         this.action1 = CreatePlayerAction("Action 1");
         this.action2 = CreatePlayerAction("Action 2");
         this.action3 = CreatePlayerAction("Action 3");
