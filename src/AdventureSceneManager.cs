@@ -404,7 +404,7 @@ public class AdventureSceneManager : SceneManagerBase
         {
             // Player: This one came from Player when he died
             case GameEventType.PLAYER_DEATH:
-                StartCoroutine(GameOver(msg.Sender.GetComponent<Player>()));
+                HandlePlayerDeath(msg.Sender.GetComponent<Player>());
                 break;
             case GameEventType.BATTLE_WON:
                 LevelManager.Instance.CurrentRoom.Unlock();
@@ -426,7 +426,7 @@ public class AdventureSceneManager : SceneManagerBase
     /// <param name="player">The player that died.</param>
 	public void HandlePlayerDeath(Player player)
     {
-        // In single player the player who died is handed on, as the PLAYER_DEATH event does.
+        // In single player the player who died is handed on, as GAME_OVER reads its items.
         Player living_player = GameManager.Instance.IsMultiplayer ? null : player;
 
         // In multiplayer the game is over only when at most one player is alive. With none alive,
