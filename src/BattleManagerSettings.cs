@@ -66,7 +66,19 @@ public class BattleManagerSettings : MonoBehaviour
         // The round count is read from the "BattleRounds" setting each time a manager is created.
         count = Utility.Setting.SettingManager.Instance.GetSetting("BattleRounds").GetValueAsInt();
 
-        BattleManager manager = new MostWantedManager();
+        BattleManager manager;
+        switch (mode)
+        {
+            case BattleMode.LastManStanding:
+                manager = new LastManStandingManager();
+                break;
+            case BattleMode.DeathMatch:
+                manager = new DeathMatchManager();
+                break;
+            default:
+                manager = new MostWantedManager();
+                break;
+        }
 
         return manager;
     }

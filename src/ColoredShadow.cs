@@ -28,6 +28,7 @@ public class ColoredShadow : MonoBehaviour
 			{
 				shadowRenderer = spriteRenderer;
 				shadowRenderer.color = color;
+				GameManager.Instance.GameEvent.AddListener(UpdateShadowColor);
 
 				break;
 			}
@@ -35,6 +36,11 @@ public class ColoredShadow : MonoBehaviour
 
 		// With no shadow renderer the component disables itself and stops its per-frame updates.
 		enabled = shadowRenderer != null;
+	}
+
+	private void OnDestroy ()
+	{
+		GameManager.Instance.GameEvent.RemoveListener(UpdateShadowColor);
 	}
 
 	//change the shadow color after a new tileset/level is active

@@ -183,7 +183,7 @@ public class SpawnSingle : ISpawner
         // Outside runtime only a sprite icon is created, with no behaviour on it.
         EditorInstance = new GameObject();
 
-        EditorInstance.AddComponent<SpriteRenderer>().sprite = prefab.editorIcon;
+        EditorInstance.AddComponent<SpriteRenderer>().sprite = spawnablePrefab != null ? spawnablePrefab.editorIcon : prefab.editorIcon;
 
         EditorInstance.transform.parent = parent;
     }
